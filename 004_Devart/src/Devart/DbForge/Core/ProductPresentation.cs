@@ -1,0 +1,102 @@
+using System.Drawing;
+using System.Text;
+using Devart.Shell;
+using Devart.Shell.Common;
+using Devart.Shell.Common.Utils;
+using Devart.Shell.Properties;
+using Devart.Windows.Forms.Drawing;
+
+namespace Devart.DbForge.Core
+{
+	public class ProductPresentation
+	{
+		public static PaletteColor GetEditionColor(string edition)
+		{
+			if (edition.Equals("Pro", System.StringComparison.InvariantCultureIgnoreCase) || edition.Equals("Professional", System.StringComparison.InvariantCultureIgnoreCase))
+				return PaletteColor.Professional;
+			if (edition.Equals("Std", System.StringComparison.InvariantCultureIgnoreCase) || edition.Equals("Standard", System.StringComparison.InvariantCultureIgnoreCase))
+				return PaletteColor.Standard;
+			if (edition.Equals("Ent", System.StringComparison.InvariantCultureIgnoreCase) || edition.Equals("Enterprise", System.StringComparison.InvariantCultureIgnoreCase))
+				return PaletteColor.Enterprise;
+			if (edition.Equals("Exp", System.StringComparison.InvariantCultureIgnoreCase) || edition.Equals("Express", System.StringComparison.InvariantCultureIgnoreCase))
+				return PaletteColor.Express;
+			// Any unrecognised edition, including an empty one, falls back to the Professional
+			// colour.
+			return PaletteColor.Professional;
+		}
+
+		public static Image GetAboutImage(Image aboutBackground, string logoXaml)
+		{
+			// The background is copied, so the caller keeps ownership of the original image.
+			var aboutBmp = new Bitmap(aboutBackground);
+			//логотип
+			aboutBmp.SetResolution(96, 96);
+			using (var g = Graphics.FromImage(aboutBmp))
+				g.DrawImage(XamlImage.Load(logoXaml, 64, 74, 1, 1), 5, 24);
+			return aboutBmp;
+		}
+		
+		public static Image GetLogoFull(IProductInfo productInfo, string logoXaml, double dpiX, double dpiY)
+		{
+			bool need_replaceEditionDraw = logoXaml.IndexOf("{EDT}", System.StringComparison.InvariantCulture) >= 0;
+			bool need_replaceVersionDraw = logoXaml.IndexOf("{VERSION}", System.StringComparison.InvariantCulture) >= 0;
+			// Markup without either placeholder is loaded unchanged.
+			if (need_replaceEditionDraw || need_replaceVersionDraw)
+			{
+				// The edition code is upper-cased before substitution, e.g. "pro" becomes "PRO",
+				// and also chooses the colour.
+				var edition = productInfo.GetString("ProductEditionSite").ToUpper();
+				var sb = new StringBuilder(logoXaml);
+				if (need_replaceEditionDraw)
+				{
+					sb.Replace("{EDT}", edition);
+					var color = GetNeedColor(edition);
+					// Every literal "Red" in the logo markup becomes the edition colour as
+					// #AARRGGBB, e.g. opaque green 56,138,52 gives #ff388a34.
+					sb.Replace("Red", $"#{color.A:x2}{color.R:x2}{color.G:x2}{color.B:x2}");
+				}
+				if (need_replaceVersionDraw)
+					sb.Replace("{VERSION}", $"{GlossaryRes.Version}: {productInfo.Version.Major}.{productInfo.Version.Minor}.{productInfo.Version.Build}");
+				logoXaml = sb.ToString();
+			}
+			return XamlImage.Load(logoXaml, dpiX, dpiY);
+		}
+
+		private static System.Drawing.Color ProfessionalTrialVSColor(SkinColors colorKey)
+		{
+			// With a visual style active the skin supplies every colour; the fixed values below
+			// apply only without one and cover just four keys.
+			if (ServiceManager.VisualStyle != null)
+				return ServiceManager.VisualStyle.GetColor(colorKey);
+
+			switch (colorKey)
+			{
+				case SkinColors.TextHyperlink:
+					return System.Drawing.Color.FromArgb(0x0, 0x95, 0xd7);
+				case SkinColors.TextBoxPopupContent:
+					return System.Drawing.Color.FromArgb(224, 76, 6);
+				case SkinColors.TestPopupContent:
+					return System.Drawing.Color.FromArgb(189, 30, 45);
+				case SkinColors.Color_BrandGreen:
+					return System.Drawing.Color.FromArgb(56, 138, 52);
+				default:
+					// Standard, Enterprise and Express keys are not in this list, so without a
+					// visual style those editions throw here.
+					throw new System.NotSupportedException("Unknown color: " + colorKey);
+			}
+		}
+
+		private static System.Drawing.Color GetNeedColor(string edition)
+		{
+			switch (GetEditionColor(edition))
+			{
+					case PaletteColor.Professional: return ProfessionalTrialVSColor(SkinColors.Color_BrandGreen);
+					case PaletteColor.Standard: return ProfessionalTrialVSColor(SkinColors.Color_BrandRed);
+					case PaletteColor.Enterprise: return ProfessionalTrialVSColor(SkinColors.HyperLink);
+					case PaletteColor.Express: return ProfessionalTrialVSColor(SkinColors.Color_BrandOrange);
+				default:
+					return ProfessionalTrialVSColor(SkinColors.Color_BrandGreen);
+			}
+		}
+	} //class ProductPresentation
+}

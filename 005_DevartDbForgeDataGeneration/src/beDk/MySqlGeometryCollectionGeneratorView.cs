@@ -1,0 +1,616 @@
+namespace beDk
+{
+	using System;
+	using DevExpress.Utils;
+	using DevExpress.XtraEditors;
+	using DevExpress.XtraEditors.Controls;
+	using DevExpress.XtraEditors.Repository;
+	using Devart.DbForge.DataGeneration;
+	using Devart.DbForge.DataGeneration.Interfaces;
+	using Devart.DbForge.DataGeneration.Options;
+	using Devart.DbForge.DataGeneration.Views;
+	using Devart.Shell;
+	using Devart.Windows.Forms.XtraEditors;
+
+	/// <summary>
+	/// Picks a typed editor for a fixed constant value based on the column type's name; names not
+	/// listed fall back to the base editor.
+	/// </summary>
+	internal class MySqlConstantGeneratorViewModel : ConstantGeneratorViewModel
+	{
+		public MySqlConstantGeneratorViewModel(IGeneratorOptions c) : base(c)
+		{
+		}
+
+		public override BaseEdit GetUserDefinedConstantControl()
+		{
+			// For unsigned columns the lower bound becomes 0 and the integer upper bound becomes
+			// the full unsigned range of the same width.
+			bool isUnsigned = ((GeneratorOptions)options).Container.Resolve<IDgColumnTypeHelper>().IsUnsigned(options.ColumnType);
+			BaseEdit baseEdit;
+			switch (options.ColumnType.Name)
+			{
+			case "BOOL":
+				ComboBoxEdit comboBoxEdit = new ComboBoxEdit();
+				comboBoxEdit.Properties.Items.AddRange(new bool[]
+				{
+						true,
+						false
+				});
+				comboBoxEdit.Properties.TextEditStyle = TextEditStyles.HideTextEditor;
+				comboBoxEdit.Properties.ValidateOnEnterKey = true;
+				baseEdit = comboBoxEdit;
+				break;
+			case "TINYINT":
+				SpinEdit spinEdit = new SpinEdit
+				{
+					Properties = 
+					{
+						AllowNullInput = DefaultBoolean.False,
+						IsFloatValue = false,
+						MinValue = (decimal)(isUnsigned ? 0 : -128),
+						MaxValue = (decimal)(isUnsigned ? 255 : 127),
+						ValidateOnEnterKey = true
+					}
+				};
+				baseEdit = spinEdit;
+				break;
+			case "SMALLINT":
+				SpinEdit spinEdit2 = new SpinEdit
+				{
+					Properties = 
+					{
+						AllowNullInput = DefaultBoolean.False,
+						IsFloatValue = false,
+						MinValue = (decimal)(isUnsigned ? 0 : -32768),
+						MaxValue = (decimal)(isUnsigned ? 65535 : 32767),
+						ValidateOnEnterKey = true
+					}
+				};
+				baseEdit = spinEdit2;
+				break;
+			case "MEDIUMINT":
+				SpinEdit spinEdit3 = new SpinEdit
+				{
+					Properties = 
+					{
+						AllowNullInput = DefaultBoolean.False,
+						IsFloatValue = false,
+						MinValue = (decimal)(isUnsigned ? 0 : -8388608),
+						MaxValue = (decimal)(isUnsigned ? 16777215 : 8388607),
+						ValidateOnEnterKey = true
+					}
+				};
+				baseEdit = spinEdit3;
+				break;
+			case "INT":
+				SpinEdit spinEdit4 = new SpinEdit
+				{
+					Properties = 
+					{
+						AllowNullInput = DefaultBoolean.False,
+						IsFloatValue = false,
+						MinValue = (decimal)(isUnsigned ? 0 : -2147483648),
+						MaxValue = (decimal)(uint)(isUnsigned ? -1 : 2147483647),
+						ValidateOnEnterKey = true
+					}
+				};
+				baseEdit = spinEdit4;
+				break;
+			case "BIGINT":
+				SpinEdit spinEdit5 = new SpinEdit
+				{
+					Properties = 
+					{
+						AllowNullInput = DefaultBoolean.False,
+						IsFloatValue = false,
+						MinValue = (decimal)(isUnsigned ? 0L : long.MinValue),
+						MaxValue = (decimal)(ulong)(isUnsigned ? -1L : long.MaxValue),
+						ValidateOnEnterKey = true
+					}
+				};
+				baseEdit = spinEdit5;
+				break;
+			case "DOUBLE":
+			case "FLOAT":
+			{
+				SpinEdit spinEdit6 = new SpinEdit
+				{
+					Properties = 
+					{
+						AllowNullInput = DefaultBoolean.False,
+						IsFloatValue = true
+					}
+				};
+				decimal increment;
+				decimal maxValue;
+				decimal minValue;
+				// Step size and range for floating types come from the column type; only the lower
+				// bound is replaced by 0 when unsigned.
+				GetTypeProperties(options.ColumnType, out increment, out minValue, out maxValue);
+				spinEdit6.Properties.Increment = increment;
+				spinEdit6.Properties.MinValue = (isUnsigned ? 0m : minValue);
+				spinEdit6.Properties.MaxValue = maxValue;
+				spinEdit6.Properties.ValidateOnEnterKey = true;
+				baseEdit = spinEdit6;
+				break;
+			}
+			case "DECIMAL":
+			case "NUMERIC":
+			{
+				SpinEdit spinEdit7 = new SpinEdit
+				{
+					Properties = 
+					{
+						AllowNullInput = DefaultBoolean.False,
+						EditMask = this.GetFormatString(options.ColumnType)
+					}
+				};
+				// The display format reuses the edit mask, so the value looks the same while
+				// editing and while shown.
+				spinEdit7.Properties.DisplayFormat.FormatString = spinEdit7.Properties.EditMask;
+				spinEdit7.Properties.IsFloatValue = true;
+				decimal increment2;
+				decimal minValue2;
+				decimal maxValue2;
+				GetTypeProperties(options.ColumnType, out increment2, out minValue2, out maxValue2);
+				spinEdit7.Properties.Increment = increment2;
+				spinEdit7.Properties.MinValue = (isUnsigned ? 0m : minValue2);
+				spinEdit7.Properties.MaxValue = maxValue2;
+				spinEdit7.Properties.ValidateOnEnterKey = true;
+				baseEdit = spinEdit7;
+				break;
+			}
+			case "DATE":
+			{
+				DDateEdit dDateEdit = new DDateEdit();
+				dDateEdit.Properties.AllowNullInput = DefaultBoolean.False;
+				dDateEdit.Properties.CalendarTimeEditing = DefaultBoolean.False;
+				dDateEdit.Properties.TextEditStyle = TextEditStyles.HideTextEditor;
+				dDateEdit.Properties.ValidateOnEnterKey = true;
+				dDateEdit.Properties.DisplayFormat.FormatString = this.GetFormatString(options.ColumnType);
+				dDateEdit.Properties.EditMask = this.GetFormatString(options.ColumnType);
+				baseEdit = dDateEdit;
+				break;
+			}
+			case "DATETIME":
+			{
+				DDateEdit dDateEdit2 = new DDateEdit();
+				dDateEdit2.Properties.AllowNullInput = DefaultBoolean.False;
+				dDateEdit2.Properties.CalendarTimeEditing = DefaultBoolean.True;
+				dDateEdit2.Properties.TextEditStyle = TextEditStyles.HideTextEditor;
+				dDateEdit2.Properties.ValidateOnEnterKey = true;
+				dDateEdit2.Properties.DisplayFormat.FormatString = this.GetFormatString(options.ColumnType);
+				dDateEdit2.Properties.EditMask = this.GetFormatString(options.ColumnType);
+				dDateEdit2.Properties.CalendarTimeProperties.EditMask = "HH:mm:ss";
+				baseEdit = dDateEdit2;
+				break;
+			}
+			case "TIME":
+			{
+				TimeEdit timeEdit = new TimeEdit
+				{
+					Properties = 
+					{
+						AllowNullInput = DefaultBoolean.False,
+						EditMask = this.GetFormatString(options.ColumnType),
+						ValidateOnEnterKey = true
+					}
+				};
+				timeEdit.Properties.DisplayFormat.FormatString = timeEdit.Properties.EditMask;
+				timeEdit.Properties.Mask.UseMaskAsDisplayFormat = true;
+				timeEdit.Properties.TextEditStyle = TextEditStyles.HideTextEditor;
+				baseEdit = timeEdit;
+				break;
+			}
+			default:
+				baseEdit = base.GetUserDefinedConstantControl();
+				break;
+			}
+			return baseEdit;
+		}
+
+		/// <summary>
+		/// Builds an edit/display format from the column type; integers and unknown kinds get an
+		/// empty string.
+		/// </summary>
+		private string GetFormatString(DgColumnType c)
+		{
+			IDgColumnTypeHelper dgColumnTypeHelper = ((GeneratorOptions)options).Container.Resolve<IDgColumnTypeHelper>(new object[0]);
+			string result;
+			if (dgColumnTypeHelper.IsInteger(c))
+			{
+				result = string.Empty;
+			}
+			else if (dgColumnTypeHelper.IsFloat(c) || dgColumnTypeHelper.IsNumeric(c))
+			{
+				// A null or -1 precision or scale falls back to the general "G" format.
+				if (c.Scale == null || c.Scale.Value == -1 || c.Precision == null || c.Precision.Value == -1)
+				{
+					result = "G";
+				}
+				else if (c.Scale.Value == 0)
+				{
+					// Scale 0: one '#' per digit of precision, e.g. precision 5 gives "#####".
+					result = new string('#', c.Precision.Value);
+				}
+				else
+				{
+					// Integer digits are precision minus scale: precision 6, scale 2 gives
+					// "####.##".
+					result = new System.Text.StringBuilder().Append('#', c.Precision.Value - c.Scale.Value).Append('.').Append('#', c.Scale.Value).ToString();
+				}
+			}
+			else if (dgColumnTypeHelper.IsDateTimeOffset(c))
+			{
+				result = "dd/MM/yyyy HH:mm:ss.fff";
+			}
+			else if (dgColumnTypeHelper.IsDateTime(c))
+			{
+				// Names are compared without regard to case, so "DATE" and "date" match the same
+				// branch.
+				if (string.Equals(c.Name, "date", StringComparison.OrdinalIgnoreCase))
+				{
+					result = "d";
+				}
+				else if (string.Equals(c.Name, "time", StringComparison.OrdinalIgnoreCase))
+				{
+					// The colons are escaped so they stay literal in the time pattern instead of
+					// being read as the culture's time separator.
+					result = "HH\\:mm\\:ss";
+				}
+				else if (string.Equals(c.Name, "smalldatetime", StringComparison.OrdinalIgnoreCase))
+				{
+					result = "dd/MM/yyyy HH:mm";
+				}
+				else
+				{
+					result = "dd/MM/yyyy HH:mm:ss";
+				}
+			}
+			else
+			{
+				result = string.Empty;
+			}
+			return result;
+		}
+	}
+}
+
+namespace Devart.DbForge.DataGeneration.MySql.Views
+{
+	using System.Windows.Forms;
+	using DevExpress.XtraEditors;
+	using DevExpress.XtraTab;
+	using Devart.DbForge.DataGeneration.Interfaces;
+	using Devart.DbForge.DataGeneration.Views;
+	using Devart.DbForge.MySql;
+	using Devart.Shell.Controls;
+
+	public class MySqlGeometryCollectionGeneratorView : ScalableControl, IGeneratorOptionsView
+	{
+		private MySqlPointGeneratorView pointView;
+
+		private MySqlLineStringGeneratorView lineStringView;
+
+		private MySqlPolygonGeneratorView polygonView;
+
+		private MySqlMultiPointGeneratorView multiPointView;
+
+		private MySqlMultiLineStringGeneratorView multiLineStringView;
+
+		private MySqlMultiPolygonGeneratorView multiPolygonView;
+
+		private GeneratorOptionsViewModel viewModel;
+
+		private System.ComponentModel.IContainer components;
+
+		private TableLayoutPanel tlpLayoutPanel;
+
+		private LabelControl lbMin;
+
+		private LabelControl lbMax;
+
+		private SpinEdit seMinGeometryObjects;
+
+		private SpinEdit seMaxGeometryObjects;
+
+		private LabelControl lbGeometryObjects;
+
+		private XtraTabControl xtraTabControl;
+
+		public GeneratorOptionsViewModel ViewModel
+		{
+			get
+			{
+				return viewModel;
+			}
+			set
+			{
+				viewModel = value;
+			}
+		}
+
+		public MySqlGeometryCollectionGeneratorView()
+		{
+			InitializeComponent();
+			LocalizeComponent();
+		}
+
+		public void OnReady()
+		{
+			beDk.mej6 generatorViewModel = (beDk.mej6)ViewModel;
+			seMinGeometryObjects.DataBindings.Clear();
+			seMaxGeometryObjects.DataBindings.Clear();
+			// The range is set before the bindings are added, so a bound count is never clamped
+			// against the designer range of 2 to 10 instead of the view model's.
+			seMinGeometryObjects.Properties.MinValue = (seMaxGeometryObjects.Properties.MinValue = generatorViewModel.aejB());
+			seMinGeometryObjects.Properties.MaxValue = (seMaxGeometryObjects.Properties.MaxValue = generatorViewModel.tejV());
+			// OnPropertyChanged pushes each spin step into the view model at once rather than when
+			// the editor loses focus.
+			seMinGeometryObjects.DataBindings.Add("Value", generatorViewModel, "MinSpatialObjectsCount", false, DataSourceUpdateMode.OnPropertyChanged);
+			seMaxGeometryObjects.DataBindings.Add("Value", generatorViewModel, "MaxSpatialObjectsCount", false, DataSourceUpdateMode.OnPropertyChanged);
+			// Tabs and child views are built only on the first call; later calls reuse them and
+			// only reassign view models below, so the child view fields are set only after a first
+			// call.
+			if (xtraTabControl.TabPages.Count == 0)
+			{
+				SuspendLayout();
+				xtraTabControl.SuspendLayout();
+				// Each page and its child view stay suspended until every tab is built, so layout
+				// runs once for the whole set rather than once per added control.
+				Control control = xtraTabControl.TabPages.Add("Point");
+				control.SuspendLayout();
+				control.Padding = new Padding(8);
+				pointView = new MySqlPointGeneratorView();
+				pointView.SuspendLayout();
+				pointView.Dock = DockStyle.Fill;
+				pointView.Margin = new Padding(0);
+				control.Controls.Add(pointView);
+				Control control2 = xtraTabControl.TabPages.Add("Linestring");
+				control2.SuspendLayout();
+				control2.Padding = new Padding(8);
+				lineStringView = new MySqlLineStringGeneratorView();
+				lineStringView.SuspendLayout();
+				lineStringView.Dock = DockStyle.Fill;
+				lineStringView.Margin = new Padding(0);
+				control2.Controls.Add(lineStringView);
+				Control control3 = xtraTabControl.TabPages.Add("Polygon");
+				control3.SuspendLayout();
+				control3.Padding = new Padding(8);
+				polygonView = new MySqlPolygonGeneratorView();
+				polygonView.SuspendLayout();
+				polygonView.Dock = DockStyle.Fill;
+				polygonView.Margin = new Padding(0);
+				control3.Controls.Add(polygonView);
+				Control control4 = xtraTabControl.TabPages.Add("MultiPoint");
+				control4.SuspendLayout();
+				control4.Padding = new Padding(8);
+				multiPointView = new MySqlMultiPointGeneratorView();
+				multiPointView.SuspendLayout();
+				multiPointView.Dock = DockStyle.Fill;
+				multiPointView.Margin = new Padding(0);
+				control4.Controls.Add(multiPointView);
+				Control control5 = xtraTabControl.TabPages.Add("MultiLinestring");
+				control5.SuspendLayout();
+				control5.Padding = new Padding(8);
+				multiLineStringView = new MySqlMultiLineStringGeneratorView();
+				multiLineStringView.SuspendLayout();
+				multiLineStringView.Dock = DockStyle.Fill;
+				multiLineStringView.Margin = new Padding(0);
+				control5.Controls.Add(multiLineStringView);
+				Control control6 = xtraTabControl.TabPages.Add("MultiPolygon");
+				control6.SuspendLayout();
+				control6.Padding = new Padding(8);
+				multiPolygonView = new MySqlMultiPolygonGeneratorView();
+				multiPolygonView.SuspendLayout();
+				multiPolygonView.Dock = DockStyle.Fill;
+				multiPolygonView.Margin = new Padding(0);
+				control6.Controls.Add(multiPolygonView);
+				foreach (XtraTabPage item in xtraTabControl.TabPages)
+				{
+					Control obj = item;
+					// Controls[0] is the single child view added to each page above, so this
+					// resumes exactly the layouts suspended in the building steps.
+					obj.Controls[0].ResumeLayout();
+					obj.ResumeLayout();
+				}
+				xtraTabControl.ResumeLayout();
+				ResumeLayout(true);
+			}
+			// View models are reassigned on every call, even when the tabs already exist, and each
+			// child's OnReady runs after its view model is set.
+			pointView.ViewModel = generatorViewModel.PejQ();
+			pointView.OnReady();
+			lineStringView.ViewModel = generatorViewModel.Xeja();
+			lineStringView.OnReady();
+			polygonView.ViewModel = generatorViewModel.jejp();
+			polygonView.OnReady();
+			multiPointView.ViewModel = generatorViewModel.Oejo();
+			multiPointView.OnReady();
+			multiLineStringView.ViewModel = generatorViewModel.eejD();
+			multiLineStringView.OnReady();
+			multiPolygonView.ViewModel = generatorViewModel.mejN();
+			multiPolygonView.OnReady();
+			// The first tab, Point, is selected each time the panel is made ready.
+			xtraTabControl.SelectedTabPageIndex = 0;
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing && components != null)
+			{
+				components.Dispose();
+			}
+			base.Dispose(disposing);
+		}
+
+		private void InitializeComponent()
+		{
+			tlpLayoutPanel = new System.Windows.Forms.TableLayoutPanel();
+			lbMin = new DevExpress.XtraEditors.LabelControl();
+			seMinGeometryObjects = new DevExpress.XtraEditors.SpinEdit();
+			lbMax = new DevExpress.XtraEditors.LabelControl();
+			seMaxGeometryObjects = new DevExpress.XtraEditors.SpinEdit();
+			lbGeometryObjects = new DevExpress.XtraEditors.LabelControl();
+			xtraTabControl = new DevExpress.XtraTab.XtraTabControl();
+			tlpLayoutPanel.SuspendLayout();
+			((System.ComponentModel.ISupportInitialize)seMinGeometryObjects.Properties).BeginInit();
+			((System.ComponentModel.ISupportInitialize)seMaxGeometryObjects.Properties).BeginInit();
+			((System.ComponentModel.ISupportInitialize)xtraTabControl).BeginInit();
+			SuspendLayout();
+			tlpLayoutPanel.AutoSize = true;
+			tlpLayoutPanel.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
+			tlpLayoutPanel.ColumnCount = 3;
+			tlpLayoutPanel.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
+			tlpLayoutPanel.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
+			tlpLayoutPanel.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 100f));
+			tlpLayoutPanel.Controls.Add(lbMin, 0, 1);
+			tlpLayoutPanel.Controls.Add(seMinGeometryObjects, 1, 1);
+			tlpLayoutPanel.Controls.Add(lbMax, 0, 2);
+			tlpLayoutPanel.Controls.Add(seMaxGeometryObjects, 1, 2);
+			tlpLayoutPanel.Controls.Add(lbGeometryObjects, 1, 0);
+			tlpLayoutPanel.Controls.Add(xtraTabControl, 3, 0);
+			tlpLayoutPanel.Dock = System.Windows.Forms.DockStyle.Fill;
+			tlpLayoutPanel.Location = new System.Drawing.Point(0, 0);
+			tlpLayoutPanel.Margin = new System.Windows.Forms.Padding(0);
+			tlpLayoutPanel.Name = "tlpLayoutPanel";
+			tlpLayoutPanel.Padding = new System.Windows.Forms.Padding(0, 0, 8, 0);
+			tlpLayoutPanel.RowCount = 4;
+			tlpLayoutPanel.RowStyles.Add(new System.Windows.Forms.RowStyle());
+			tlpLayoutPanel.RowStyles.Add(new System.Windows.Forms.RowStyle());
+			tlpLayoutPanel.RowStyles.Add(new System.Windows.Forms.RowStyle());
+			tlpLayoutPanel.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Percent, 100f));
+			tlpLayoutPanel.Size = new System.Drawing.Size(703, 307);
+			tlpLayoutPanel.TabIndex = 9;
+			lbMin.AllowHtmlString = true;
+			lbMin.Anchor = System.Windows.Forms.AnchorStyles.Left;
+			lbMin.AutoSizeMode = DevExpress.XtraEditors.LabelAutoSizeMode.Vertical;
+			lbMin.Location = new System.Drawing.Point(4, 24);
+			lbMin.Margin = new System.Windows.Forms.Padding(4, 0, 0, 8);
+			lbMin.Name = "lbMin";
+			lbMin.Size = new System.Drawing.Size(24, 13);
+			lbMin.TabIndex = 0;
+			lbMin.Text = "<b>&Min</b>:";
+			seMinGeometryObjects.Anchor = System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right;
+			seMinGeometryObjects.EditValue = new decimal(new int[4]
+			{
+				2,
+				0,
+				0,
+				0
+			});
+			seMinGeometryObjects.Location = new System.Drawing.Point(36, 21);
+			seMinGeometryObjects.Margin = new System.Windows.Forms.Padding(4, 0, 4, 8);
+			seMinGeometryObjects.Name = "seMinGeometryObjects";
+			seMinGeometryObjects.Properties.Buttons.AddRange(new DevExpress.XtraEditors.Controls.EditorButton[1]
+			{
+				new DevExpress.XtraEditors.Controls.EditorButton(DevExpress.XtraEditors.Controls.ButtonPredefines.Combo)
+			});
+			seMinGeometryObjects.Properties.IsFloatValue = false;
+			seMinGeometryObjects.Properties.Mask.EditMask = "N00";
+			seMinGeometryObjects.Properties.Mask.UseMaskAsDisplayFormat = true;
+			seMinGeometryObjects.Properties.MaxLength = 2;
+			seMinGeometryObjects.Properties.MaxValue = new decimal(new int[4]
+			{
+				10,
+				0,
+				0,
+				0
+			});
+			seMinGeometryObjects.Properties.MinValue = new decimal(new int[4]
+			{
+				2,
+				0,
+				0,
+				0
+			});
+			seMinGeometryObjects.Properties.ValidateOnEnterKey = true;
+			seMinGeometryObjects.Size = new System.Drawing.Size(86, 20);
+			seMinGeometryObjects.TabIndex = 1;
+			lbMax.AllowHtmlString = true;
+			lbMax.Anchor = System.Windows.Forms.AnchorStyles.Left;
+			lbMax.AutoSizeMode = DevExpress.XtraEditors.LabelAutoSizeMode.Vertical;
+			lbMax.Location = new System.Drawing.Point(4, 52);
+			lbMax.Margin = new System.Windows.Forms.Padding(4, 0, 0, 0);
+			lbMax.Name = "lbMax";
+			lbMax.Size = new System.Drawing.Size(28, 13);
+			lbMax.TabIndex = 2;
+			lbMax.Text = "<b>Ma&x</b>:";
+			seMaxGeometryObjects.Anchor = System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right;
+			seMaxGeometryObjects.EditValue = new decimal(new int[4]
+			{
+				10,
+				0,
+				0,
+				0
+			});
+			seMaxGeometryObjects.Location = new System.Drawing.Point(36, 49);
+			seMaxGeometryObjects.Margin = new System.Windows.Forms.Padding(4, 0, 4, 0);
+			seMaxGeometryObjects.Name = "seMaxGeometryObjects";
+			seMaxGeometryObjects.Properties.Buttons.AddRange(new DevExpress.XtraEditors.Controls.EditorButton[1]
+			{
+				new DevExpress.XtraEditors.Controls.EditorButton(DevExpress.XtraEditors.Controls.ButtonPredefines.Combo)
+			});
+			seMaxGeometryObjects.Properties.IsFloatValue = false;
+			seMaxGeometryObjects.Properties.Mask.EditMask = "N00";
+			seMaxGeometryObjects.Properties.Mask.UseMaskAsDisplayFormat = true;
+			seMaxGeometryObjects.Properties.MaxLength = 2;
+			seMaxGeometryObjects.Properties.MaxValue = new decimal(new int[4]
+			{
+				10,
+				0,
+				0,
+				0
+			});
+			seMaxGeometryObjects.Properties.MinValue = new decimal(new int[4]
+			{
+				2,
+				0,
+				0,
+				0
+			});
+			seMaxGeometryObjects.Properties.ValidateOnEnterKey = true;
+			seMaxGeometryObjects.Size = new System.Drawing.Size(86, 20);
+			seMaxGeometryObjects.TabIndex = 3;
+			lbGeometryObjects.AllowHtmlString = true;
+			lbGeometryObjects.Anchor = System.Windows.Forms.AnchorStyles.Left;
+			lbGeometryObjects.AutoSizeMode = DevExpress.XtraEditors.LabelAutoSizeMode.Vertical;
+			lbGeometryObjects.Location = new System.Drawing.Point(36, 4);
+			lbGeometryObjects.Margin = new System.Windows.Forms.Padding(4);
+			lbGeometryObjects.Name = "lbGeometryObjects";
+			lbGeometryObjects.Size = new System.Drawing.Size(85, 13);
+			lbGeometryObjects.TabIndex = 4;
+			lbGeometryObjects.Text = "Geometry objects";
+			xtraTabControl.Dock = System.Windows.Forms.DockStyle.Fill;
+			xtraTabControl.Location = new System.Drawing.Point(130, 4);
+			xtraTabControl.Margin = new System.Windows.Forms.Padding(4);
+			xtraTabControl.Name = "xtraTabControl";
+			tlpLayoutPanel.SetRowSpan(xtraTabControl, 4);
+			xtraTabControl.Size = new System.Drawing.Size(561, 299);
+			xtraTabControl.TabIndex = 0;
+			base.AutoScaleDimensions = new System.Drawing.SizeF(6f, 13f);
+			base.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+			AutoSize = true;
+			base.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
+			base.Controls.Add(tlpLayoutPanel);
+			base.Margin = new System.Windows.Forms.Padding(0);
+			base.Name = "MySqlGeometryCollectionGeneratorView";
+			base.Size = new System.Drawing.Size(703, 307);
+			tlpLayoutPanel.ResumeLayout(false);
+			tlpLayoutPanel.PerformLayout();
+			((System.ComponentModel.ISupportInitialize)seMinGeometryObjects.Properties).EndInit();
+			((System.ComponentModel.ISupportInitialize)seMaxGeometryObjects.Properties).EndInit();
+			((System.ComponentModel.ISupportInitialize)xtraTabControl).EndInit();
+			ResumeLayout(false);
+			PerformLayout();
+		}
+
+		private void LocalizeComponent()
+		{
+			lbMin.Text = MySqlDataGeneratorRes.MySqlGeometryCollectionGeneratorView_lbMin_Text;
+			lbMax.Text = MySqlDataGeneratorRes.MySqlGeometryCollectionGeneratorView_lbMax_Text;
+			lbGeometryObjects.Text = MySqlDataGeneratorRes.MySqlGeometryCollectionGeneratorView_lbGeometryObjects_Text;
+		}
+	}
+}
