@@ -14,5 +14,6 @@ public enum CommandBehaviour
 	DefaultChecked = 4,
 	DynamicText = 8,
 	List = 0x10,
-	DynamicImage = 0x20
+	DynamicImage = 0x20,
+	AutoCheck = 0x40
 }

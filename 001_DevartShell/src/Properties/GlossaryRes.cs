@@ -1,0 +1,13 @@
+using System.Globalization;
+using System.Resources;
+
+namespace Devart.Shell.Properties;
+
+public static class GlossaryRes
+{
+	private static readonly ResourceManager resources = Devart.Shell.Common.Utils.ResourceUtils.CreateManager(typeof(GlossaryRes));
+
+	public static CultureInfo Culture { get; set; }
+
+	public static string Version => resources.GetString(nameof(Version), Culture);
+}
