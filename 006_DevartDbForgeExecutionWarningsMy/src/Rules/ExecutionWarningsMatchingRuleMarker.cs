@@ -33,3 +33,20 @@ namespace Devart.DbForge.ExecutionWarnings.MySql.Rules
         }
     }
 }
+
+namespace Devart.DbForge.ExecutionWarnings.MySql.Rules
+{
+    /// <summary>
+    /// The rules' view of the marker: a nowarn comment starts marking the next statement, which the
+    /// rule then skips. An endnowarn is left to the parser, which drops whole regions.
+    /// </summary>
+    class ExecutionWarningsMarkingRuleMarker : ExecutionWarningsMatchingRuleMarker
+    {
+        public event EventHandler<IToken> OnStartMarking;
+
+        public ExecutionWarningsMarkingRuleMarker()
+        {
+            OnStartConditionalBlock += (sender, token) => OnStartMarking?.Invoke(this, token);
+        }
+    }
+}
