@@ -78,3 +78,79 @@ namespace Tests
 		}
 	}
 }
+
+namespace Tests
+{
+	public class ExecutionTransactionTests
+	{
+		const string ConnectionString = "Server=127.0.0.1;User Id=datagen;Password=datagen;Database=mysql";
+
+		/// <summary>
+		/// Lends one open session, as a connection of the program does.
+		/// </summary>
+		class Session : Devart.DbForge.Data.IDataConnectionSupport, IDisposable
+		{
+			public readonly Devart.Data.MySql.MySqlConnection Connection;
+
+			public Session(string connectionString = ConnectionString)
+			{
+				Connection = new Devart.Data.MySql.MySqlConnection(connectionString);
+			}
+
+			public object LockConnection(Devart.DbForge.Data.LockConnectionContext context)
+			{
+				if (Connection.State != System.Data.ConnectionState.Open)
+					Connection.Open();
+				Connection.ChangeDatabase(context.Database);
+				return Connection;
+			}
+
+			public void UnlockConnection(object connection)
+			{
+			}
+
+			public void Dispose() => Connection.Dispose();
+		}
+
+		static void Execute(Devart.Data.MySql.MySqlConnection connection, string sql)
+		{
+			using (var command = connection.CreateCommand())
+			{
+				command.CommandText = sql;
+				command.ExecuteNonQuery();
+			}
+		}
+
+		[Fact]
+		public void CountsSessionTransactionsThatChangedRows()
+		{
+			using (new StartedShell())
+			using (var user = new Session())
+			using (var checker = new Session())
+			{
+				var service = ServiceManager.Container.Resolve<IExecutionTransactionService>();
+				user.LockConnection(new Devart.DbForge.Data.LockConnectionContext("mysql"));
+				Execute(user.Connection, "CREATE DATABASE IF NOT EXISTS ew_test; CREATE TABLE IF NOT EXISTS ew_test.t (id INT PRIMARY KEY, a INT) ENGINE=InnoDB; REPLACE INTO ew_test.t VALUES (1, 0)");
+				var session = service.GetSessionIdentifier(user.Connection);
+				Assert.Equal(0, service.GetOpenTransactionCount(checker, session));
+				Execute(user.Connection, "START TRANSACTION; UPDATE ew_test.t SET a = a + 1 WHERE id = 1");
+				Assert.Equal(1, service.GetOpenTransactionCount(checker, session));
+				Execute(user.Connection, "ROLLBACK");
+				Assert.Equal(0, service.GetOpenTransactionCount(checker, session));
+			}
+		}
+	
+		[Fact]
+		public void UnreadableCountIsMinusOne()
+		{
+			using (new StartedShell())
+			using (var admin = new Session())
+			{
+				admin.LockConnection(new Devart.DbForge.Data.LockConnectionContext("mysql"));
+				Execute(admin.Connection, "CREATE USER IF NOT EXISTS ew_noprocess@'%' IDENTIFIED BY 'ew'; CREATE USER IF NOT EXISTS ew_noprocess@localhost IDENTIFIED BY 'ew'");
+				using (var checker = new Session("Server=127.0.0.1;User Id=ew_noprocess;Password=ew"))
+					Assert.Equal(-1, ServiceManager.Container.Resolve<IExecutionTransactionService>().GetOpenTransactionCount(checker, admin.Connection.ConnectionId));
+			}
+		}
+	}
+}

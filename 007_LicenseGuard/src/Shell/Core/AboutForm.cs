@@ -18,7 +18,7 @@ namespace Devart.DbForge.Shell.Core
 			Text = StringsRes.AboutCaption;
 			FormBorderStyle = FormBorderStyle.FixedDialog;
 			StartPosition = FormStartPosition.CenterParent;
-			ClientSize = new Size(420, 400);
+			ClientSize = new Size(420, 470);
 			var logoXaml = LoadLogoXaml();
 			var about = ProductPresentation.GetAboutImage(productInfo.GetImage(ProductImage.AboutBackground), logoXaml);
 			AboutImage = about;

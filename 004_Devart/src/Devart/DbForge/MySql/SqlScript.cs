@@ -92,7 +92,7 @@ namespace Devart.DbForge.MySql
 				}
 				else
 				{
-					significant = true;
+					significant |= !char.IsWhiteSpace(c);
 					Take(1);
 				}
 			}
@@ -164,7 +164,7 @@ namespace Devart.DbForge.MySql
 		{
 			var table = new DataTable();
 			for (var i = 0; i < reader.FieldCount; i++)
-				table.Columns.Add(reader.GetName(i), typeof(object));
+				table.Columns.Add(table.Columns.Contains(reader.GetName(i)) ? reader.GetName(i) + "_" + i : reader.GetName(i), typeof(object));
 			var values = new object[reader.FieldCount];
 			while (reader.Read())
 			{
