@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Devart.DbForge.ExecutionListener.Interfaces;
+using Devart.DbForge.MySql;
 using Devart.Shell;
 using Xunit;
 
@@ -46,6 +47,7 @@ namespace Tests
 		[InlineData("/*NOWARN*/ UPDATE t SET a=1;", "")]
 		[InlineData("/* nowarn */ DELETE FROM a; DELETE FROM b; /* endnowarn */ DELETE FROM c;", "MySqlDelete:1:c")]
 		[InlineData("/* nowarn */\\nUPDATE a SET x=1;\\nUPDATE b SET x=1;\\n/* endnowarn */\\nUPDATE c SET x=1;", "MySqlUpdate:5:c")]
+		[InlineData("/* nowarn */ UPDATE t SET a=1;\\nDELETE FROM u;\\n/* nowarn */\\nDELETE FROM v;\\n/* endnowarn */", "MySqlDelete:2:u")]
 		[InlineData("# nowarn\\nDELETE FROM t;", "MySqlDelete:2:t")]
 		public void NowarnSilencesNextStatementOrRegion(string sql, string expected)
 		{
@@ -83,38 +85,9 @@ namespace Tests
 {
 	public class ExecutionTransactionTests
 	{
-		const string ConnectionString = "Server=127.0.0.1;User Id=datagen;Password=datagen;Database=mysql";
-
-		/// <summary>
-		/// Lends one open session, as a connection of the program does.
-		/// </summary>
-		class Session : Devart.DbForge.Data.IDataConnectionSupport, IDisposable
+		static void Execute(System.Data.IDbConnection session, string sql)
 		{
-			public readonly Devart.Data.MySql.MySqlConnection Connection;
-
-			public Session(string connectionString = ConnectionString)
-			{
-				Connection = new Devart.Data.MySql.MySqlConnection(connectionString);
-			}
-
-			public object LockConnection(Devart.DbForge.Data.LockConnectionContext context)
-			{
-				if (Connection.State != System.Data.ConnectionState.Open)
-					Connection.Open();
-				Connection.ChangeDatabase(context.Database);
-				return Connection;
-			}
-
-			public void UnlockConnection(object connection)
-			{
-			}
-
-			public void Dispose() => Connection.Dispose();
-		}
-
-		static void Execute(Devart.Data.MySql.MySqlConnection connection, string sql)
-		{
-			using (var command = connection.CreateCommand())
+			using (var command = session.CreateCommand())
 			{
 				command.CommandText = sql;
 				command.ExecuteNonQuery();
@@ -124,32 +97,33 @@ namespace Tests
 		[Fact]
 		public void CountsSessionTransactionsThatChangedRows()
 		{
+			var connection = new MySqlDataConnection { User = "datagen", Password = "datagen" };
 			using (new StartedShell())
-			using (var user = new Session())
-			using (var checker = new Session())
+			using (var session = connection.OpenSession("mysql"))
 			{
 				var service = ServiceManager.Container.Resolve<IExecutionTransactionService>();
-				user.LockConnection(new Devart.DbForge.Data.LockConnectionContext("mysql"));
-				Execute(user.Connection, "CREATE DATABASE IF NOT EXISTS ew_test; CREATE TABLE IF NOT EXISTS ew_test.t (id INT PRIMARY KEY, a INT) ENGINE=InnoDB; REPLACE INTO ew_test.t VALUES (1, 0)");
-				var session = service.GetSessionIdentifier(user.Connection);
-				Assert.Equal(0, service.GetOpenTransactionCount(checker, session));
-				Execute(user.Connection, "START TRANSACTION; UPDATE ew_test.t SET a = a + 1 WHERE id = 1");
-				Assert.Equal(1, service.GetOpenTransactionCount(checker, session));
-				Execute(user.Connection, "ROLLBACK");
-				Assert.Equal(0, service.GetOpenTransactionCount(checker, session));
+				Execute(session, "CREATE DATABASE IF NOT EXISTS ew_test; CREATE TABLE IF NOT EXISTS ew_test.t (id INT PRIMARY KEY, a INT) ENGINE=InnoDB; REPLACE INTO ew_test.t VALUES (1, 0)");
+				var id = service.GetSessionIdentifier(session);
+				Assert.Equal(0, service.GetOpenTransactionCount(connection, id));
+				Execute(session, "START TRANSACTION; UPDATE ew_test.t SET a = a + 1 WHERE id = 1");
+				// The server refreshes INNODB_TRX at most every 0.1 s.
+				System.Threading.Thread.Sleep(200);
+				Assert.Equal(1, service.GetOpenTransactionCount(connection, id));
+				Execute(session, "ROLLBACK");
+				System.Threading.Thread.Sleep(200);
+				Assert.Equal(0, service.GetOpenTransactionCount(connection, id));
 			}
 		}
-	
+
 		[Fact]
 		public void UnreadableCountIsMinusOne()
 		{
 			using (new StartedShell())
-			using (var admin = new Session())
+			using (var session = new MySqlDataConnection { User = "datagen", Password = "datagen" }.OpenSession(null))
 			{
-				admin.LockConnection(new Devart.DbForge.Data.LockConnectionContext("mysql"));
-				Execute(admin.Connection, "CREATE USER IF NOT EXISTS ew_noprocess@'%' IDENTIFIED BY 'ew'; CREATE USER IF NOT EXISTS ew_noprocess@localhost IDENTIFIED BY 'ew'");
-				using (var checker = new Session("Server=127.0.0.1;User Id=ew_noprocess;Password=ew"))
-					Assert.Equal(-1, ServiceManager.Container.Resolve<IExecutionTransactionService>().GetOpenTransactionCount(checker, admin.Connection.ConnectionId));
+				Execute(session, "CREATE USER IF NOT EXISTS ew_noprocess@'%' IDENTIFIED BY 'ew'; CREATE USER IF NOT EXISTS ew_noprocess@localhost IDENTIFIED BY 'ew'");
+				var withoutProcess = new MySqlDataConnection { User = "ew_noprocess", Password = "ew" };
+				Assert.Equal(-1, ServiceManager.Container.Resolve<IExecutionTransactionService>().GetOpenTransactionCount(withoutProcess, session.ConnectionId));
 			}
 		}
 	}

@@ -71,12 +71,14 @@ namespace Tests
 		{
 			var options = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
 			var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".sql");
+			File.WriteAllText(file, string.Empty);
 			using (var shell = new StartedShell(options))
 			{
 				var document = (SqlDocument)ServiceManager.Documents.CreateDocument(file, null);
 				document.Bind(Server(), "mysql");
-				Assert.Equal(1, document.Execute("SET @v = 5; SELECT 1").Executed + document.Execute("SELECT 2").Executed - 1);
-				Assert.Equal(5L, Convert.ToInt64(document.Execute("SELECT @v, DATABASE()").Rows.Rows[0][0]));
+				Assert.Equal(2, document.Execute("SET @v = 5; SELECT 1").Executed);
+				var row = document.Execute("SELECT @v, DATABASE()").Rows.Rows[0];
+				Assert.Equal(new object[] { 5L, "mysql" }, new[] { Convert.ToInt64(row[0]), row[1] });
 				document.Text = "SELECT 42;";
 				ServiceManager.Windows.CreateDocumentWindow(document);
 				Assert.True(ServiceManager.Documents.SaveDocument(document));

@@ -25,7 +25,7 @@ namespace Devart.DbForge.ExecutionWarnings.MySql
             var regions = new List<Tuple<int, int>>();
             int? regionStart = null;
             var marker = new ExecutionWarningsMatchingRuleMarker();
-            marker.OnStartConditionalBlock += (sender, token) => regionStart = regionStart ?? context.Position;
+            marker.OnStartConditionalBlock += (sender, token) => regionStart = context.Position;
             marker.OnEndConditionalBlock += (sender, token) =>
             {
                 if (regionStart != null)

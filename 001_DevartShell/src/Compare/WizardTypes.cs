@@ -67,10 +67,6 @@ namespace Devart.Shell.Common
 	}
 }
 
-namespace Devart.Shell.Common.Document
-{
-}
-
 namespace Devart.Shell.UI
 {
 	/// <summary>

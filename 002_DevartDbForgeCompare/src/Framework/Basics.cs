@@ -68,6 +68,7 @@ namespace Devart.DbForge
 
 	public interface IDbProject
 	{
+		string FolderPath { get; }
 	}
 
 	public enum ComparisonState
@@ -119,6 +120,7 @@ namespace Devart.DbForge.Utils
 		public const string DataComparisonConnectionsPage = "data_comparison_connections";
 		public const string DataComparisonOptionsPage = "data_comparison_options";
 		public const string DataComparisonMappingPage = "data_comparison_mapping";
+		public const string SchemaComparisonMappingPage = "schema_comparison_mapping";
 	}
 }
 
@@ -163,7 +165,7 @@ namespace Devart.DbForge.Common.MySql
 		/// </summary>
 		public static string GetServerVersionString(string version)
 		{
-			var match = Regex.Match(version ?? "", @"^\s*(\d+(\.\d+){0,3})");
+			var match = Regex.Match(version ?? "", @"^\s*(\d+(\.\d+){1,3})");
 			return match.Success ? match.Groups[1].Value : version;
 		}
 
@@ -184,6 +186,10 @@ namespace Devart.DbForge.Common.MySql
 }
 
 namespace Devart.DbForge.DbObjects.CommandLine
+{
+}
+
+namespace Devart.Shell.Common.Document
 {
 }
 

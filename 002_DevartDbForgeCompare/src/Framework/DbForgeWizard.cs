@@ -36,6 +36,9 @@ namespace Devart.DbForge.Wizards
 			Size = new Size(760, 560);
 			StartPosition = FormStartPosition.CenterParent;
 			var bar = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 40, FlowDirection = FlowDirection.RightToLeft };
+			var commandLine = new Button { Text = "Save Command Line...", AutoSize = true, Visible = false };
+			commandLine.Click += (s, e) => SaveAsCommandLine();
+			buttons[WizardButtons.None] = commandLine;
 			foreach (var b in new[] { WizardButtons.Cancel, WizardButtons.Finish, WizardButtons.Next, WizardButtons.Back, WizardButtons.Save, WizardButtons.Action })
 			{
 				var button = new Button { Text = b.ToString(), AutoSize = true, Visible = b != WizardButtons.Action };
@@ -43,6 +46,7 @@ namespace Devart.DbForge.Wizards
 				buttons[b] = button;
 				bar.Controls.Add(button);
 			}
+			bar.Controls.Add(commandLine);
 			Controls.Add(pagePanel);
 			Controls.Add(header);
 			Controls.Add(bar);
@@ -160,7 +164,8 @@ namespace Devart.DbForge.Wizards
 			FormBorderStyle = Sizable ? FormBorderStyle.Sizable : FormBorderStyle.FixedDialog;
 			var text = GetButtonText(WizardButtons.Action);
 			buttons[WizardButtons.Action].Text = text ?? "Action";
-			buttons[WizardButtons.Action].Visible = text != null || AllowSaveToCommandLine;
+			buttons[WizardButtons.Action].Visible = text != null;
+			buttons[WizardButtons.None].Visible = AllowSaveToCommandLine;
 			buttons[WizardButtons.Save].Visible = AllowSaveDocument;
 			if (actionText != null)
 				buttons[WizardButtons.Finish].Text = actionText;
@@ -274,11 +279,15 @@ namespace Devart.DbForge.Wizards
 		}
 
 		/// <summary>
-		/// The Action button: a wizard that names it handles it; otherwise it saves as command line.
+		/// The Action button of a schema comparison wizard saves its arguments file.
 		/// </summary>
 		protected virtual void OnAction()
 		{
-			SaveAsCommandLine();
+			if (!(this is Devart.DbForge.Compare.Wizards.ISchemaComparisonWizard wizard))
+				return;
+			using (var dialog = new SaveFileDialog { Filter = CompareSR.ArgumentsFileFilter })
+				if (dialog.ShowDialog(this) == DialogResult.OK)
+					wizard.SaveArgumentsFile(dialog.FileName);
 		}
 	}
 }

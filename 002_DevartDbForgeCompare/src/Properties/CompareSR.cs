@@ -17,6 +17,8 @@ namespace Devart.DbForge
 		public static string ComparisonSourceTargetPageDescription => resources.GetString(nameof(ComparisonSourceTargetPageDescription), Culture);
 		public static string SchemaComparisonOptionsPageCaption => resources.GetString(nameof(SchemaComparisonOptionsPageCaption), Culture);
 		public static string SchemaComparisonOptionsPageDescription => resources.GetString(nameof(SchemaComparisonOptionsPageDescription), Culture);
+		public static string SchemaComparisonMappingPageCaption => resources.GetString(nameof(SchemaComparisonMappingPageCaption), Culture);
+		public static string SchemaComparisonMappingPageDescription => resources.GetString(nameof(SchemaComparisonMappingPageDescription), Culture);
 		public static string DataComparisonOptionsPage_Caption => resources.GetString(nameof(DataComparisonOptionsPage_Caption), Culture);
 		public static string DataComparisonOptionsPage_Description => resources.GetString(nameof(DataComparisonOptionsPage_Description), Culture);
 		public static string DataComparisonMappingPage_Caption => resources.GetString(nameof(DataComparisonMappingPage_Caption), Culture);

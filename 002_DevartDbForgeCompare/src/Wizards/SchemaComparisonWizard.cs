@@ -1,6 +1,7 @@
 using Devart.DbForge.Compare.CommandLineSettingsEditor;
 using Devart.DbForge.Compare.ConsoleMode;
 using Devart.DbForge.Controls;
+using Devart.DbForge.Data;
 using Devart.DbForge.DbObjects.CommandLine;
 using Devart.DbForge.UI.CommandLineSettingsEditor;
 using Devart.DbForge.Utils;
@@ -208,6 +209,7 @@ namespace Devart.DbForge.Compare.Wizards {
 
 		protected override void RegisterPages() {
 			RegisterPage(typeof(SchemaComparisonSourceTargetPage), PageSchemaComparisonSourceTarget, CompareSR.ComparisonSourceTargetPageCaption, CompareSR.ComparisonSourceTargetPageDescription, DbHelpKeywords.SchemaComparisonSourceTargetPage);
+			RegisterPage(typeof(SchemaComparisonTableMappingPage), PageSchemaComparisonMapping, CompareSR.SchemaComparisonMappingPageCaption, CompareSR.SchemaComparisonMappingPageDescription, DbHelpKeywords.SchemaComparisonMappingPage);
 			RegisterPage(typeof(SchemaComparisonOptionsPage), PageSchemaComparisonOptions, CompareSR.SchemaComparisonOptionsPageCaption, CompareSR.SchemaComparisonOptionsPageDescription, DbHelpKeywords.SchemaComparisonOptionsPage);
 		}
 
@@ -217,7 +219,7 @@ namespace Devart.DbForge.Compare.Wizards {
 			// With an object preselected and no page shown yet, only the table mapping page may
 			// open first.
 			if (SelectedObject != null && CurrentPage == null)
-				return candidateId == "PageSchemaComparisonTableMapping";
+				return candidateId == PageSchemaComparisonMapping;
 			switch (candidateId) {
 				case PageSchemaComparisonSourceTarget:
 					return true;
@@ -261,7 +263,7 @@ namespace Devart.DbForge.Compare.Wizards {
 		}
 
 		protected override UISequenceSteps GetUISequenceStep(string pageId) {
-			if (pageId == "PageSchemaComparisonTableMapping")
+			if (pageId == PageSchemaComparisonMapping)
 				return UISequenceSteps.FileMemory | UISequenceSteps.Schemas;
 			if (ImmediateExecution)
 				return UISequenceSteps.Compare;
@@ -308,7 +310,7 @@ namespace Devart.DbForge.Compare.Wizards {
 			// results are missing or cancelled.
 			Document.StartComparison(NeedDescribe || forceStart ||
 				(Document.Comparison != null &&
-				 (comparison.Result.ComparisonObjects.Count == 0 ||
+				 (Document.Comparison.Result.ComparisonObjects.Count == 0 ||
 				 Document.Comparison.Describer == null || Document.Comparison.Describer.Canceled)));
 		}
 
@@ -369,9 +371,8 @@ namespace Devart.DbForge.Compare.Wizards {
 		#region Properties
 
 		public override bool IsPropertySupported(string propertyName) {
-			return propertyName == "Database" ||
-				propertyName == "SourceDataConnectionSupport" ||
-				propertyName == "TargetDataConnectionSupport" ||
+			return new[] { "SourceDataConnectionSupport", "TargetDataConnectionSupport", "SourceSchema", "TargetSchema", "Comparison", "Project",
+				PageSchemaComparisonMapping, nameof(PageSchemaComparisonSourceTarget), nameof(SelectedObject) }.Contains(propertyName) ||
 				base.IsPropertySupported(propertyName);
 		}
 
@@ -407,7 +408,7 @@ namespace Devart.DbForge.Compare.Wizards {
 				case nameof(Caption):
 					Caption = (string)value;
 					break;
-				case "PageComparisonMapping":
+				case PageSchemaComparisonMapping:
 					tableMappingPage = (SchemaComparisonTableMappingPage)value;
 					break;
 				case nameof(PageSchemaComparisonSourceTarget):

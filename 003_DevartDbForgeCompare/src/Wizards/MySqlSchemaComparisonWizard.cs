@@ -36,6 +36,7 @@ namespace Devart.DbForge.Compare.Wizards
 		protected override void RegisterPages()
 		{
 			base.RegisterPage(typeof(MySqlSchemaComparisonSourceTargetPage), "PageSchemaComparisonSourceTarget", CompareSR.ComparisonSourceTargetPageCaption, CompareSR.ComparisonSourceTargetPageDescription, DbHelpKeywords.SchemaComparisonSourceTargetPage);
+			base.RegisterPage(typeof(SchemaComparisonTableMappingPage), "PageSchemaComparisonMapping", CompareSR.SchemaComparisonMappingPageCaption, CompareSR.SchemaComparisonMappingPageDescription, DbHelpKeywords.SchemaComparisonMappingPage);
 			base.RegisterPage(typeof(MySqlSchemaComparisonOptionsPage), "PageSchemaComparisonOptions", CompareSR.SchemaComparisonOptionsPageCaption, CompareSR.SchemaComparisonOptionsPageDescription, DbHelpKeywords.SchemaComparisonOptionsPage);
 		}
 

@@ -49,8 +49,6 @@ namespace Devart.DbForge.LanguageService.Lexer
         public TokenKind Kind { get; }
 
         public string Text { get; }
-
-        public override string ToString() => Text;
     }
 
     /// <summary>

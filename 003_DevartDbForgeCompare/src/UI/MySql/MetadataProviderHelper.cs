@@ -44,9 +44,8 @@ namespace Devart.DbForge.Compare.UI.MySql
         /// </summary>
         public static void UpdateDestination(IDestination destination, IMySqlScriptsFolderMetadataProvider provider)
         {
-            // Throws if the provider's version string cannot be parsed by Version, before any
-            // property is written.
-            MySqlServerVersion serverVersion = new MySqlServerVersion(new Version(provider.ServerVersion), provider.ServerType);
+            // Only the leading "x.y.z" of a raw server version (e.g. "10.11.6-MariaDB-…") is parsed.
+            MySqlServerVersion serverVersion = new MySqlServerVersion(new Version(MySqlCommonUtils.GetServerVersionString(provider.ServerVersion)), provider.ServerType);
             if (provider.Type == StorageTypes.ScriptsFolder)
             {
                 destination.SetProperty(DestinationProperty.FolderPath, provider.FolderPath);

@@ -15,7 +15,7 @@ namespace Devart.DbForge.MySql
 	public class MySqlDialog : Form
 	{
 		private readonly TableLayoutPanel rows = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 2, AutoSize = true, Padding = new Padding(8) };
-		protected readonly FlowLayoutPanel Buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, Height = 40, Padding = new Padding(4) };
+		protected readonly FlowLayoutPanel Buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, WrapContents = false, Height = 40, Padding = new Padding(4) };
 
 		public MySqlDialog(string caption)
 		{
@@ -41,7 +41,7 @@ namespace Devart.DbForge.MySql
 
 		protected Button AddButton(string text, EventHandler click, DialogResult result = DialogResult.None)
 		{
-			var button = new Button { Text = text, DialogResult = result, Width = 90 };
+			var button = new Button { Text = text, DialogResult = result, Width = 84 };
 			if (click != null)
 				button.Click += click;
 			Buttons.Controls.Add(button);

@@ -1,0 +1,6 @@
+[assembly: Devart.Shell.Integration.LocalizableResources(typeof(Devart.DbForge.CompareSR))]
+[assembly: Devart.Shell.Integration.LocalizableResources(typeof(Devart.DbForge.DbStringsRes))]
+[assembly: Devart.Shell.Integration.LocalizableResources(typeof(Devart.DbForge.DbErrorsRes))]
+[assembly: Devart.Shell.Integration.LocalizableResources(typeof(Devart.DbForge.GlossaryRes))]
+[assembly: Devart.Shell.Integration.LocalizableResources(typeof(Devart.DbForge.UISR))]
+[assembly: Devart.Shell.Integration.LocalizableResources(typeof(Devart.DbForge.Compare.CompareRes))]

@@ -1,0 +1,1 @@
+[assembly: Devart.Shell.Integration.LocalizableResources(typeof(Devart.DbForge.MySql.MySqlCompareSR))]

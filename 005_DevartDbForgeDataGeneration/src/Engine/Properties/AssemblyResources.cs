@@ -1,0 +1,5 @@
+[assembly: Devart.Shell.Integration.LocalizableResources(typeof(Devart.DbForge.DataGeneration.DataGeneratorSR))]
+[assembly: Devart.Shell.Integration.LocalizableResources(typeof(Devart.DbForge.MySql.MySqlDataGeneratorSR))]
+[assembly: Devart.Shell.Integration.LocalizableResources(typeof(Devart.DbForge.MySql.MySqlDataGeneratorRes))]
+[assembly: Devart.Shell.Integration.LocalizableResources(typeof(Devart.DbForge.CompareSR))]
+[assembly: Devart.Shell.Integration.LocalizableResources(typeof(Devart.DbForge.MySql.MySqlCompareSR))]
