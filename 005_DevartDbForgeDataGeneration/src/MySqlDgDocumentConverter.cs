@@ -24,7 +24,7 @@ namespace Devart.DbForge.DataGeneration
       // A missing or unparsable Version is treated as 0.0, so every upgrade check below runs.
       XAttribute versionAttribute = document.Root.Attribute("Version");
 
-      if (!Version.TryParse(versionAttribute.Value, out Version version))
+      if (!Version.TryParse(versionAttribute?.Value, out Version version))
         version = new Version();
 
       // Each block checks only documents older than the version in which that option type was
@@ -33,10 +33,10 @@ namespace Devart.DbForge.DataGeneration
       {
         var manager = CreateNamespaceManager();
 
-        if (ExistWeightedListItemMySqlEnumItemValues(versionAttribute.Document, manager) ||
-              ExistRealGeneratorOptions(versionAttribute.Document, manager) ||
-              ExistTimeGeneratorOptions(versionAttribute.Document, manager) ||
-              ExistFloatGeneratorOptions(versionAttribute.Document, manager)
+        if (ExistWeightedListItemMySqlEnumItemValues(document, manager) ||
+              ExistRealGeneratorOptions(document, manager) ||
+              ExistTimeGeneratorOptions(document, manager) ||
+              ExistFloatGeneratorOptions(document, manager)
              )
           return true;
       }
@@ -45,7 +45,7 @@ namespace Devart.DbForge.DataGeneration
       {
         var manager = CreateNamespaceManager();
 
-        if (ExistDatabaseTableValuesGeneratorOptions(versionAttribute.Document, manager))
+        if (ExistDatabaseTableValuesGeneratorOptions(document, manager))
           return true;
       }
 
@@ -53,7 +53,7 @@ namespace Devart.DbForge.DataGeneration
       {
         var manager = CreateNamespaceManager();
 
-        if (ExistPythonGeneratorOptions(versionAttribute.Document, manager))
+        if (ExistPythonGeneratorOptions(document, manager))
           return true;
       }
 
@@ -62,7 +62,7 @@ namespace Devart.DbForge.DataGeneration
       {
         var manager = CreateNamespaceManager();
 
-        if (ExistDateGeneratorOptions(versionAttribute.Document, manager))
+        if (ExistDateGeneratorOptions(document, manager))
           return true;
       }
 

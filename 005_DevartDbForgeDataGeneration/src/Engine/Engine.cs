@@ -143,9 +143,9 @@ namespace Devart.DbForge.DataGeneration
 			{
 				command.CommandText = "SELECT c.TABLE_NAME, c.COLUMN_NAME, c.DATA_TYPE, c.COLUMN_TYPE, c.CHARACTER_MAXIMUM_LENGTH, c.NUMERIC_PRECISION, c.NUMERIC_SCALE, c.IS_NULLABLE, c.EXTRA " +
 					"FROM information_schema.COLUMNS c JOIN information_schema.TABLES t ON t.TABLE_SCHEMA = c.TABLE_SCHEMA AND t.TABLE_NAME = c.TABLE_NAME " +
-					"WHERE c.TABLE_SCHEMA = @db AND t.TABLE_TYPE = 'BASE TABLE' ORDER BY c.TABLE_NAME, c.ORDINAL_POSITION";
+					"WHERE c.TABLE_SCHEMA = :db AND t.TABLE_TYPE = 'BASE TABLE' ORDER BY c.TABLE_NAME, c.ORDINAL_POSITION";
 				var parameter = command.CreateParameter();
-				parameter.ParameterName = "@db";
+				parameter.ParameterName = "db";
 				parameter.Value = database;
 				command.Parameters.Add(parameter);
 				using (var reader = command.ExecuteReader())
@@ -255,7 +255,7 @@ namespace Devart.DbForge.DataGeneration
 				{
 					var generators = Generators(table);
 					var sql = "INSERT INTO " + Quote(model.Database) + "." + Quote(table.Name) + " (" + string.Join(", ", generators.Select(g => Quote(g.Item1.Name))) + ") VALUES ("
-						+ string.Join(", ", generators.Select((g, i) => IsSpatial(g.Item1) ? "ST_GeomFromWKB(@p" + i + ")" : "@p" + i)) + ")";
+						+ string.Join(", ", generators.Select((g, i) => IsSpatial(g.Item1) ? "ST_GeomFromWKB(:p" + i + ")" : ":p" + i)) + ")";
 					var transaction = session.BeginTransaction();
 					var context = new DgContext { Connection = session };
 					for (var row = 0; row < table.RowsCount; row++)
@@ -268,7 +268,7 @@ namespace Devart.DbForge.DataGeneration
 							for (var i = 0; i < generators.Count; i++)
 							{
 								var parameter = command.CreateParameter();
-								parameter.ParameterName = "@p" + i;
+								parameter.ParameterName = "p" + i;
 								parameter.Value = generators[i].Item2.Generate(context) ?? DBNull.Value;
 								command.Parameters.Add(parameter);
 							}

@@ -83,7 +83,7 @@ namespace Devart.DbForge.DataGeneration.Views
 		}
 	}
 
-	public class ConstantGeneratorOptionsViewModel : beDk.MySqlConstantGeneratorViewModel
+	internal class ConstantGeneratorOptionsViewModel : beDk.MySqlConstantGeneratorViewModel
 	{
 		public ConstantGeneratorOptionsViewModel(IGeneratorOptions options) : base(options) { }
 	}
@@ -123,7 +123,7 @@ namespace Devart.DbForge.DataGeneration.Views
 
 namespace Devart.DbForge.DataGeneration.MySql
 {
-	public class MySqlWeightedListViewModel : Views.WeightedListViewModel { public MySqlWeightedListViewModel(IGeneratorOptions o) : base(o) { } }
+	public class MySqlWeightedListViewModel : global::Devart.DbForge.DataGeneration.Views.WeightedListViewModel { public MySqlWeightedListViewModel(IGeneratorOptions o) : base(o) { } }
 }
 
 namespace Devart.DbForge.DataGeneration.MySql.Views

@@ -15,7 +15,7 @@ namespace Devart.DbForge.DataGeneration.MySql
     public IEnumerable<Type> GetExports()
     {
       // Registration order follows the yield order below.
-      yield return typeof(MySqlDocumentConverter);
+      yield return typeof(MySqlDgDocumentConverter);
       yield return typeof(DataGenModuleDocumentFactory);
       yield return typeof(IocModuleRegistration);
       yield return typeof(Module);

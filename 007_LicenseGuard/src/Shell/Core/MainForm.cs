@@ -128,6 +128,8 @@ namespace Devart.DbForge.Shell.Core
 			var page = tabs.TabPages.Cast<TabPage>().FirstOrDefault(p => p.Tag == document);
 			if (page != null)
 			{
+				if (tabs.SelectedTab == page && tabs.TabCount > 1)
+					tabs.SelectedIndex = tabs.TabPages.IndexOf(page) == 0 ? 1 : tabs.TabPages.IndexOf(page) - 1;
 				tabs.TabPages.Remove(page);
 				page.Dispose();
 			}

@@ -46,7 +46,7 @@ namespace Devart.DbForge.Shell.Core
 		/// </summary>
 		public static IList<Assembly> GetPartAssemblies()
 		{
-			var folder = Path.GetDirectoryName(typeof(ShellHost).Assembly.Location);
+			var folder = AppDomain.CurrentDomain.BaseDirectory;
 			var assemblies = Directory.GetFiles(folder, "Devart.*.dll").OrderBy(f => f, StringComparer.Ordinal)
 				.Select(Assembly.LoadFrom).ToList();
 			assemblies.Sort((a, b) => (a == typeof(ServiceManager).Assembly ? 0 : 1).CompareTo(b == typeof(ServiceManager).Assembly ? 0 : 1));

@@ -277,9 +277,13 @@ namespace Devart.DbForge.MySql
 			if (!ServiceManager.Container.IsRegistered(typeof(IExecutionTransactionService)))
 				return;
 			var service = ServiceManager.Container.Resolve<IExecutionTransactionService>();
-			if (service.GetOpenTransactionCount(connection, service.GetSessionIdentifier(session)) <= 0)
+			var count = service.GetOpenTransactionCount(connection, service.GetSessionIdentifier(session));
+			if (count == 0)
 				return;
-			var commit = MessageBox.Show(owner, "The document has an open transaction. Commit it? (No rolls it back.)", "Open Transaction",
+			var question = count < 0
+				? "The open transactions of the document's session cannot be read. If one is open, commit it? (No rolls it back.)"
+				: "The document has an open transaction. Commit it? (No rolls it back.)";
+			var commit = MessageBox.Show(owner, question, "Open Transaction",
 				MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes;
 			using (var command = session.CreateCommand())
 			{
