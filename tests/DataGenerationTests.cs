@@ -53,7 +53,7 @@ namespace Tests
 			document.Model.Tables[0].RowsCount = 50;
 			Assert.Equal(10, DataGenDocument.Preview(Column(document, "age"), 10).Count(v => int.Parse(v) >= 200));
 
-			document.Populate(new DataSyncOptionGroup { SynchronizeType = SynchronizeType.Execute, UseCommitMode = true, CommitPageLength = 7 }, null);
+			document.Populate(new DataSyncOptionGroup { SynchronizeType = Devart.DbForge.DataGeneration.SynchronizeType.Execute, UseCommitMode = true, CommitPageLength = 7 }, null);
 
 			using (var session = Connection.OpenSession("dg_test"))
 			using (var command = session.CreateCommand())
@@ -75,7 +75,7 @@ namespace Tests
 			var document = NewDocument();
 			document.Model.Tables[0].RowsCount = 5;
 			var file = Path.Combine(Path.GetTempPath(), "dg_test_script.sql");
-			document.Populate(new DataSyncOptionGroup { SynchronizeType = SynchronizeType.SaveToFile, DisableForeignKeys = true }, file);
+			document.Populate(new DataSyncOptionGroup { SynchronizeType = Devart.DbForge.DataGeneration.SynchronizeType.SaveToFile, DisableForeignKeys = true }, file);
 			var script = File.ReadAllText(file);
 			Assert.Contains("USE `dg_test`;", script);
 			Assert.Contains("SET FOREIGN_KEY_CHECKS = 0;", script);
@@ -144,13 +144,78 @@ namespace Tests
 			var a = new DataSyncOptionGroup();
 			var b = new DataSyncOptionGroup();
 			Assert.Equal(200, a.GetValue("CommitPageLength"));
-			Assert.True(a.IsOptionSupported("BackupDatabase"));
+			Assert.True(a.IsOptionSupported("DropDefaultConstraints"));
+			Assert.False(a.IsOptionSupported("BackupDatabase"));
 			Assert.False((bool)a.GetValue("BackupDatabase"));
 			Assert.Throws<NotSupportedException>(() => a.SetValue("BackupDatabase", true));
 			Assert.True(a.Equals(b));
 			a.SetValue("UseSubSchemaNamePrefix", false);
 			Assert.False(a.UseSchemaNamePrefix);
 			Assert.False(a.Equals(b));
+		}
+		private static object[] Values(string generator, DgColumn column, int count, Action<Devart.DbForge.DataGeneration.Options.GeneratorOptions> set = null)
+		{
+			var descriptor = GeneratorRegistry.All.First(d => d.Type.Name == generator);
+			var options = GeneratorRegistry.CreateOptions(descriptor, column, new DgSettings());
+			set?.Invoke(options);
+			var instance = GeneratorRegistry.Create(descriptor, options);
+			return Enumerable.Range(0, count).Select(i => instance.Generate(null)).ToArray();
+		}
+
+		private static DgColumn Col(string name, string type, string columnType) => new DgColumn { Name = name, ColumnType = DgColumnType.Parse(type, columnType, 100, null, null) };
+
+		[Fact]
+		public void CheckDigitGeneratorsGiveValidNumbers()
+		{
+			bool Ean(string s) => s.Select((c, i) => (c - '0') * (i % 2 == 0 ? 1 : 3)).Sum() % 10 == 0;
+			bool Luhn(string s) => s.Reverse().Select((c, i) => { var d = (c - '0') * (i % 2 == 1 ? 2 : 1); return d > 9 ? d - 9 : d; }).Sum() % 10 == 0;
+			Assert.All(Values("MySqlISBN13Generator", Col("isbn", "varchar", "varchar(20)"), 20), v => Assert.True(Ean((string)v) && ((string)v).Length == 13));
+			Assert.All(Values("MySqlUPCGenerator", Col("upc", "varchar", "varchar(20)"), 20), v => Assert.True(Ean("0" + (string)v)));
+			Assert.All(Values("MySqlCreditCardGenerator", Col("card", "varchar", "varchar(20)"), 20), v => Assert.True(Luhn((string)v)));
+		}
+
+		[Fact]
+		public void GeometryPatternsGiveWkbThatRoundTripsThroughWkt()
+		{
+			foreach (var type in new[] { "point", "polygon", "multipoint" })
+				foreach (byte[] wkb in Values("MySqlGeometryRegularExpressionGenerator", Col("g", type, type), 10))
+				{
+					var text = MySqlGeometryHelper.ToText(wkb);
+					Assert.StartsWith(type.ToUpperInvariant() + "(", text);
+					Assert.Equal(wkb, MySqlGeometryHelper.FromText(text));
+				}
+		}
+
+		[Fact]
+		public void WeightedListHonoursWeights()
+		{
+			var values = Values("MySqlWeightedListGeneratorSingleValues", Col("v", "varchar", "varchar(10)"), 4000, o =>
+				((MySqlWeightedListGeneratorSingleValuesOptions)o).Items.AddRange(new[] { new WeightedListItem { Value = "a", Weight = 3 }, new WeightedListItem { Value = "b", Weight = 1 } }));
+			var share = values.Count(v => (string)v == "a") / 4000.0;
+			Assert.InRange(share, 0.7, 0.8);
+		}
+		[Fact]
+		public void SpatialTimeAndPythonColumnsPopulate()
+		{
+			Sql(null, "DROP DATABASE IF EXISTS dg_test2; CREATE DATABASE dg_test2");
+			Sql("dg_test2", "CREATE TABLE shapes (p POINT, pg POLYGON, mp MULTIPOINT, t TIME, n INT)");
+			var document = new DataGenDocument(new DocumentData(), new IocContainer());
+			document.Bind(Connection, "dg_test2");
+			var n = Column(document, "n");
+			DgSchemaReader.SetGenerator(n, GeneratorRegistry.All.First(d => d.Type.Name == "MySqlPythonGenerator"), new DgSettings());
+			((MySqlPythonGeneratorOptions)n.GeneratorOptions).Script = "row_index * 2";
+			document.Model.Tables[0].RowsCount = 20;
+			document.Populate(new DataSyncOptionGroup { SynchronizeType = Devart.DbForge.DataGeneration.SynchronizeType.Execute }, null);
+			using (var session = Connection.OpenSession("dg_test2"))
+			using (var command = session.CreateCommand())
+			{
+				command.CommandText = "SELECT COUNT(*), SUM(ST_GeometryType(pg) = 'POLYGON'), SUM(ST_GeometryType(mp) = 'MULTIPOINT'), SUM(p IS NOT NULL), MAX(n), SUM(t IS NOT NULL) FROM shapes";
+				using (var reader = command.ExecuteReader())
+				{
+					Assert.True(reader.Read());
+					Assert.Equal(new long[] { 20, 20, 20, 20, 38, 20 }, Enumerable.Range(0, 6).Select(i => Convert.ToInt64(reader.GetValue(i))).ToArray());
+				}
+			}
 		}
 	}
 }

@@ -95,9 +95,9 @@ namespace Tests
 		[Fact]
 		public void SplitterKeepsQuotesAndCommentsInTheirStatements()
 		{
-			var statements = SqlScriptSplitter.Split("SELECT 'a;b', \"c\\\";d\" -- e;f\n;\n/* g; */ SELECT `h;i` # j;\n;-- only a comment;\n");
-			Assert.Equal(new[] { "SELECT 'a;b', \"c\\\";d\" -- e;f", "/* g; */ SELECT `h;i` # j;" }, statements.Select(s => s.Text));
-			Assert.Equal(new[] { 1, 3 }, statements.Select(s => s.Line));
+			var statements = SqlScriptSplitter.Split("SELECT 'a;b', \"c\\\";d\" -- e;f\n;\n/* g; */ SELECT `h;i` # j;\n; -- k;\nSELECT 1;-- only a comment;\n");
+			Assert.Equal(new[] { "SELECT 'a;b', \"c\\\";d\" -- e;f", "/* g; */ SELECT `h;i` # j;", "SELECT 1" }, statements.Select(s => s.Text));
+			Assert.Equal(new[] { 1, 3, 5 }, statements.Select(s => s.Line));
 		}
 
 		[Fact]

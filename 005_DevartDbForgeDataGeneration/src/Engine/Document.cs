@@ -57,7 +57,9 @@ namespace Devart.DbForge.DataGeneration.MySql
 			ModifiedChanged?.Invoke(this, EventArgs.Empty);
 		}
 
-		public MySqlDataConnection Connection => MySqlConnectionsOptionGroup.Current?.Find(Model.ConnectionName)
+		private MySqlDataConnection bound;
+
+		public MySqlDataConnection Connection => bound ?? MySqlConnectionsOptionGroup.Current?.Find(Model.ConnectionName)
 			?? (Model.ConnectionString != null ? MySqlDataConnection.FromConnectionString(Model.ConnectionName, Model.ConnectionString) : null);
 
 		/// <summary>
@@ -65,8 +67,10 @@ namespace Devart.DbForge.DataGeneration.MySql
 		/// </summary>
 		public void Bind(MySqlDataConnection connection, string database)
 		{
+			bound = connection;
 			Model.ConnectionName = connection.Name;
-			Model.ConnectionString = connection.GetConnectionString(database);
+			// The password stays with the saved connection, never in the .dgen file.
+			Model.ConnectionString = System.Text.RegularExpressions.Regex.Replace(connection.GetConnectionString(database), "(?i)(^|;)\\s*(password|pwd)=[^;]*", "");
 			Model.Database = database;
 			var session = (IDbConnection)connection.LockConnection(new LockConnectionContext(database));
 			try
@@ -341,7 +345,7 @@ namespace Devart.DbForge.DataGeneration.MySql
 			}
 			Add("NewDataGeneration", DataGeneratorSR.NewDataGenerationText, "CRFileMenu", 40, NewDataGeneration);
 			Add("OpenFile", DataGeneratorSR.OpenDataGenerationText, "CRFileMenu", 45, OpenFile);
-			Add("NewDataGeneration", DataGeneratorSR.NewDataGenerationText, "CRDatabaseMenu", 3020, () => { });
+			ServiceManager.CommandBars?.AddBarControl(CommandBarControlType.Menu, "NewDataGeneration", "DataGenerator", "CRDatabaseMenu", 3020, null);
 		}
 
 		private static IWin32Window Owner => ServiceManager.Shell?.MainWindow;

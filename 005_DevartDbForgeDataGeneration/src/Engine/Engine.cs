@@ -51,7 +51,7 @@ namespace Devart.DbForge.DataGeneration
 		/// </summary>
 		public int? GetPriority(string table, DgColumn column)
 		{
-			if (!Keys.Contains(column.ColumnType.Key) && !(column.ColumnType.IsUnsigned && Keys.Contains(column.ColumnType.Name)))
+			if (!Keys.Contains(column.ColumnType.Key))
 				return null;
 			var matched = Patterns.Where(p => p.IsMatch(table, column.Name)).ToList();
 			if (Patterns.Count == 0)
@@ -90,9 +90,25 @@ namespace Devart.DbForge.DataGeneration
 				.Select(x => x.d).ToList();
 		}
 
+		private static IocContainer fallback;
+
+		/// <summary>
+		/// The module's registrations when the shell has not loaded them (a document built outside the shell).
+		/// </summary>
+		private static IocContainer Fallback
+		{
+			get
+			{
+				if (fallback == null)
+					new MySql.IocModuleRegistration().Register(fallback = new IocContainer());
+				return fallback;
+			}
+		}
+
 		public static GeneratorOptions CreateOptions(GeneratorDescriptor descriptor, DgColumn column, DgSettings settings)
 		{
 			var options = (GeneratorOptions)Activator.CreateInstance(descriptor.OptionsType ?? typeof(DefaultGeneratorOptions));
+			options.Container = ServiceManager.Container.IsRegistered(typeof(IDgColumnTypeHelper)) ? ServiceManager.Container : Fallback;
 			options.Assign(column, settings);
 			if (options is IntegerGeneratorOptions integer)
 				integer.ApplyDefaults();

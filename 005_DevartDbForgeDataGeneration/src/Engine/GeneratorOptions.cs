@@ -29,16 +29,16 @@ namespace Devart.DbForge.DataGeneration.Options
 			Column = column;
 		}
 
-		[XmlIgnore]
+		[XmlIgnore, System.ComponentModel.Browsable(false)]
 		public IIocContainer Container { get; set; }
 
-		[XmlIgnore]
+		[XmlIgnore, System.ComponentModel.Browsable(false)]
 		public DgColumn Column { get; set; }
 
-		[XmlIgnore]
+		[XmlIgnore, System.ComponentModel.Browsable(false)]
 		public DgColumnType ColumnType => Column?.ColumnType;
 
-		[XmlIgnore]
+		[XmlIgnore, System.ComponentModel.Browsable(false)]
 		public int RowsCountToGenerate { get; set; }
 
 		/// <summary>

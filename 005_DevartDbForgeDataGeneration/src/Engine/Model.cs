@@ -68,6 +68,17 @@ namespace Devart.DbForge.DataGeneration
 		public string ResourceName { get; set; }
 	}
 
+	/// <summary>
+	/// Where the population goes (the same members as the compare parts' synchronization output).
+	/// </summary>
+	public enum SynchronizeType
+	{
+		None,
+		OpenInEditor,
+		SaveToFile,
+		Execute
+	}
+
 	public enum GeneratorCategory
 	{
 		[DgCategoryDescription(ResourceSource = typeof(DataGeneratorSR), ResourceName = "CategoryBasic")]

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using Devart.DbForge.DataGeneration.Options;
 using Devart.DbForge.MySql;
 using Devart.Shell;
@@ -169,6 +170,18 @@ namespace Devart.DbForge.DataGeneration.MySql.Options
 	{
 		public MySqlConstantGeneratorOptions() { }
 		public string Value { get; set; } = "";
+
+		/// <summary>
+		/// Starts from a value the column accepts: 0 for numbers, a date for dates, a point for geometry.
+		/// </summary>
+		public override void Assign(DgColumn column, DgSettings settings)
+		{
+			base.Assign(column, settings);
+			var name = column.ColumnType.Name;
+			Value = name.EndsWith("INT") || name == "BIT" || name == "BOOL" || name == "DECIMAL" || name == "FLOAT" || name == "DOUBLE" ? "0"
+				: name == "YEAR" ? "2000" : name == "DATE" ? "2000-01-01" : name == "DATETIME" || name == "TIMESTAMP" ? "2000-01-01 00:00:00" : name == "TIME" ? "00:00:00"
+				: name == "POINT" || name == "GEOMETRY" ? "POINT(0 0)" : column.ColumnType.Values.FirstOrDefault() ?? "";
+		}
 	}
 
 	[Serializable]

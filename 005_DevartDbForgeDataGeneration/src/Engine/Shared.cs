@@ -14,14 +14,6 @@ namespace Devart.DbForge
 		string ConnectionString { get; }
 	}
 
-	public enum SynchronizeType
-	{
-		None,
-		OpenInEditor,
-		SaveToFile,
-		Execute
-	}
-
 	public enum DbObjectType
 	{
 		Server,

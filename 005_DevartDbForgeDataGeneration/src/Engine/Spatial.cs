@@ -54,6 +54,15 @@ namespace Devart.DbForge.DataGeneration.MySql
 			return geometry == null ? null : ((GeometryType)BitConverter.ToInt32(wkb, 1)).ToString().ToUpperInvariant() + "(" + geometry.ContentToString() + ")";
 		}
 
+		/// <summary>
+		/// WKT as WKB; null when the text names no known geometry.
+		/// </summary>
+		public static byte[] FromText(string wkt)
+		{
+			var index = 0;
+			return GeometryHelpers.ParseGeometry(wkt, ref index)?.ToBinary();
+		}
+
 		internal static string F(double d) => d.ToString("R", CultureInfo.InvariantCulture);
 
 		internal static byte[] Header(GeometryType type, List<byte> content)

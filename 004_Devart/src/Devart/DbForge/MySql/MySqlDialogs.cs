@@ -14,7 +14,7 @@ namespace Devart.DbForge.MySql
 	/// </summary>
 	public class MySqlDialog : Form
 	{
-		private readonly TableLayoutPanel rows = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 2, AutoSize = true, Padding = new Padding(8) };
+		private readonly TableLayoutPanel rows = new TableLayoutPanel { Dock = DockStyle.Top, ColumnCount = 2, AutoSize = true, Padding = new Padding(8) };
 		protected readonly FlowLayoutPanel Buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, WrapContents = false, Height = 40, Padding = new Padding(4) };
 
 		public MySqlDialog(string caption)
@@ -33,6 +33,7 @@ namespace Devart.DbForge.MySql
 		protected T AddRow<T>(string label, T control) where T : Control
 		{
 			control.Dock = DockStyle.Fill;
+			rows.RowStyles.Add(new RowStyle(SizeType.AutoSize));
 			rows.Controls.Add(new Label { Text = label, AutoSize = true, Anchor = AnchorStyles.Left });
 			rows.Controls.Add(control);
 			ClientSize = new Size(ClientSize.Width, ClientSize.Height + 30);

@@ -118,6 +118,7 @@ namespace Devart.DbForge.MySql
 			toolbar.Items.Add(binding);
 			Controls.Add(split);
 			Controls.Add(toolbar);
+			Load += (s, e) => split.SplitterDistance = Height / 2;
 			editor.Text = document.Text;
 			editor.TextChanged += (s, e) =>
 			{

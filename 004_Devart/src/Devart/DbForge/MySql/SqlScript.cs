@@ -77,8 +77,12 @@ namespace Devart.DbForge.MySql
 				}
 				else if (c == '#' || (c == '-' && next == '-' && (i + 2 >= script.Length || char.IsWhiteSpace(script[i + 2]))))
 				{
+					// A line comment before a statement's text (as after the last delimiter) is left out.
 					var end = script.IndexOf('\n', i);
-					Take((end < 0 ? script.Length : end) - i);
+					if (current.Length == 0)
+						i = end < 0 ? script.Length : end;
+					else
+						Take((end < 0 ? script.Length : end) - i);
 				}
 				else if (c == '/' && next == '*')
 				{
@@ -153,7 +157,6 @@ namespace Devart.DbForge.MySql
 					var match = Regex.Match(e.Message, @"at line (\d+)");
 					result.Error = e.Message;
 					result.ErrorLine = statement.Line + (match.Success ? int.Parse(match.Groups[1].Value) - 1 : 0);
-					result.Messages.Add(result.Summary);
 					break;
 				}
 			}
