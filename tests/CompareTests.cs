@@ -216,6 +216,24 @@ namespace Tests
 				Assert.All(document.DataComparison.DataResult.Tables, t => Assert.Equal(ComparisonStatus.Equal, t.Status));
 			}
 		}
+
+		[Fact]
+		public void MappingIgnoreCasePairsObjectsWhoseNamesDifferOnlyInCase()
+		{
+			using (var schemas = new ComparedSchemas())
+			using (var shell = new StartedShell())
+			{
+				schemas.Run(schemas.Target, "RENAME TABLE t2 TO T2");
+				var wizard = NewWizard(schemas.Side(schemas.Source), schemas.Side(schemas.Target));
+				Assert.True(wizard.Finish());
+				var document = (SchemaComparisonDocument)wizard.Document;
+				Assert.Equal("T2", document.SchemaComparison.Result.ComparisonObjects.OfType<SchemaComparisonObject>().Single(o => o.Name == "t2").Target.Name);
+				document.Comparison.Options.SetValue("MappingIgnoreCase", false);
+				document.StartComparison(true);
+				Assert.Equal(ComparisonStatus.OnlyInSource, Statuses(document)["TABLE t2"]);
+				Assert.Equal(ComparisonStatus.OnlyInTarget, Statuses(document)["TABLE T2"]);
+			}
+		}
 	}
 
 	public class CompareCommandLineTests

@@ -217,5 +217,33 @@ namespace Tests
 				}
 			}
 		}
+
+		[Fact]
+		public void ColumnsTakeValuesFromAnotherTableAndFromAQuery()
+		{
+			var document = NewDocument();
+			Sql(null, "DROP DATABASE IF EXISTS dg_src; CREATE DATABASE dg_src; CREATE TABLE dg_src.words (word VARCHAR(20)); INSERT INTO dg_src.words VALUES ('alpha'), ('beta'), ('gamma')");
+			Assert.Contains("words", new MySqlDgObjectRepositoryWrapper(new DgObjectRepository(Connection, "dg_src")).GetModels(DbObjectType.Table).Select(m => m.Name));
+			DgSchemaReader.SetGenerator(Column(document, "name"), GeneratorRegistry.All.First(d => d.Type.Name == "MySqlTableValuesGenerator"), new DgSettings());
+			var table = (MySqlDatabaseTableValuesGeneratorOptions)Column(document, "name").GeneratorOptions;
+			table.Database = "dg_src";
+			table.Table = "words";
+			table.ColumnName = "word";
+			DgSchemaReader.SetGenerator(Column(document, "isbn"), GeneratorRegistry.All.First(d => d.Type.Name == "MySqlQueryValuesGenerator"), new DgSettings());
+			((Devart.DbForge.DataGeneration.Options.QueryValuesGeneratorOptions)Column(document, "isbn").GeneratorOptions).Query = "SELECT word FROM dg_src.words WHERE word <> 'beta'";
+			document.Model.Tables[0].RowsCount = 30;
+			document.Populate(new DataSyncOptionGroup { SynchronizeType = Devart.DbForge.DataGeneration.SynchronizeType.Execute }, null);
+			Assert.All(DataGenDocument.Preview(Column(document, "name"), 10), v => Assert.Contains(v, new[] { "alpha", "beta", "gamma" }));
+			using (var session = Connection.OpenSession("dg_test"))
+			using (var command = session.CreateCommand())
+			{
+				command.CommandText = "SELECT COUNT(*), SUM(name IN ('alpha', 'beta', 'gamma')), SUM(isbn IN ('alpha', 'gamma')) FROM people";
+				using (var reader = command.ExecuteReader())
+				{
+					Assert.True(reader.Read());
+					Assert.Equal(new long[] { 30, 30, 30 }, Enumerable.Range(0, 3).Select(i => Convert.ToInt64(reader.GetValue(i))).ToArray());
+				}
+			}
+		}
 	}
 }

@@ -237,7 +237,7 @@ namespace Devart.DbForge.Compare
 			}
 			var ignoreCase = GetOption("IgnoreCase");
 			var lowerCaseNames = Convert.ToInt32(TargetProvider.ServerInformation?.GetProperty("LowerCaseTableNames") ?? 0) != 0;
-			Mapper.Map(source, target, ignoreCase || lowerCaseNames);
+			Mapper.Map(source, target, GetOption("MappingIgnoreCase") || lowerCaseNames);
 			var result = new ComparisonResult();
 			foreach (var o in Mapper.ComparisonObjects)
 			{

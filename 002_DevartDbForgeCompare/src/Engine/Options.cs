@@ -14,7 +14,7 @@ namespace Devart.DbForge.Compare
 		[Persistent, DefaultValue(false), Description("Compare names and DDL without regard to letter case.")]
 		public bool IgnoreCase { get; set; }
 
-		[Persistent, DefaultValue(true), Description("Map schemas by name without regard to letter case.")]
+		[Persistent, DefaultValue(true), Description("Map the objects of source and target by name without regard to letter case.")]
 		public bool MappingIgnoreCase { get; set; }
 	}
 

@@ -114,10 +114,23 @@ namespace Devart.DbForge.DataGeneration.MySql
 		}
 
 		/// <summary>
+		/// Hands the document's connection to the columns that read their values from the server.
+		/// </summary>
+		public void Connect()
+		{
+			foreach (var options in Model.Tables.SelectMany(t => t.Columns).Select(c => c.GeneratorOptions).OfType<DataGeneration.Options.IServerValuesOptions>())
+			{
+				options.Server = Connection;
+				options.ConnectionString = Connection?.GetConnectionString(Model.Database);
+			}
+		}
+
+		/// <summary>
 		/// Runs or writes the population as the options say; returns what happened.
 		/// </summary>
 		public string Populate(DataSyncOptionGroup options, string fileName)
 		{
+			Connect();
 			var populator = new DgPopulator(Model, options);
 			switch (options.SynchronizeType)
 			{
@@ -254,6 +267,7 @@ namespace Devart.DbForge.DataGeneration.MySql
 				preview.Items.Clear();
 				return;
 			}
+			document.Connect();
 			var descriptor = GeneratorRegistry.Find(column.GeneratorId);
 			var view = (Control)Activator.CreateInstance(descriptor.View?.ViewType ?? typeof(OptionsGridView));
 			var viewModel = (GeneratorOptionsViewModel)Activator.CreateInstance(descriptor.View?.ViewModelType ?? typeof(GeneratorOptionsViewModel), column.GeneratorOptions);

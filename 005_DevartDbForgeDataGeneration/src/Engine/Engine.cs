@@ -1,16 +1,20 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Data;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Text;
+using Devart.DbForge.Data;
 using Devart.DbForge.DataGeneration.Generators;
 using Devart.DbForge.DataGeneration.Interfaces;
 using Devart.DbForge.DataGeneration.MySql.Options;
 using Devart.DbForge.DataGeneration.Options;
 using Devart.DbForge.DataGeneration.Serialization;
+using Devart.DbForge.MySql;
+using Devart.DbForge.Repository;
 using Devart.Shell;
 
 namespace Devart.DbForge.DataGeneration
@@ -206,6 +210,67 @@ namespace Devart.DbForge.DataGeneration
 		{
 			model.GeneratorId = generator.Id;
 			model.GeneratorOptions = GeneratorRegistry.CreateOptions(generator, model.Column, settings);
+		}
+	}
+
+	/// <summary>
+	/// The server's databases as the document's connection sees them; the database named also holds
+	/// its tables and their columns, read by the schema reader.
+	/// </summary>
+	public class DgObjectRepository : IObjectRepository
+	{
+		private readonly MySqlDataConnection connection;
+		private readonly string database;
+
+		public DgObjectRepository(MySqlDataConnection connection, string database)
+		{
+			this.connection = connection;
+			this.database = database;
+		}
+
+		public IEnumerable<IDbObjectModel> GetRootObjects(DbObjectType type)
+		{
+			return connection.GetDatabases().Select(name => name == database ? Describe(name) : new DbObjectModel(name, DbObjectType.Database)).Where(m => m.Type == type).ToList();
+		}
+
+		private DbObjectModel Describe(string name)
+		{
+			var model = new DbObjectModel(name, DbObjectType.Database);
+			var session = (IDbConnection)connection.LockConnection(new LockConnectionContext(name));
+			try
+			{
+				foreach (var table in DgSchemaReader.Describe(session, name, new DgSettings()))
+				{
+					var tableModel = new DbObjectModel(table.Name, DbObjectType.Table);
+					tableModel.Children.AddRange(table.Columns.Select(c => new DbObjectModel(c.Name, DbObjectType.Column)));
+					model.Children.Add(tableModel);
+				}
+			}
+			finally
+			{
+				connection.UnlockConnection(session);
+			}
+			return model;
+		}
+	}
+
+	/// <summary>
+	/// Lists the server's databases, the chosen database's tables or the chosen table's columns as
+	/// the values of a table-values generator's Database, Table and ColumnName.
+	/// </summary>
+	public class DgObjectNameConverter : StringConverter
+	{
+		public override bool GetStandardValuesSupported(ITypeDescriptorContext context) => true;
+
+		public override StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
+		{
+			var options = (DatabaseTableValuesGeneratorOptions)context.Instance;
+			var repository = new DgObjectRepository(options.Server, options.Database);
+			var models = context.PropertyDescriptor.Name == nameof(options.Database) ? repository.GetRootObjects(DbObjectType.Database)
+				: new MySql.MySqlDgObjectRepositoryWrapper(repository).GetModels(DbObjectType.Table);
+			if (context.PropertyDescriptor.Name == nameof(options.ColumnName))
+				models = models.Where(t => t.Name == options.Table).SelectMany(t => t.Members.GetMembersOfType(DbObjectType.Column));
+			return new StandardValuesCollection(models.Select(m => m.Name).ToList());
 		}
 	}
 

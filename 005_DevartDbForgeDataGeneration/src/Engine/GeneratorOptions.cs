@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using System.Xml.Serialization;
 using Devart.DbForge.DataGeneration.Enums;
 using Devart.DbForge.DataGeneration.Interfaces;
+using Devart.DbForge.MySql;
 using Devart.Shell;
 
 namespace Devart.DbForge.DataGeneration.Options
@@ -205,21 +207,40 @@ namespace Devart.DbForge.DataGeneration.Options
 		}
 	}
 
+	/// <summary>
+	/// Options of a generator that reads its values from the server; the document hands them its
+	/// connection, which is not saved with them.
+	/// </summary>
+	public interface IServerValuesOptions
+	{
+		string ConnectionString { get; set; }
+		MySqlDataConnection Server { get; set; }
+	}
+
 	[Serializable]
-	public class QueryValuesGeneratorOptions : CommonGeneratorOptions
+	public class QueryValuesGeneratorOptions : CommonGeneratorOptions, IServerValuesOptions
 	{
 		public QueryValuesGeneratorOptions() { }
+		[XmlIgnore, Browsable(false)]
 		public string ConnectionString { get; set; }
+		[XmlIgnore, Browsable(false)]
+		public MySqlDataConnection Server { get; set; }
 		public string Query { get; set; }
 	}
 
 	[Serializable]
-	public class DatabaseTableValuesGeneratorOptions : CommonGeneratorOptions
+	public class DatabaseTableValuesGeneratorOptions : CommonGeneratorOptions, IServerValuesOptions
 	{
 		public DatabaseTableValuesGeneratorOptions() { }
+		[XmlIgnore, Browsable(false)]
 		public string ConnectionString { get; set; }
+		[XmlIgnore, Browsable(false)]
+		public MySqlDataConnection Server { get; set; }
+		[TypeConverter(typeof(DgObjectNameConverter))]
 		public string Database { get; set; }
+		[TypeConverter(typeof(DgObjectNameConverter))]
 		public string Table { get; set; }
+		[TypeConverter(typeof(DgObjectNameConverter))]
 		public string ColumnName { get; set; }
 	}
 
