@@ -60,13 +60,26 @@ namespace Devart.DbForge.Compare
 			var type = Options.GetValue<SynchronizeType>("SynchronizeType");
 			if (type == SynchronizeType.Execute)
 				return Execute(script);
+			if (type == SynchronizeType.OpenInEditor)
+				return OpenInEditor(script);
 			var fileName = Options.GetValue<string>("SynchronizationFileName");
 			if (type != SynchronizeType.SaveToFile || string.IsNullOrEmpty(fileName))
 				fileName = Path.Combine(RegUtils.GetApplicationDocumentsDirectory(true), (DocumentBaseName ?? "synchronization") + ".sql");
 			File.WriteAllText(fileName, script, Encoding.UTF8);
-			if (type == SynchronizeType.OpenInEditor)
-				ServiceManager.Documents?.OpenDocument(fileName);
 			return fileName;
+		}
+
+		/// <summary>
+		/// Shows the script in a new SQL document bound to the target's connection and schema.
+		/// </summary>
+		private string OpenInEditor(string script)
+		{
+			var document = (SqlDocument)ServiceManager.Documents.CreateDocument(Devart.Shell.Common.DocumentUtils.GenerateNextMoniker(DocumentBaseName ?? "synchronization", ".sql"), null);
+			document.Text = script;
+			if ((TargetProvider as DatabaseMetadataProvider)?.Connection is MySqlDataConnection connection)
+				document.Bind(connection, TargetProvider.SchemaName);
+			ServiceManager.Windows?.CreateDocumentWindow(document);
+			return document.FileName;
 		}
 	}
 
