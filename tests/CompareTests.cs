@@ -265,6 +265,38 @@ namespace Tests
 		}
 
 		[Fact]
+		public void SaveAsCommandLineFromTheDataSynchronizationWizardWritesADataCompareCommand()
+		{
+			using (var schemas = new ComparedSchemas())
+			using (var shell = new StartedShell())
+			{
+				var container = ServiceManager.GetContainer(Constants.MySqlProviderId);
+				var wizard = container.Resolve<DataComparisonWizard>();
+				wizard.Start();
+				var page = (DataComparisonConnectionsPage)wizard.CurrentPage;
+				page.SourceTargetControl.SourceDestination = schemas.Side(schemas.Source);
+				page.SourceTargetControl.TargetDestination = schemas.Side(schemas.Target);
+				Assert.True(wizard.Finish());
+				string text = null;
+				EventHandler idle = (s, e) =>
+				{
+					var form = Application.OpenForms.OfType<Devart.DbForge.UI.CommandLineSettingsEditor.CmdSettingsEditorForm>().FirstOrDefault();
+					text = form?.CommandText ?? text;
+					form?.Close();
+				};
+				Application.Idle += idle;
+				using (var synchronization = container.Resolve<MySqlDataSynchronizationWizard>())
+				{
+					synchronization.Synchronization = wizard.Document.GetSynchronization();
+					synchronization.SaveAsCommandLine();
+				}
+				Application.Idle -= idle;
+				Assert.EndsWith(" /datacompare", text.Split('\n')[0].TrimEnd());
+				Assert.Contains("/target connection:\"Host=127.0.0.1;Port=3306;User Id=datagen;Database=" + schemas.Target + "\"", text);
+			}
+		}
+
+		[Fact]
 		public void DependentAttributesFollowTheirConditions()
 		{
 			var parameters = new Devart.DbForge.Compare.ConsoleMode.CompareCommandLineParameters { ComparisonType = ComparisonType.Schema, SyncFile = "C:/out dir/s.sql", ComparisonOptions = new SchemaComparisonOptionGroup(), SynchronizationOptions = new SchemaSynchronizationOptionGroup() };

@@ -208,7 +208,7 @@ namespace Devart.DbForge.Compare.Wizards
 
 		protected virtual Type OptionsPage => typeof(DataSynchronizationOptionsPage);
 
-		protected IOptionGroup Options => SynchronizationOptions;
+		protected IOptionGroup Options => databaseSynchronization.Options;
 
 		protected bool FromSavedDocument => !string.IsNullOrEmpty(DocumentFileName);
 
