@@ -162,43 +162,244 @@ namespace Tests
 			return Enumerable.Range(0, count).Select(i => instance.Generate(null)).ToArray();
 		}
 
-		private static DgColumn Col(string name, string type, string columnType) => new DgColumn { Name = name, ColumnType = DgColumnType.Parse(type, columnType, 100, null, null) };
+		private static DgColumn Col(string name, string type, string columnType, long length = 100, bool autoIncrement = false) =>
+			new DgColumn { Name = name, ColumnType = DgColumnType.Parse(type, columnType, length, null, null), IsAutoIncrement = autoIncrement };
 
-		[Fact]
-		public void CheckDigitGeneratorsGiveValidNumbers()
+		[Theory]
+		[InlineData("tinyint", "tinyint", false, "-128", "127")]
+		[InlineData("tinyint", "tinyint unsigned", false, "0", "255")]
+		[InlineData("smallint", "smallint unsigned", false, "0", "65535")]
+		[InlineData("mediumint", "mediumint", false, "-8388608", "8388607")]
+		[InlineData("mediumint", "mediumint unsigned", false, "0", "16777215")]
+		[InlineData("int", "int unsigned", false, "0", "2147483647")]
+		[InlineData("int", "int", true, "1", "9999999")]
+		[InlineData("bigint", "bigint unsigned", false, "0", "18446744073709551615")]
+		[InlineData("year", "year", false, "1901", "2155")]
+		public void IntegerColumnsGetTheirTypesRange(string type, string columnType, bool autoIncrement, string min, string max)
 		{
-			bool Ean(string s) => s.Select((c, i) => (c - '0') * (i % 2 == 0 ? 1 : 3)).Sum() % 10 == 0;
-			bool Luhn(string s) => s.Reverse().Select((c, i) => { var d = (c - '0') * (i % 2 == 1 ? 2 : 1); return d > 9 ? d - 9 : d; }).Sum() % 10 == 0;
-			Assert.All(Values("MySqlISBN13Generator", Col("isbn", "varchar", "varchar(20)"), 20), v => Assert.True(Ean((string)v) && ((string)v).Length == 13));
-			Assert.All(Values("MySqlUPCGenerator", Col("upc", "varchar", "varchar(20)"), 20), v => Assert.True(Ean("0" + (string)v)));
-			Assert.All(Values("MySqlCreditCardGenerator", Col("card", "varchar", "varchar(20)"), 20), v => Assert.True(Luhn((string)v)));
+			var column = Col("n", type, columnType, 0, autoIncrement);
+			var descriptor = GeneratorRegistry.GetGenerators("t", column)[0];
+			var options = GeneratorRegistry.CreateOptions(descriptor, column, new DgSettings());
+			var range = (Devart.DbForge.DataGeneration.Options.IIntegerRange)options;
+			Assert.Equal(new[] { decimal.Parse(min), decimal.Parse(max) }, new[] { range.Min, range.Max });
+			var generator = GeneratorRegistry.Create(descriptor, options);
+			Assert.All(Enumerable.Range(0, 200).Select(i => Convert.ToDecimal(generator.Generate(null))), v => Assert.InRange(v, range.Min, range.Max));
 		}
 
-		[Fact]
-		public void GeometryPatternsGiveWkbThatRoundTripsThroughWkt()
+		[Theory]
+		[InlineData("MySqlVarcharGenerator", "varchar", 5)]
+		[InlineData("MySqlLoremIpsumGenerator", "varchar", 7)]
+		[InlineData("MySqlShuffledTextGenerator", "char", 6)]
+		[InlineData("MySqlTwaddleGenerator", "varchar", 9)]
+		[InlineData("MySqlXmlGenerator", "text", 65535)]
+		[InlineData("MySqlStringUniqueidentifierGenerator", "char", 36)]
+		[InlineData("MySqlTextFileGenerator", "varchar", 3)]
+		[InlineData("MySqlBinaryGenerator", "varbinary", 4)]
+		public void TextAndBinaryStayWithinTheColumnLength(string generator, string type, long length)
 		{
-			foreach (var type in new[] { "point", "polygon", "multipoint" })
-				foreach (byte[] wkb in Values("MySqlGeometryRegularExpressionGenerator", Col("g", type, type), 10))
+			var file = Path.Combine(Path.GetTempPath(), "dg_lines.txt");
+			File.WriteAllLines(file, new[] { "alpha", "be" });
+			var values = Values(generator, Col("c", type, type + "(" + length + ")", length), 50, o => { if (o is Devart.DbForge.DataGeneration.Options.TextFileGeneratorOptions f) f.FileName = file; });
+			Assert.All(values, v => Assert.InRange(v is byte[] b ? b.Length : ((string)v).Length, 1, length));
+			if (generator == "MySqlXmlGenerator")
+				Assert.All(values, v => XDocument.Parse((string)v));
+			if (generator == "MySqlVarcharGenerator")
+			{
+				var options = GeneratorRegistry.CreateOptions(GeneratorRegistry.All.First(d => d.Type.Name == generator), Col("c", type, "varchar(5)", 5), new DgSettings());
+				((MySqlVarcharGeneratorOptions)options).MaxLength = 6;
+				Assert.False(options.Validate(out _));
+			}
+		}
+
+		[Theory]
+		[InlineData("-838:59:59", "838:59:59", null)]
+		[InlineData("00:00:00", "839:00:00", "ValidationValueOutOfRange")]
+		[InlineData("10:00:00", "09:00:00", "ValidationMinGreaterThanMax")]
+		public void TimeStaysInMySqlsRange(string min, string max, string error)
+		{
+			Action<Devart.DbForge.DataGeneration.Options.GeneratorOptions> set = o => { ((MySqlTimeGeneratorOptions)o).MinValue = min; ((MySqlTimeGeneratorOptions)o).MaxValue = max; };
+			var options = GeneratorRegistry.CreateOptions(GeneratorRegistry.All.First(d => d.Type.Name == "MySqlTimeGenerator"), Col("t", "time", "time"), new DgSettings());
+			set(options);
+			Assert.Equal(error == null, options.Validate(out var result));
+			if (error != null)
+				Assert.StartsWith(typeof(DataGeneratorSR).GetProperty(error).GetValue(null).ToString().Substring(0, 20), result.Message);
+			else
+				Assert.All(Values("MySqlTimeGenerator", Col("t", "time", "time"), 100, set), v => Assert.InRange(Math.Abs(((TimeSpan)v).TotalHours), 0, 839));
+		}
+
+		[Theory]
+		[InlineData("int", "int", @"[1-9]\d{,3}", @"^[1-9]\d{0,3}$")]
+		[InlineData("bit", "bit(8)", "101", "^5$")]
+		[InlineData("bool", "tinyint(1)", "(true|0)", "^0$|^1$")]
+		[InlineData("date", "date", "20[0-2][0-9]-0[1-9]-1[0-9]", @"^'20\d\d-0\d-1\d 00:00:00'$")]
+		[InlineData("time", "time", "-[1-8][0-3][0-9]:[0-5][0-9]:[0-5][0-9]", @"^'-\d{3}:\d\d:\d\d'$")]
+		[InlineData("decimal", "decimal(6,2)", null, @"^\d{1,3}\.\d\d$")]
+		[InlineData("blob", "blob", "[a-z]{5}", "^X'[0-9A-F]{10}'$")]
+		[InlineData("uuid", "uuid", null, "^'[0-9a-f]{8}-([0-9a-f]{4}-){3}[0-9a-f]{12}'$")]
+		[InlineData("enum", "enum('a','b')", null, "^'[ab]'$")]
+		public void RegularExpressionValuesTakeTheColumnsType(string type, string columnType, string pattern, string literal)
+		{
+			var values = Values("MySqlRegularExpressionGenerator", Col("r", type, columnType), 30, o => { if (pattern != null) ((MySqlRegularExpressionGeneratorOptions)o).Expression = pattern; });
+			Assert.All(values, v => Assert.Matches(literal, DgPopulator.Literal(v, false)));
+		}
+
+		[Theory]
+		[InlineData("Single")]
+		[InlineData("Range")]
+		[InlineData("Regex")]
+		[InlineData("Nested")]
+		public void WeightedListsHonourWeights(string kind)
+		{
+			var values = Values("MySqlWeightedListGenerator" + kind + "Values", Col("v", kind == "Range" ? "int" : "varchar", "v"), 4000, o =>
+			{
+				if (o is MySqlWeightedListGeneratorSingleValuesOptions single)
+					single.Items.AddRange(new[] { new WeightedListItem { Value = "a", Weight = 3 }, new WeightedListItem { Value = "b", Weight = 1 } });
+				if (o is MySqlWeightedListGeneratorRangeValuesOptions range)
+					range.Items.AddRange(new[] { new WeightedRangeItem { From = "1", To = "10", Weight = 3 }, new WeightedRangeItem { From = "100", To = "110", Weight = 1 } });
+				if (o is MySqlWeightedListGeneratorRegexValuesOptions regex)
+					regex.Items.AddRange(new[] { new WeightedRegexItem { Expression = "a[0-9]", Weight = 3 }, new WeightedRegexItem { Expression = "b[0-9]", Weight = 1 } });
+				if (o is MySqlWeightedListGeneratorNestedValuesOptions nested)
+					nested.Items.AddRange(new[] { new WeightedNestedItem { Weight = 3, Items = { new WeightedNestedItem { Value = "a" }, new WeightedNestedItem { Expression = "a[0-9]" } } }, new WeightedNestedItem { Value = "b" } });
+			});
+			Assert.InRange(values.Count(v => v is string s ? s.StartsWith("a") : Convert.ToDecimal(v) <= 10) / 4000.0, 0.7, 0.8);
+		}
+
+		[Theory]
+		[InlineData("tinyint", "tinyint unsigned", "SpinEdit", "7", "7")]
+		[InlineData("bool", "tinyint(1)", "ComboBoxEdit", "True", "1")]
+		[InlineData("date", "date", "DDateEdit", "2001-02-03", "'2001-02-03 00:00:00'")]
+		[InlineData("time", "time", "TimeEdit", "12:34:56", "'12:34:56'")]
+		public void ConstantHasTheTypedEditorAndFillsEveryRow(string type, string columnType, string editor, string value, string literal)
+		{
+			var column = Col("k", type, columnType);
+			var descriptor = GeneratorRegistry.All.First(d => d.Type.Name == "MySqlConstantGenerator");
+			var options = GeneratorRegistry.CreateOptions(descriptor, column, new DgSettings());
+			var viewModel = (Devart.DbForge.DataGeneration.Views.ConstantGeneratorViewModel)Activator.CreateInstance(descriptor.View.ViewModelType, options);
+			var control = viewModel.GetUserDefinedConstantControl();
+			Assert.Equal(editor, control.GetType().Name);
+			if (control is DevExpress.XtraEditors.SpinEdit spin)
+				Assert.Equal(new[] { 0m, 255m }, new[] { spin.Properties.MinValue, spin.Properties.MaxValue });
+			Assert.All(Values("MySqlConstantGenerator", column, 5, o => ((MySqlConstantGeneratorOptions)o).Value = value), v => Assert.Equal(literal, DgPopulator.Literal(v, false)));
+			var error = Assert.Throws<FormatException>(() => Values("MySqlConstantGenerator", column, 1, o => ((MySqlConstantGeneratorOptions)o).Value = "x1"));
+			Assert.Contains("x1", error.Message);
+		}
+
+		[Theory]
+		[InlineData("enum", "enum('x','y','z')")]
+		[InlineData("set", "set('x','y','z')")]
+		public void EnumAndSetTakeTheColumnsMembers(string type, string columnType)
+		{
+			var column = Col("e", type, columnType);
+			var descriptor = GeneratorRegistry.GetGenerators("t", column)[0];
+			Assert.All(Values(descriptor.Type.Name, column, 50), v => Assert.Subset(new System.Collections.Generic.HashSet<string> { "x", "y", "z" }, new System.Collections.Generic.HashSet<string>(((string)v).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))));
+			var options = (MySqlEnumGeneratorOptions)GeneratorRegistry.CreateOptions(descriptor, column, new DgSettings());
+			options.SelectedValues.Clear();
+			Assert.Equal(type == "set", options.Validate(out _));
+		}
+
+		[Theory]
+		[InlineData("point")]
+		[InlineData("linestring")]
+		[InlineData("polygon")]
+		[InlineData("multipoint")]
+		[InlineData("multilinestring")]
+		[InlineData("multipolygon")]
+		[InlineData("geometry")]
+		[InlineData("geometrycollection")]
+		public void GeometryGivesWkbThatRoundTripsThroughWkt(string type)
+		{
+			var preselected = GeneratorRegistry.GetGenerators("t", Col("g", type, type))[0].Type.Name;
+			foreach (var generator in new[] { "MySqlGeometryRegularExpressionGenerator", preselected })
+				foreach (byte[] wkb in Values(generator, Col("g", type, type), 10))
 				{
 					var text = MySqlGeometryHelper.ToText(wkb);
-					Assert.StartsWith(type.ToUpperInvariant() + "(", text);
+					Assert.Matches(type == "geometry" ? "^[A-Z]+\\(" : "^" + type.ToUpperInvariant() + "\\(", text);
 					Assert.Equal(wkb, MySqlGeometryHelper.FromText(text));
 				}
 		}
 
-		[Fact]
-		public void WeightedListHonoursWeights()
+		[Theory]
+		[InlineData(2, 10, null)]
+		[InlineData(1, 10, "ValidationMinPointCannotBeLessThanMinAllowed")]
+		[InlineData(2, 11, "ValidationMaxPointCannotBeMoreThanMaxAllowed")]
+		[InlineData(6, 5, "ValidationMinPointLessOrEqualToMaxPoint")]
+		public void GeometryCollectionViewOpensAndValidates(int min, int max, string error)
 		{
-			var values = Values("MySqlWeightedListGeneratorSingleValues", Col("v", "varchar", "varchar(10)"), 4000, o =>
-				((MySqlWeightedListGeneratorSingleValuesOptions)o).Items.AddRange(new[] { new WeightedListItem { Value = "a", Weight = 3 }, new WeightedListItem { Value = "b", Weight = 1 } }));
-			var share = values.Count(v => (string)v == "a") / 4000.0;
-			Assert.InRange(share, 0.7, 0.8);
+			var descriptor = GeneratorRegistry.GetGenerators("t", Col("g", "geometrycollection", "geometrycollection"))[0];
+			var options = (MySqlGeometryCollectionGeneratorOptions)GeneratorRegistry.CreateOptions(descriptor, Col("g", "geometrycollection", "geometrycollection"), new DgSettings());
+			var view = (Devart.DbForge.DataGeneration.Interfaces.IGeneratorOptionsView)Activator.CreateInstance(descriptor.View.ViewType);
+			view.ViewModel = (Devart.DbForge.DataGeneration.Views.GeneratorOptionsViewModel)Activator.CreateInstance(descriptor.View.ViewModelType, options);
+			view.OnReady();
+			Assert.Equal(6, ((System.Windows.Forms.Control)view).Controls[0].Controls.OfType<DevExpress.XtraTab.XtraTabControl>().Single().TabPages.Count);
+			((beDk.mej6)view.ViewModel).MinSpatialObjectsCount = min;
+			((beDk.mej6)view.ViewModel).MaxSpatialObjectsCount = max;
+			Assert.Equal(error == null, options.Validate(out var result));
+			if (error != null)
+				Assert.Equal(string.Format(typeof(MySqlDataGeneratorSR).GetProperty(error).GetValue(null).ToString(), min == 1 ? 2 : 10), result.Message);
+			else
+				Assert.All(Values(descriptor.Type.Name, Col("g", "geometrycollection", "geometrycollection"), 20), v => Assert.InRange(BitConverter.ToInt32((byte[])v, 5), 2, 10));
 		}
+
+		[Theory]
+		[InlineData("MySqlISBNGenerator")]
+		[InlineData("MySqlISBN13Generator")]
+		[InlineData("MySqlISMNGenerator")]
+		[InlineData("MySqlISMN13Generator")]
+		[InlineData("MySqlISSNGenerator")]
+		[InlineData("MySqlISSN13Generator")]
+		[InlineData("MySqlNHSGenerator")]
+		[InlineData("MySqlSEDOLGenerator")]
+		[InlineData("MySqlUPCGenerator")]
+		[InlineData("MySqlCreditCardGenerator")]
+		[InlineData("MySqlCreditCardTypeGenerator")]
+		[InlineData("MySqlPasswordGenerator")]
+		[InlineData("MySqlPostTrackingNumberGenerator")]
+		[InlineData("MySqlAbaRtnGenerator")]
+		[InlineData("MySqlVINGenerator")]
+		[InlineData("MySqlBirthDateGenerator")]
+		[InlineData("MySqlImageGenerator")]
+		[InlineData("MySqlIP4AddressGenerator")]
+		public void DomainGeneratorsGiveValidValues(string generator)
+		{
+			int D(char c) => c == 'X' ? 10 : c - '0';
+			int Weighted(string s, Func<int, int> weight) => s.Select((c, i) => D(c) * weight(i)).Sum();
+			bool Ean(string s) => Weighted(s, i => i % 2 == 0 ? 1 : 3) % 10 == 0;
+			bool Luhn(string s) => s.Reverse().Select((c, i) => { var d = (c - '0') * (i % 2 == 1 ? 2 : 1); return d > 9 ? d - 9 : d; }).Sum() % 10 == 0;
+			Assert.Equal('X', Devart.DbForge.DataGeneration.Generators.VINGenerator.Check("1M8GDM9AXKP042788"));
+			var type = generator.Contains("BirthDate") ? "date" : generator.Contains("Image") ? "blob" : "varchar";
+			Assert.All(Values(generator, Col("c", type, type), 30), v =>
+			{
+				var s = v as string;
+				var valid = generator.Replace("MySql", "").Replace("Generator", "") switch
+				{
+					"ISBN" => Weighted(s, i => 10 - i) % 11 == 0 && s.Length == 10,
+					"ISBN13" => Ean(s) && (s.StartsWith("978") || s.StartsWith("979")),
+					"ISMN" => s[0] == 'M' && Ean("9790" + s.Substring(1)) && s.Length == 10,
+					"ISMN13" => Ean(s) && s.StartsWith("9790"),
+					"ISSN" => Weighted(s.Replace("-", ""), i => 8 - i) % 11 == 0 && s[4] == '-',
+					"ISSN13" => Ean(s) && s.StartsWith("977"),
+					"NHS" => Weighted(s, i => i < 9 ? 10 - i : 1) % 11 == 0 && s.Length == 10,
+					"SEDOL" => s.Select((c, i) => (char.IsDigit(c) ? c - '0' : c - 'A' + 10) * new[] { 1, 3, 1, 7, 3, 9, 1 }[i]).Sum() % 10 == 0 && !s.Any("AEIOU".Contains),
+					"UPC" => Ean("0" + s) && s.Length == 12,
+					"CreditCard" => Luhn(s) && s.Length >= 15,
+					"CreditCardType" => new[] { "Visa", "MasterCard", "American Express" }.Contains(s) || s.Length > 2,
+					"Password" => s.Length >= 8,
+					"PostTrackingNumber" => System.Text.RegularExpressions.Regex.IsMatch(s, "^[A-Z]{2}\\d{9}[A-Z]{2}$") && ((11 - Weighted(s.Substring(2, 8), i => new[] { 8, 6, 4, 2, 3, 5, 9, 7 }[i]) % 11) switch { 10 => 0, 11 => 5, var c => c }) == s[10] - '0',
+					"AbaRtn" => Weighted(s, i => new[] { 3, 7, 1 }[i % 3]) % 10 == 0 && s.Length == 9,
+					"VIN" => s.Length == 17 && s[8] == Devart.DbForge.DataGeneration.Generators.VINGenerator.Check(s) && !s.Any("IOQ".Contains),
+					"BirthDate" => (DateTime)v > DateTime.Today.AddYears(-81) && (DateTime)v < DateTime.Today.AddYears(-17),
+					"Image" => ((byte[])v).Take(4).SequenceEqual(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }),
+					_ => System.Net.IPAddress.TryParse(s, out _) && s.Split('.').Length == 4
+				};
+				Assert.True(valid, generator + ": " + v);
+			});
+		}
+
 		[Fact]
 		public void SpatialTimeAndPythonColumnsPopulate()
 		{
 			Sql(null, "DROP DATABASE IF EXISTS dg_test2; CREATE DATABASE dg_test2");
-			Sql("dg_test2", "CREATE TABLE shapes (p POINT, pg POLYGON, mp MULTIPOINT, t TIME, n INT)");
+			Sql("dg_test2", "CREATE TABLE shapes (p POINT, pg POLYGON, mp MULTIPOINT, t TIME, n INT, gc GEOMETRYCOLLECTION, ls LINESTRING)");
 			var document = new DataGenDocument(new DocumentData(), new IocContainer());
 			document.Bind(Connection, "dg_test2");
 			var n = Column(document, "n");
@@ -209,11 +410,11 @@ namespace Tests
 			using (var session = Connection.OpenSession("dg_test2"))
 			using (var command = session.CreateCommand())
 			{
-				command.CommandText = "SELECT COUNT(*), SUM(ST_GeometryType(pg) = 'POLYGON'), SUM(ST_GeometryType(mp) = 'MULTIPOINT'), SUM(p IS NOT NULL), MAX(n), SUM(t IS NOT NULL) FROM shapes";
+				command.CommandText = "SELECT COUNT(*), SUM(ST_GeometryType(pg) = 'POLYGON'), SUM(ST_GeometryType(mp) = 'MULTIPOINT'), SUM(p IS NOT NULL), MAX(n), SUM(t IS NOT NULL), SUM(ST_NumGeometries(gc) BETWEEN 2 AND 10), SUM(ST_GeometryType(ls) = 'LINESTRING') FROM shapes";
 				using (var reader = command.ExecuteReader())
 				{
 					Assert.True(reader.Read());
-					Assert.Equal(new long[] { 20, 20, 20, 20, 38, 20 }, Enumerable.Range(0, 6).Select(i => Convert.ToInt64(reader.GetValue(i))).ToArray());
+					Assert.Equal(new long[] { 20, 20, 20, 20, 38, 20, 20, 20 }, Enumerable.Range(0, 8).Select(i => Convert.ToInt64(reader.GetValue(i))).ToArray());
 				}
 			}
 		}

@@ -108,7 +108,7 @@ namespace Devart.DbForge.DataGeneration.MySql
 			for (var i = 0; i < count; i++)
 			{
 				var value = generator.Generate(new DgContext { RowIndex = i });
-				list.Add(value is DBNull ? "(null)" : value is byte[] b ? (MySqlGeometryHelper.IsSpatial(column.Column.ColumnType) ? MySqlGeometryHelper.ToText(b) : "0x" + BitConverter.ToString(b).Replace("-", "")) : Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture));
+				list.Add(value is DBNull ? "(null)" : value is TimeSpan ? DgPopulator.Literal(value, false).Trim('\'') : value is DateTime d ? d.ToString(column.Column.ColumnType.Name == "DATE" ? "yyyy-MM-dd" : "yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) : value is byte[] b ? (MySqlGeometryHelper.IsSpatial(column.Column.ColumnType) ? MySqlGeometryHelper.ToText(b) : "0x" + BitConverter.ToString(b).Replace("-", "")) : Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture));
 			}
 			return list;
 		}

@@ -111,8 +111,12 @@ namespace Devart.DbForge.DataGeneration
 
 		public static GeneratorOptions CreateOptions(GeneratorDescriptor descriptor, DgColumn column, DgSettings settings)
 		{
-			var options = (GeneratorOptions)Activator.CreateInstance(descriptor.OptionsType ?? typeof(DefaultGeneratorOptions));
-			options.Container = ServiceManager.Container.IsRegistered(typeof(IDgColumnTypeHelper)) ? ServiceManager.Container : Fallback;
+			var type = descriptor.OptionsType ?? typeof(DefaultGeneratorOptions);
+			var container = ServiceManager.Container.IsRegistered(typeof(IDgColumnTypeHelper)) ? ServiceManager.Container : Fallback;
+			// Options made of child options (geometry) build them in the constructor that takes the column.
+			var withColumn = type.GetConstructor(new[] { typeof(IIocContainer), typeof(DgColumn) });
+			var options = (GeneratorOptions)(withColumn != null ? withColumn.Invoke(new object[] { container, column }) : Activator.CreateInstance(type));
+			options.Container = container;
 			options.Assign(column, settings);
 			if (options is IntegerGeneratorOptions integer)
 				integer.ApplyDefaults();

@@ -119,7 +119,7 @@ namespace Devart.DbForge.DataGeneration.Options
 		public override void Assign(DgColumn column, DgSettings settings)
 		{
 			base.Assign(column, settings);
-			MinValue = LowerLimit;
+			MinValue = column.IsAutoIncrement && LowerLimit.CompareTo(default(T)) <= 0 ? (T)Convert.ChangeType(1, typeof(T)) : LowerLimit;
 			MaxValue = UpperLimit;
 		}
 
@@ -203,6 +203,8 @@ namespace Devart.DbForge.DataGeneration.Options
 		{
 			if (MinLength > MaxLength || MinLength < 0)
 				return new List<ValidationResult> { ValidationResult.CreateError(DataGeneratorSR.ValidationMinGreaterThanMax) };
+			if (ColumnType?.Length != null && MaxLength > ColumnType.Length)
+				return new List<ValidationResult> { ValidationResult.CreateError(string.Format(DataGeneratorSR.ValidationValueOutOfRange, 0, ColumnType.Length)) };
 			return null;
 		}
 	}

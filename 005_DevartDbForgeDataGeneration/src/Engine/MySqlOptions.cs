@@ -109,7 +109,7 @@ namespace Devart.DbForge.DataGeneration.MySql.Options
 				case "DATETIME": case "TIMESTAMP": return "20[0-2][0-9]-0[1-9]-[0-2][1-8] [01][0-9]:[0-5][0-9]:[0-5][0-9]";
 				case "TIME": return "[01][0-9]:[0-5][0-9]:[0-5][0-9]";
 				case "YEAR": return "19[0-9][0-9]";
-				case "UUID": return "[0-9a-f]{8}-[0-9a-f]{4}-[0-9a-f]{4}-[0-9a-f]{4}-[0-9a-f]{12}";
+				case "UUID": return "[0-9a-f]{8}-[0-9a-f]{4}-4[0-9a-f]{3}-[89ab][0-9a-f]{3}-[0-9a-f]{12}";
 				case "ENUM": case "SET": return type.Values.Count > 0 ? "(" + string.Join("|", type.Values.ConvertAll(System.Text.RegularExpressions.Regex.Escape)) + ")" : "";
 				case "FLOAT": case "DOUBLE": case "DECIMAL": return "[1-9][0-9]{0,2}\\.[0-9]{2}";
 				default: return type.Name.EndsWith("INT") ? "[1-9][0-9]{0,1}" : "[A-Z][a-z]{2,10}";
@@ -119,14 +119,17 @@ namespace Devart.DbForge.DataGeneration.MySql.Options
 
 	public class WeightedListItem
 	{
-		public object Value { get; set; }
+		public string Value { get; set; }
 		public int Weight { get; set; } = 1;
 	}
 
+	/// <summary>
+	/// Bounds as text of the column's type: numbers, dates or times.
+	/// </summary>
 	public class WeightedRangeItem
 	{
-		public decimal From { get; set; }
-		public decimal To { get; set; }
+		public string From { get; set; }
+		public string To { get; set; }
 		public int Weight { get; set; } = 1;
 	}
 
@@ -134,6 +137,17 @@ namespace Devart.DbForge.DataGeneration.MySql.Options
 	{
 		public string Expression { get; set; }
 		public int Weight { get; set; } = 1;
+	}
+
+	/// <summary>
+	/// A value, a pattern or, when Items is not empty, a weighted list of its own.
+	/// </summary>
+	public class WeightedNestedItem
+	{
+		public string Value { get; set; }
+		public string Expression { get; set; }
+		public int Weight { get; set; } = 1;
+		public List<WeightedNestedItem> Items { get; set; } = new List<WeightedNestedItem>();
 	}
 
 	[Serializable]
@@ -161,8 +175,7 @@ namespace Devart.DbForge.DataGeneration.MySql.Options
 	public class MySqlWeightedListGeneratorNestedValuesOptions : CommonGeneratorOptions
 	{
 		public MySqlWeightedListGeneratorNestedValuesOptions() { }
-		public List<WeightedListItem> Items { get; set; } = new List<WeightedListItem>();
-		public List<WeightedRegexItem> Expressions { get; set; } = new List<WeightedRegexItem>();
+		public List<WeightedNestedItem> Items { get; set; } = new List<WeightedNestedItem>();
 	}
 
 	[Serializable]
@@ -178,7 +191,7 @@ namespace Devart.DbForge.DataGeneration.MySql.Options
 		{
 			base.Assign(column, settings);
 			var name = column.ColumnType.Name;
-			Value = name.EndsWith("INT") || name == "BIT" || name == "BOOL" || name == "DECIMAL" || name == "FLOAT" || name == "DOUBLE" ? "0"
+			Value = name == "BOOL" ? "False" : name.EndsWith("INT") || name == "BIT" || name == "DECIMAL" || name == "FLOAT" || name == "DOUBLE" ? "0"
 				: name == "YEAR" ? "2000" : name == "DATE" ? "2000-01-01" : name == "DATETIME" || name == "TIMESTAMP" ? "2000-01-01 00:00:00" : name == "TIME" ? "00:00:00"
 				: name == "POINT" || name == "GEOMETRY" ? "POINT(0 0)" : column.ColumnType.Values.FirstOrDefault() ?? "";
 		}
@@ -195,6 +208,9 @@ namespace Devart.DbForge.DataGeneration.MySql.Options
 			base.Assign(column, settings);
 			SelectedValues = new List<string>(column.ColumnType.Values);
 		}
+
+		protected override List<ValidationResult> GetValidateResults() =>
+			SelectedValues.Count == 0 && ColumnType?.Name == "ENUM" ? new List<ValidationResult> { ValidationResult.CreateError(DataGeneratorSR.ValidationNoValueSelected) } : null;
 	}
 
 	[Serializable]
@@ -210,6 +226,27 @@ namespace Devart.DbForge.DataGeneration.MySql.Options
 		public MySqlTimeGeneratorOptions() { }
 		public string MinValue { get; set; } = "00:00:00";
 		public string MaxValue { get; set; } = "23:59:59";
+
+		/// <summary>
+		/// Both bounds inside MySQL's -838:59:59..838:59:59, the minimum not above the maximum.
+		/// </summary>
+		protected override List<ValidationResult> GetValidateResults()
+		{
+			var limit = new TimeSpan(838, 59, 59);
+			TimeSpan min, max;
+			try
+			{
+				min = global::Devart.DbForge.DataGeneration.Generators.ColumnValue.ParseTime(MinValue);
+				max = global::Devart.DbForge.DataGeneration.Generators.ColumnValue.ParseTime(MaxValue);
+			}
+			catch (Exception e) when (e is FormatException || e is OverflowException)
+			{
+				return new List<ValidationResult> { ValidationResult.CreateError(string.Format(DataGeneratorSR.ValidationValueOutOfRange, "-838:59:59", "838:59:59")) };
+			}
+			if (min < -limit || max > limit)
+				return new List<ValidationResult> { ValidationResult.CreateError(string.Format(DataGeneratorSR.ValidationValueOutOfRange, "-838:59:59", "838:59:59")) };
+			return min > max ? new List<ValidationResult> { ValidationResult.CreateError(DataGeneratorSR.ValidationMinGreaterThanMax) } : null;
+		}
 	}
 
 	[Serializable]

@@ -17,7 +17,8 @@ namespace Devart.DbForge.DataGeneration.MySql
 		Polygon = 3,
 		MultiPoint = 4,
 		MultiLineString = 5,
-		MultiPolygon = 6
+		MultiPolygon = 6,
+		GeometryCollection = 7
 	}
 
 	public interface IGeometryObject
@@ -51,8 +52,10 @@ namespace Devart.DbForge.DataGeneration.MySql
 		{
 			var index = 0;
 			var geometry = GeometryHelpers.LoadGeometryFromBinary(wkb, ref index);
-			return geometry == null ? null : ((GeometryType)BitConverter.ToInt32(wkb, 1)).ToString().ToUpperInvariant() + "(" + geometry.ContentToString() + ")";
+			return geometry == null ? null : ToText(geometry);
 		}
+
+		public static string ToText(IGeometryObject geometry) => ((GeometryType)BitConverter.ToInt32(geometry.ToBinary(), 1)).ToString().ToUpperInvariant() + "(" + geometry.ContentToString() + ")";
 
 		/// <summary>
 		/// WKT as WKB; null when the text names no known geometry.
@@ -297,6 +300,49 @@ namespace Devart.DbForge.DataGeneration.MySql
 	}
 
 	/// <summary>
+	/// Shapes of any kind; the text lists each member with its keyword.
+	/// </summary>
+	public class WkbGeometryCollection : IGeometryObject
+	{
+		public List<IGeometryObject> Geometries = new List<IGeometryObject>();
+
+		public byte[] ToBinary()
+		{
+			var content = new List<byte>();
+			GeometryHelpers.ConvertListToBinary(content, Geometries);
+			return MySqlGeometryHelper.Header(GeometryType.GeometryCollection, content);
+		}
+
+		public string ContentToString() => string.Join(",", Geometries.Select(MySqlGeometryHelper.ToText));
+
+		public static WkbGeometryCollection LoadFromBinary(byte[] value, ref int currentIndex)
+		{
+			GeometryHelpers.CheckBinaryFormatAndGeometryType(GeometryType.GeometryCollection, value, ref currentIndex, "Invalid geometrycollection");
+			var count = GeometryHelpers.ReadAndVerifyInt(value, ref currentIndex, "Invalid count");
+			var result = new WkbGeometryCollection();
+			for (var i = 0; i < count; i++)
+				result.Geometries.Add(GeometryHelpers.LoadGeometryFromBinary(value, ref currentIndex));
+			return result;
+		}
+
+		public static WkbGeometryCollection LoadFromText(string value, ref int currentIndex)
+		{
+			var index = value.IndexOf('(', currentIndex) + 1;
+			var result = new WkbGeometryCollection();
+			while (true)
+			{
+				while (index < value.Length && (value[index] == ',' || value[index] == ' '))
+					index++;
+				if (index >= value.Length || value[index] == ')')
+					break;
+				result.Geometries.Add(GeometryHelpers.ParseGeometry(value, ref index) ?? throw new ArgumentException("Invalid geometrycollection"));
+			}
+			currentIndex = index + 1;
+			return result;
+		}
+	}
+
+	/// <summary>
 	/// Shows WKB values of a preview as WKT.
 	/// </summary>
 	public class MultiPointPreviewFormatter
@@ -323,5 +369,50 @@ namespace Devart.DbForge.DataGeneration.MySql.Generators
 			var o = (MySqlPointGeneratorOptions)Options;
 			return new WkbPoint { X = Math.Round(Random.Next((double)o.MinX, o.MaxX), 4), Y = Math.Round(Random.Next((double)o.MinY, o.MaxY), 4) }.ToBinary();
 		}
+	}
+
+	/// <summary>
+	/// 2 to 10 shapes of the six kinds, each drawn with the options of its tab.
+	/// </summary>
+	[DgMatchPattern(Table = ".*", Column = ".*", Priority = 1)]
+	[DgGeneratedType("geometrycollection")]
+	[DgGeneratedType("geomcollection")]
+	[DgOptionsType(typeof(MySqlGeometryCollectionGeneratorOptions))]
+	[DgOptionView(typeof(Views.MySqlGeometryCollectionGeneratorView), ViewModelType = typeof(beDk.mej6))]
+	[DgPreviewFormatter(typeof(MultiPointPreviewFormatter))]
+	[System.Runtime.InteropServices.Guid("539d6546-b813-4592-9b47-8d703039b1a7")]
+	public class MySqlGeometryCollectionGenerator : DataGenerator<byte[]>
+	{
+		private readonly MySqlGeometryCollectionGeneratorOptions o;
+		private readonly DataGenerator point, polygon, multiPoint, multiPolygon;
+
+		public MySqlGeometryCollectionGenerator(IGeneratorOptions options) : base(options)
+		{
+			o = (MySqlGeometryCollectionGeneratorOptions)options;
+			point = new MySqlPointGenerator(o.PointGeneratorOptions);
+			polygon = new MySqlPolygonGenerator(o.PolygonGeneratorOptions);
+			multiPoint = new MySqlMultiPointGenerator(o.MultiPointGeneratorOptions);
+			multiPolygon = new MySqlPolygonGenerator(o.MultiPolygonGeneratorOptions);
+		}
+
+		private List<WkbPoint> Line(MySqlMultiPointGeneratorOptions line) => Enumerable.Range(0, Random.Next(line.MinPointCount, line.MaxPointCount))
+			.Select(i => new WkbPoint { X = Math.Round(Random.Next((double)line.MinX, line.MaxX), 4), Y = Math.Round(Random.Next((double)line.MinY, line.MaxY), 4) }).ToList();
+
+		private IGeometryObject Next(IDgContext context)
+		{
+			var index = 0;
+			switch (Random.Next(0, 5))
+			{
+				case 0: return WkbPoint.LoadFromBinary((byte[])point.Generate(context), ref index);
+				case 1: return new WkbLineString { Points = Line(o.LineStringGeneratorOptions) };
+				case 2: return WkbPolygon.LoadFromBinary((byte[])polygon.Generate(context), ref index);
+				case 3: return WkbMultiPoint.LoadFromBinary((byte[])multiPoint.Generate(context), ref index);
+				case 4: return new WkbMultiLineString { Rings = Enumerable.Range(0, Random.Next(1, 3)).Select(i => Line(o.MultiLineStringGeneratorOptions)).ToList() };
+				default: return new WkbMultiPolygon { Polygons = Enumerable.Range(0, Random.Next(1, 3)).Select(i => { var j = 0; return WkbPolygon.LoadFromBinary((byte[])multiPolygon.Generate(context), ref j); }).ToList() };
+			}
+		}
+
+		protected override byte[] GenerateNextRandom(IDgContext context) =>
+			new WkbGeometryCollection { Geometries = Enumerable.Range(0, Random.Next(o.MinSpatialObjectsCount, o.MaxSpatialObjectsCount)).Select(i => Next(context)).ToList() }.ToBinary();
 	}
 }

@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Linq;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using Devart.DbForge.DataGeneration.Interfaces;
@@ -51,7 +52,41 @@ namespace Devart.DbForge.DataGeneration.Views
 	public class StringGeneratorSettingsView : OptionsGridView { }
 	public class DateTimeGeneratorSettingsView : OptionsGridView { }
 	public class IP4AddressGeneratorView : OptionsGridView { }
-	public class EnumGeneratorView : OptionsGridView { }
+
+	/// <summary>
+	/// The members of the ENUM or SET column; the checked ones are generated.
+	/// </summary>
+	public class EnumGeneratorView : UserControl, IGeneratorOptionsView
+	{
+		private readonly CheckedListBox list = new CheckedListBox { Dock = DockStyle.Fill, CheckOnClick = true };
+		private bool filling;
+
+		public EnumGeneratorView()
+		{
+			Controls.Add(list);
+			list.ItemCheck += (s, e) =>
+			{
+				if (filling)
+					return;
+				var options = (MySqlEnumGeneratorOptions)ViewModel.Options;
+				var value = (string)list.Items[e.Index];
+				options.SelectedValues = options.ColumnType.Values.Where(v => v == value ? e.NewValue == CheckState.Checked : options.SelectedValues.Contains(v)).ToList();
+				ViewModel.NotifyChanged();
+			};
+		}
+
+		public GeneratorOptionsViewModel ViewModel { get; set; }
+
+		public void OnReady()
+		{
+			var options = (MySqlEnumGeneratorOptions)ViewModel.Options;
+			filling = true;
+			list.Items.Clear();
+			foreach (var value in options.ColumnType.Values)
+				list.Items.Add(value, options.SelectedValues.Contains(value));
+			filling = false;
+		}
+	}
 
 	public class WeightedListViewModel : GeneratorOptionsViewModel { public WeightedListViewModel(IGeneratorOptions o) : base(o) { } }
 	public class StringOptionsViewModel : GeneratorOptionsViewModel { public StringOptionsViewModel(IGeneratorOptions o) : base(o) { } }

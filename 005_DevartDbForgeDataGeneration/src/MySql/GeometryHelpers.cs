@@ -171,10 +171,11 @@ namespace Devart.DbForge.DataGeneration.MySql
       // The keyword is everything from currentIndex up to the first '('; a space before '(' makes
       // the lookup fail and null is returned.
       var index = value.IndexOf('(', currentIndex);
+      if (index < 0)
+        return null;
       var geometryTypeString = value.Substring(currentIndex, index - currentIndex);
       
-      // An unknown keyword yields null rather than an exception; GEOMETRYCOLLECTION and
-      // GEOMCOLLECTION have no parser registered.
+      // An unknown keyword yields null rather than an exception.
       if (!_geometryParsers.ContainsKey(geometryTypeString))
         return null;
 
@@ -225,6 +226,9 @@ namespace Devart.DbForge.DataGeneration.MySql
         case GeometryType.MultiLineString:
           geometryObj = WkbMultiLineString.LoadFromBinary(value, ref currentIndex);
           break;
+        case GeometryType.GeometryCollection:
+          geometryObj = WkbGeometryCollection.LoadFromBinary(value, ref currentIndex);
+          break;
         default:
           throw new ArgumentException("Invalid geometry WKB format");
       }
@@ -253,6 +257,8 @@ namespace Devart.DbForge.DataGeneration.MySql
       _geometryParsers.Add(MultiPolygonKeyword, (string value, ref int currentIndex) => WkbMultiPolygon.LoadFromText(value, ref currentIndex));
       _geometryParsers.Add(LineStringKeyword, (string value, ref int currentIndex) => WkbLineString.LoadFromText(value, ref currentIndex));
       _geometryParsers.Add(MultiLineStringKeyword, (string value, ref int currentIndex) => WkbMultiLineString.LoadFromText(value, ref currentIndex));
+      _geometryParsers.Add(GeometryCollectionKeyword, (string value, ref int currentIndex) => WkbGeometryCollection.LoadFromText(value, ref currentIndex));
+      _geometryParsers.Add(GeomCollectionKeyword, (string value, ref int currentIndex) => WkbGeometryCollection.LoadFromText(value, ref currentIndex));
     }
   }
 }

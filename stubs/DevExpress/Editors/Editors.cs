@@ -4,6 +4,7 @@ using System;
 using System.Collections;
 using System.ComponentModel;
 using System.Drawing;
+using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 
@@ -160,7 +161,7 @@ namespace DevExpress.XtraEditors
 			{
 				if (combo.Items.Count == 0)
 					combo.Items.AddRange(Properties.Items.ToArray());
-				combo.SelectedItem = value;
+				combo.SelectedItem = combo.Items.Cast<object>().FirstOrDefault(i => string.Equals(Convert.ToString(i), Convert.ToString(value), StringComparison.OrdinalIgnoreCase));
 			}
 		}
 	}
@@ -180,7 +181,9 @@ namespace DevExpress.XtraEditors
 		protected override void OnCreateControl()
 		{
 			base.OnCreateControl();
-			picker.CustomFormat = Properties.DisplayFormat.FormatString ?? Properties.EditMask ?? "yyyy-MM-dd";
+			var format = Properties.DisplayFormat.FormatString ?? Properties.EditMask ?? "yyyy-MM-dd";
+			// A one-letter format is a standard pattern ("d": the short date), not a custom one.
+			picker.CustomFormat = format.Length == 1 ? System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.GetAllDateTimePatterns(format[0])[0] : format;
 		}
 
 		public override object EditValue { get => picker.Value; set => picker.Value = Convert.ToDateTime(value); }

@@ -47,5 +47,7 @@ namespace Devart.DbForge.DataGeneration
 		public static string NoConnections => resources.GetString(nameof(NoConnections), Culture);
 		public static string PopulateDone => resources.GetString(nameof(PopulateDone), Culture);
 		public static string CollisionError => resources.GetString(nameof(CollisionError), Culture);
+		public static string ValidationNoValueSelected => resources.GetString(nameof(ValidationNoValueSelected), Culture);
+		public static string ValueNotOfColumnType => resources.GetString(nameof(ValueNotOfColumnType), Culture);
 	}
 }

@@ -12,7 +12,7 @@ namespace Devart.DbForge.DataGeneration.Generators.MySql
     /// ISMNGenerator.
     /// </summary>
     [Guid("e0bf0cfd-af3e-4b72-aea5-09e5bdef7884")]
-    public class MySqlVINGenerator : ISMNGenerator
+    public class MySqlVINGenerator : VINGenerator
     {
         /// <summary>
         /// The options are passed straight to the ISMNGenerator base.
