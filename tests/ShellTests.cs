@@ -37,19 +37,22 @@ namespace Tests
 	}
 
 	/// <summary>
-	/// Records the commands that reach the command service and swallows them.
+	/// Records the commands that the program asks the command service to run, then passes them on.
 	/// </summary>
-	internal class RecordingFilter : ICommandTarget
+	internal class RecordingCommands : ICommandService
 	{
+		private readonly ICommandService inner = ServiceManager.Commands;
 		public string Invoked;
 
-		public CommandStatus InvokeCommand(ICommand command, object instance)
-		{
-			Invoked = command.Group + "/" + command.Name;
-			return CommandStatus.ExecuteSucceeded;
-		}
+		public void AddCommandsFilter(ICommandTarget filter) => inner.AddCommandsFilter(filter);
+		public ICommand GetCommand(string name, string group) => inner.GetCommand(name, group);
+		public void UpdateCommand(ICommand command) => inner.UpdateCommand(command);
 
-		public CommandStatus UpdateCommand(ICommand command, object instance) => CommandStatus.Unknown;
+		public bool InvokeCommand(string name, string group, object parameter = null)
+		{
+			Invoked = group + "/" + name;
+			return inner.InvokeCommand(name, group, parameter);
+		}
 	}
 
 	public class ShellStartTests
@@ -78,14 +81,15 @@ namespace Tests
 		{
 			using (var shell = new StartedShell())
 			{
-				var filter = new RecordingFilter();
-				ServiceManager.Commands.AddCommandsFilter(filter);
+				var filter = new RecordingCommands();
+				ServiceManager.AddService<ICommandService>(filter);
 				var links = shell.Form.Tabs.TabPages[0].Controls.Find("liOpen", true);
 				var link = (LinkLabel)Assert.Single(links);
 				typeof(LinkLabel).GetMethod("OnLinkClicked", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
 					.Invoke(link, new object[] { new LinkLabelLinkClickedEventArgs(link.Links[0]) });
 				Assert.Equal("DataGenerator/OpenFile", filter.Invoked);
-				CommandLinkModel.CreateExecuteScriptCommand().Execute();
+				// Without a licence the check greys every command, so the service runs none.
+				Assert.False(CommandLinkModel.CreateExecuteScriptCommand().Execute());
 				Assert.Equal("ScriptExecution/ExecuteScript", filter.Invoked);
 			}
 		}

@@ -390,7 +390,7 @@ internal partial class ActivationLicenseProvider : LicenseProvider {
                 key = key + hash[7].ToString(AppHelpers.GetString(1578)) + AppHelpers.GetString(60);
             }
             if (useSegment3) {
-                byte[] hash = AppHelpers.ComputeHash(Encoding.Unicode.GetBytes(GetSegment3SourceAlt()));
+                byte[] hash = AppHelpers.ComputeHash(Encoding.Unicode.GetBytes(GetMacAddress()));
                 key += hash[3].ToString(AppHelpers.GetString(1578));
                 key = key + hash[11].ToString(AppHelpers.GetString(1578)) + AppHelpers.GetString(60);
             }

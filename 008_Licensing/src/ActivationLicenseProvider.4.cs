@@ -757,7 +757,7 @@ namespace Licensing
                         {
                             byte[] checkResult = response;
 
-                            if (ActivationLicenseProvider.LicenseData2.VerifySignature(checkResult))
+                            if (ActivationLicenseProvider.LicenseData2.VerifyResponse(checkResult))
                             {
                                 System.IO.MemoryStream stream = new MemoryStream(checkResult);
                                 System.IO.BinaryReader reader = new BinaryReader(stream);

@@ -8,6 +8,7 @@ using System.Xml;
 using af;
 using ak;
 using b;
+using Support;
 using jS2Tla6JkEF6ILyY0l = LicenseRuntime;
 namespace Licensing
 {

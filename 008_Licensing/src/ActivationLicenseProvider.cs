@@ -211,6 +211,9 @@ namespace Licensing
 		{
 			try
 			{
+				// Settings that name no activation service use the exe's setting (this machine's stand-in here).
+				if (serviceSettings.ContactUrl.Length == 0)
+					serviceSettings.ContactUrl = System.Configuration.ConfigurationManager.AppSettings["LicenseActivationUrl"] ?? "";
 				RandomNumberGenerator random = RandomNumberGenerator.Create();
 				byte[] array = new byte[8];
 				random.GetBytes(array);
@@ -334,7 +337,7 @@ namespace Licensing
 							LicenseHeartbeat.Instance = new LicenseHeartbeat(num, bytes, curSubscriptionId, num2, endpoint, num3, settings);
 							// The interval is in seconds, so 60 gives a first tick and period of
 							// 60000 ms.
-							LicenseHeartbeat.Instance.HeartbeatTimer = new Timer((TimerCallback)LicenseHeartbeat.Instance.OnHeartbeat, (object)null, num3 * 1000, num3 * 1000);
+							LicenseHeartbeat.Instance.HeartbeatTimer = new Timer((TimerCallback)LicenseHeartbeat.Instance.OnHeartbeatElapsed, (object)null, num3 * 1000, num3 * 1000);
 							return true;
 						}
 						status = LicenseStatus.ValidationStatus.Invalid;

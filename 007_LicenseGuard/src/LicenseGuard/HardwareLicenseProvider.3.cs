@@ -87,7 +87,7 @@ namespace LicenseGuard
 								AllowOffline = ParseBool(parts[i * 2 + 1]);
 								break;
 							case "NOMD":
-								bit = ParseBool(parts[i * 2 + 1]);
+								IsEnabled = ParseBool(parts[i * 2 + 1]);
 								break;
 							case "SSTU":
 								IsNetworkAllowed = ParseBool(parts[i * 2 + 1]);
@@ -731,7 +731,7 @@ namespace LicenseGuard
 
 		internal partial class ClientSession
 		{
-			private static Dictionary<string, ClientSession> sessions;
+			private static Dictionary<string, ClientSession> IS4usokOk;
 			internal System.Threading.Timer refreshTimer = null;
 			private ulong licenseId;
 			private byte[] extraData;
@@ -760,8 +760,8 @@ namespace LicenseGuard
 				Dictionary<string, ClientSession> syncTarget = null;
 				try
 				{
-					System.Threading.Monitor.Enter(syncTarget = sessions, ref lockTaken);
-					foreach (KeyValuePair<String, ClientSession> entry in sessions)
+					System.Threading.Monitor.Enter(syncTarget = IS4usokOk, ref lockTaken);
+					foreach (KeyValuePair<String, ClientSession> entry in IS4usokOk)
 					{
 						entry.Value.StopRefreshTimer();
 					}

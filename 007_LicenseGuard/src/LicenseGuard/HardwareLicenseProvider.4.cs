@@ -391,7 +391,7 @@ namespace LicenseGuard
 								// install id against offset 8 for 16 bytes. lastCheckTime moves
 								// only when both calls return true, so a reply without this
 								// request's nonce does not count.
-								if (HardwareLicenseProvider.bcy(nonce, payload, 0, 0, 8) && HardwareLicenseProvider.bcy(installId.ToByteArray(), payload, 0, 8, 16))
+								if (HardwareLicenseProvider.BytesEqual(nonce, payload, 0, 0, 8) && HardwareLicenseProvider.BytesEqual(installId.ToByteArray(), payload, 0, 8, 16))
 								{
 									lastCheckTime = DateTime.Now;
 								}
@@ -547,19 +547,19 @@ namespace LicenseGuard
 							LicenseRuntime.FJ0dKpu6iOqxwt9vK6.K3ITIjfDgA().leLME9642A(LicenseRuntime.FJ0dKpu6iOqxwt9vK6.K3ITIjfDgA().y5uMnipjmM());
 						}
 						// The notice is shown only when AllowBackup is set. When AllowCopy is also
-						// set and bbf is true, a reminder timer starts first, with delay bbg and a
+						// set and ReminderEnabled is true, a reminder timer starts first, with delay ReminderDueTime and a
 						// 30-second period.
 						if (settings.AllowBackup)
 						{
 							if (settings.AllowCopy)
 							{
-								if (bbf)
+								if (ReminderEnabled)
 								{
-									ReminderTimerHandler.reminderTimer = new Timer(new ReminderTimerHandler().OnReminderTick, null, bbg, 30000);
+									ReminderTimerHandler.reminderTimer = new Timer(new ReminderTimerHandler().OnReminderTick, null, ReminderDueTime, 30000);
 								}
 								try
 								{
-									bdw(Process.GetCurrentProcess().MainWindowHandle, false);
+									EnableWindow(Process.GetCurrentProcess().MainWindowHandle, false);
 								}
 								catch
 								{
@@ -574,7 +574,7 @@ namespace LicenseGuard
 						{
 							try
 							{
-								bdz(bea(), 1);
+								SendHostCommand(GetHostWindow(), 1);
 							}
 							catch
 							{
@@ -612,7 +612,7 @@ namespace LicenseGuard
 				LicenseRuntime.FJ0dKpu6iOqxwt9vK6.ImiTD4V5Iq();
 				try
 				{
-					bdz(bea(), 1);
+					SendHostCommand(GetHostWindow(), 1);
 				}
 				catch
 				{
@@ -736,13 +736,13 @@ namespace LicenseGuard
 							text = text.Replace(ReplaceTokens.ConfigKey20, DateTime.Now.ToString());
 							if (settings.AllowCopy)
 							{
-								if (bbf)
+								if (ReminderEnabled)
 								{
-									ReminderTimerHandler.reminderTimer = new Timer(new ReminderTimerHandler().OnReminderTick, null, bbg, 30000);
+									ReminderTimerHandler.reminderTimer = new Timer(new ReminderTimerHandler().OnReminderTick, null, ReminderDueTime, 30000);
 								}
 								try
 								{
-									bdw(Process.GetCurrentProcess().MainWindowHandle, false);
+									EnableWindow(Process.GetCurrentProcess().MainWindowHandle, false);
 								}
 								catch
 								{
@@ -755,7 +755,7 @@ namespace LicenseGuard
 						{
 							try
 							{
-								bdz(bea(), 1);
+								SendHostCommand(GetHostWindow(), 1);
 							}
 							catch
 							{
@@ -903,13 +903,13 @@ namespace LicenseGuard
 							text = text.Replace(ReplaceTokens.ConfigKey16, num.ToString());
 							if (settings.AllowCopy)
 							{
-								if (bbf)
+								if (ReminderEnabled)
 								{
-									ReminderTimerHandler.reminderTimer = new Timer(new ReminderTimerHandler().OnReminderTick, null, bbg, 30000);
+									ReminderTimerHandler.reminderTimer = new Timer(new ReminderTimerHandler().OnReminderTick, null, ReminderDueTime, 30000);
 								}
 								try
 								{
-									bdw(Process.GetCurrentProcess().MainWindowHandle, false);
+									EnableWindow(Process.GetCurrentProcess().MainWindowHandle, false);
 								}
 								catch
 								{
@@ -922,7 +922,7 @@ namespace LicenseGuard
 						{
 							try
 							{
-								bdz(bea(), 1);
+								SendHostCommand(GetHostWindow(), 1);
 							}
 							catch
 							{

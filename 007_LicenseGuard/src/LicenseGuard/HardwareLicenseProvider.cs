@@ -508,7 +508,7 @@ internal partial class HardwareLicenseProvider : LicenseProvider
             {
                 // Only the identifier source differs in this group; bytes 3 and 11 of ayf are
                 // still used.
-                byte[] bytes4 = TextLookup.ayf(Encoding.Unicode.GetBytes(GetMacAddress()));
+                byte[] bytes4 = TextLookup.ayf(Encoding.Unicode.GetBytes(ReadMacAddress()));
                 text += bytes4[3].ToString(TextLookup.ayh(1578));
                 text = text + bytes4[11].ToString(TextLookup.ayh(1578)) + TextLookup.ayh(60);
             }

@@ -1,4 +1,5 @@
 using Devart.DbForge.Core;
+using Devart.DbForge.Trial;
 using Devart.Shell;
 
 [assembly: ProductInfo(ProductName = "Data Generator", ProductPrefix = "for MySQL", CompanyName = "Devart", ConfigFolderName = "DataGeneratorMySql")]
@@ -10,9 +11,9 @@ using Devart.Shell;
 namespace Devart.DbForge.Shell.Core
 {
 	/// <summary>
-	/// The product's facts and links.
+	/// The product's facts and links; its licence state comes from the licence check in 008.
 	/// </summary>
-	public class DataGeneratorProductInfo : ProductInfo
+	public class DataGeneratorProductInfo : TrialProductInfo
 	{
 		public DataGeneratorProductInfo()
 		{
@@ -23,6 +24,11 @@ namespace Devart.DbForge.Shell.Core
 			SetOrderLink(WwwDevart + "products/data-generator/ordering.html");
 			SetDocumentationLink(HttpDocsDevart + "data-generator/");
 			SetSiteCode("dgmysql");
+		}
+
+		protected override ILicenseInfo CreateLicenseInfo()
+		{
+			return new ProgramLicenseInfo(this);
 		}
 	}
 }

@@ -91,12 +91,12 @@ namespace Devart.DbForge.Shell.Core
 
 			Form = new MainForm(this);
 			ServiceManager.AddService<IWindowService>(Form);
-			if (ProductInfo is TrialProductInfo trialProduct)
-			{
-				trialProduct.ValidateLicense(true);
-				ServiceManager.Events.GetEvent<LicenseInfoEvent>().Publish(new LicenseInfoEventArgs(trialProduct.Licensed));
-			}
+			var trialProduct = ProductInfo as TrialProductInfo;
+			trialProduct?.ValidateLicense(true);
 			Trial.OnShellStarted();
+			// Published once OnShellStarted has subscribed the filter and the analytics to it.
+			if (trialProduct != null)
+				ServiceManager.Events.GetEvent<LicenseInfoEvent>().Publish(new LicenseInfoEventArgs(trialProduct.Licensed));
 
 			foreach (var toolWindow in Loader.ToolWindows)
 				if (toolWindow.GetCustomAttribute<ToolWindowLayoutAttribute>()?.Pinned == true)
