@@ -297,6 +297,55 @@ namespace Tests
 		}
 
 		[Fact]
+		public void SaveCommandLineCarriesTheValueTypedOnTheCurrentPage()
+		{
+			using (var schemas = new ComparedSchemas())
+			using (var shell = new StartedShell())
+			{
+				var container = ServiceManager.GetContainer(Constants.MySqlProviderId);
+				var comparison = container.Resolve<DataComparisonWizard>();
+				comparison.Start();
+				var page = (DataComparisonConnectionsPage)comparison.CurrentPage;
+				page.SourceTargetControl.SourceDestination = schemas.Side(schemas.Source);
+				page.SourceTargetControl.TargetDestination = schemas.Side(schemas.Target);
+				Assert.True(comparison.Finish());
+				string text = null;
+				EventHandler idle = (s, e) =>
+				{
+					var form = Application.OpenForms.OfType<Devart.DbForge.UI.CommandLineSettingsEditor.CmdSettingsEditorForm>().FirstOrDefault();
+					text = form?.CommandText ?? text;
+					form?.Close();
+				};
+				Application.Idle += idle;
+				using (var wizard = container.Resolve<MySqlDataSynchronizationWizard>())
+				{
+					wizard.Synchronization = comparison.Document.GetSynchronization();
+					wizard.Start();
+					wizard.Show();
+					var output = wizard.CurrentPage;
+					output.Controls.OfType<RadioButton>().Single(r => r.Text.EndsWith("to a file")).Checked = true;
+					output.Controls.OfType<TextBox>().Single().Text = "/tmp/typed sync.sql";
+					AllControls(wizard).OfType<Button>().Single(b => b.Text == "Save Command Line...").PerformClick();
+				}
+				Application.Idle -= idle;
+				Assert.Contains("/sync:\"/tmp/typed sync.sql\"", text.Split('\n').Select(l => l.TrimEnd()));
+			}
+		}
+
+		private static IEnumerable<Control> AllControls(Control control) => control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(AllControls(c)));
+
+		[Fact]
+		public void TheBatFileHoldsOneCommandLineAndTheArgumentsFileOneArgumentALine()
+		{
+			var parameters = new Devart.DbForge.Compare.ConsoleMode.CompareCommandLineParameters { ComparisonType = ComparisonType.Schema, SyncFile = "C:/out dir/s.sql", ComparisonOptions = new SchemaComparisonOptionGroup(), SynchronizationOptions = new SchemaSynchronizationOptionGroup() };
+			var model = new Devart.DbForge.Compare.CommandLineSettingsEditor.ComparisonCmdEditorBuilder(new IocContainer(), parameters).EditorModel;
+			using (var form = new Devart.DbForge.UI.CommandLineSettingsEditor.CmdSettingsEditorForm(model, 1830, "Schema Comparison"))
+				Assert.Equal(Path.GetFileName(Application.ExecutablePath) + " /schemacompare /sync /sync:\"C:/out dir/s.sql\"", form.BatchText);
+			Assert.Equal(new[] { "/schemacompare", "/sync", "/sync:\"C:/out dir/s.sql\"" },
+				((Devart.DbForge.Compare.CommandLineSettingsEditor.ComparisonCmdEditorModel)model.BuilderModel).GetParametersText().Split(new[] { Environment.NewLine }, StringSplitOptions.None));
+		}
+
+		[Fact]
 		public void DependentAttributesFollowTheirConditions()
 		{
 			var parameters = new Devart.DbForge.Compare.ConsoleMode.CompareCommandLineParameters { ComparisonType = ComparisonType.Schema, SyncFile = "C:/out dir/s.sql", ComparisonOptions = new SchemaComparisonOptionGroup(), SynchronizationOptions = new SchemaSynchronizationOptionGroup() };

@@ -275,6 +275,11 @@ namespace Devart.DbForge.UI.CommandLineSettingsEditor
 
 		public string CommandText => model.BuilderModel.GetCommandText();
 
+		/// <summary>
+		/// The command text as one command line (the program and all its arguments), as a .bat runs it.
+		/// </summary>
+		public string BatchText => CommandText.Replace(Environment.NewLine, " ");
+
 		private TreeNode CreateNode(Models.CmdAttributeModel attribute)
 		{
 			var node = new TreeNode(attribute.Name) { Tag = attribute };
@@ -333,7 +338,7 @@ namespace Devart.DbForge.UI.CommandLineSettingsEditor
 		{
 			using (var dialog = new SaveFileDialog { Filter = "Command files (*.bat)|*.bat|All files (*.*)|*.*" })
 				if (dialog.ShowDialog(this) == DialogResult.OK)
-					File.WriteAllText(dialog.FileName, CommandText, System.Text.Encoding.UTF8);
+					File.WriteAllText(dialog.FileName, BatchText, new System.Text.UTF8Encoding(false));
 		}
 	}
 }

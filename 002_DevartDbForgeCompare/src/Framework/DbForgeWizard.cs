@@ -37,7 +37,12 @@ namespace Devart.DbForge.Wizards
 			StartPosition = FormStartPosition.CenterParent;
 			var bar = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 40, FlowDirection = FlowDirection.RightToLeft };
 			var commandLine = new Button { Text = "Save Command Line...", AutoSize = true, Visible = false };
-			commandLine.Click += (s, e) => SaveAsCommandLine();
+			commandLine.Click += (s, e) =>
+			{
+				// The command line is built from the stored page values, so the current page's go first.
+				current?.Page.SaveState();
+				SaveAsCommandLine();
+			};
 			buttons[WizardButtons.None] = commandLine;
 			foreach (var b in new[] { WizardButtons.Cancel, WizardButtons.Finish, WizardButtons.Next, WizardButtons.Back, WizardButtons.Save, WizardButtons.Action })
 			{

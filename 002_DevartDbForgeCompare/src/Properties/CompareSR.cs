@@ -30,6 +30,7 @@ namespace Devart.DbForge
 		public static string SynchronizationOutputPageDescription => resources.GetString(nameof(SynchronizationOutputPageDescription), Culture);
 		public static string SynchronizationOptionsPageCaption => resources.GetString(nameof(SynchronizationOptionsPageCaption), Culture);
 		public static string SynchronizationOptionsPageDescription => resources.GetString(nameof(SynchronizationOptionsPageDescription), Culture);
+		public static string SynchronizationScriptWritten => resources.GetString(nameof(SynchronizationScriptWritten), Culture);
 		public static string ArgumentsFileFilter => resources.GetString(nameof(ArgumentsFileFilter), Culture);
 	}
 }

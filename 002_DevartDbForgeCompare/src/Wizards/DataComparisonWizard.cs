@@ -3,8 +3,11 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
+using Devart.DbForge.Compare.CommandLineSettingsEditor;
+using Devart.DbForge.Compare.ConsoleMode;
 using Devart.DbForge.Compare.DataComparison;
 using Devart.DbForge.Controls;
+using Devart.DbForge.UI.CommandLineSettingsEditor;
 using Devart.DbForge.Wizards;
 using Devart.Shell;
 using Devart.Shell.Common;
@@ -61,6 +64,35 @@ namespace Devart.DbForge.Compare.Wizards
 
 		protected override void RegisterPages()
 		{
+		}
+
+		/// <summary>
+		/// Opens the command-line settings editor for this comparison; a saved document gives its
+		/// file and options as the defaults.
+		/// </summary>
+		public override void SaveAsCommandLine()
+		{
+			var report = Container.Resolve<ComparisonReportFormatHelper>();
+			report.Initialize(ComparisonType.DataComparison);
+			var saved = Document != null && !Document.IsNew;
+			var options = (ComparisonOptionsContainer)Comparison.Options;
+			var synchronizeType = options.GetValue<SynchronizeType>("SynchronizeType");
+			var parameters = new CompareCommandLineParameters
+			{
+				ComparisonType = ComparisonType.DataComparison,
+				DefaultComparisonOptions = saved ? ((ComparisonOptionsContainer)Document.Comparison.Options).ComparisonOptions : null,
+				DefaultSynchronizationOptions = saved ? ((ComparisonOptionsContainer)Document.Comparison.Options).SynchronizationOptions : null,
+				ComparisonOptions = options.ComparisonOptions,
+				SynchronizationOptions = options.SynchronizationOptions,
+				SyncFile = synchronizeType != SynchronizeType.None ? options.GetValue<string>("SynchronizationFileName") : null,
+				SynchronizeType = synchronizeType,
+				CompFile = saved ? Document.FileName : null,
+				ReportOptionGroup = report.OptionGroup,
+				SourceProvider = Comparison.SourceProvider,
+				TargetProvider = Comparison.TargetProvider
+			};
+			using (var editor = new CmdSettingsEditorForm(new ComparisonCmdEditorBuilder(Container, parameters).EditorModel, 1831, UISR.DataComparison))
+				editor.ShowDialog(Window);
 		}
 
 		protected override bool IsPageValid(string pageId)

@@ -13,5 +13,6 @@ namespace Devart.DbForge.MySql
 		public static string NewSchemaComparison => resources.GetString(nameof(NewSchemaComparison), Culture);
 		public static string NewDataComparison => resources.GetString(nameof(NewDataComparison), Culture);
 		public static string CreateScriptsFolder => resources.GetString(nameof(CreateScriptsFolder), Culture);
+		public static string CreateScriptsFolder_SelectConnection => resources.GetString(nameof(CreateScriptsFolder_SelectConnection), Culture);
 	}
 }

@@ -32,6 +32,16 @@ namespace Devart.DbForge.Compare.Wizards
 		{
 			ResultText = CurrentSynchronization.Synchronize();
 		}
+
+		/// <summary>
+		/// Tells the file written or the run's summary; a script opened in the editor shows itself.
+		/// </summary>
+		protected override void AfterWork(bool success)
+		{
+			var type = SynchronizationOptions.GetValue<SynchronizeType>("SynchronizeType");
+			if (success && type != SynchronizeType.OpenInEditor)
+				ServiceManager.Messages?.ShowMessage(Window, type == SynchronizeType.Execute ? ResultText : string.Format(CompareSR.SynchronizationScriptWritten, ResultText));
+		}
 	}
 
 	/// <summary>

@@ -152,7 +152,15 @@ namespace Devart.DbForge.Compare.UI.MySql
 				connection.Items.AddRange(global::Devart.DbForge.MySql.MySqlConnectionsOptionGroup.Current.GetConnections().ToArray());
 				var database = new TextBox { Dock = DockStyle.Top };
 				var folder = new TextBox { Dock = DockStyle.Top };
-				var ok = new Button { Text = "Create", Dock = DockStyle.Bottom, DialogResult = DialogResult.OK };
+				var ok = new Button { Text = "Create", Dock = DockStyle.Bottom };
+				// Without a connection the dialog stays open and says what is missing.
+				ok.Click += (s, e) =>
+				{
+					if (connection.SelectedItem != null)
+						form.DialogResult = DialogResult.OK;
+					else
+						ServiceManager.Messages?.ShowError(form, global::Devart.DbForge.MySql.MySqlCompareSR.CreateScriptsFolder_SelectConnection);
+				};
 				form.Controls.AddRange(new Control[] { folder, new Label { Text = "Folder", Dock = DockStyle.Top }, database, new Label { Text = "Database", Dock = DockStyle.Top }, connection, new Label { Text = "Connection", Dock = DockStyle.Top }, ok });
 				if (form.ShowDialog(ServiceManager.Shell?.MainWindow) != DialogResult.OK || connection.SelectedItem == null)
 					return;
