@@ -79,7 +79,68 @@ namespace Tests
 			var script = File.ReadAllText(file);
 			Assert.Contains("USE `dg_test`;", script);
 			Assert.Contains("SET FOREIGN_KEY_CHECKS = 0;", script);
-			Assert.Equal(5, script.Split('\n').Count(l => l.StartsWith("INSERT INTO `people`")));
+			Assert.Equal(5, script.Split('\n').Count(l => l.StartsWith("INSERT INTO `dg_test`.`people`")));
+		}
+
+		[Fact]
+		public void PopulateOptionsDropAndRestoreIndexesChecksAndTriggers()
+		{
+			var document = NewDocument();
+			Sql("dg_test", "ALTER TABLE people ADD KEY idx_score (score), ADD CONSTRAINT chk_score CHECK (score >= 0), MODIFY age TINYINT UNSIGNED NOT NULL CHECK (age > 1)");
+			Sql("dg_test", "CREATE TRIGGER trg BEFORE INSERT ON people FOR EACH ROW BEGIN SET NEW.name = 'trg'; END");
+			((Devart.DbForge.DataGeneration.Options.SmallIntegerGeneratorOptions)Column(document, "score").GeneratorOptions).MinValue = 0;
+			((MySqlTinyIntegerGeneratorOptions)Column(document, "age").GeneratorOptions).MinValue = 2;
+			document.Model.Tables[0].RowsCount = 3;
+			var options = new DataSyncOptionGroup { SynchronizeType = Devart.DbForge.DataGeneration.SynchronizeType.SaveToFile, UseSchemaNamePrefix = false, UseDelimiter = true,
+				DropKeys = true, DropCheckConstraints = true, IncludeIfExists = true, ExcludeComments = true };
+			var file = Path.Combine(Path.GetTempPath(), "dg_test_options.sql");
+			document.Populate(options, file);
+			var lines = File.ReadAllLines(file).Where(l => !l.StartsWith("INSERT INTO `people` (")).Select(l => System.Text.RegularExpressions.Regex.Replace(l, "DEFINER=\\S+ ", ""));
+			Assert.Equal(new[] { "DELIMITER $$", "USE `dg_test`$$", "DROP TRIGGER IF EXISTS `trg`$$",
+				"ALTER TABLE `people` MODIFY COLUMN `age` tinyint(3) unsigned NOT NULL$$", "ALTER TABLE `people` DROP INDEX IF EXISTS `idx_score`$$", "ALTER TABLE `people` DROP CONSTRAINT IF EXISTS `chk_score`$$",
+				"ALTER TABLE `people` ADD KEY `idx_score` (`score`)$$", "ALTER TABLE `people` MODIFY COLUMN `age` tinyint(3) unsigned NOT NULL CHECK (`age` > 1)$$",
+				"ALTER TABLE `people` ADD CONSTRAINT `chk_score` CHECK (`score` >= 0)$$", "CREATE TRIGGER trg BEFORE INSERT ON people FOR EACH ROW BEGIN SET NEW.name = 'trg'; END$$", "DELIMITER ;" }, lines);
+
+			options.SynchronizeType = Devart.DbForge.DataGeneration.SynchronizeType.Execute;
+			options.UseSchemaNamePrefix = true;
+			document.Populate(options, null);
+			Sql("dg_test", "INSERT INTO people (age, score) VALUES (5, 5)");
+			using (var session = Connection.OpenSession("dg_test"))
+			using (var command = session.CreateCommand())
+			{
+				command.CommandText = "SELECT SUM(name = 'trg'), COUNT(*) FROM people; SHOW CREATE TABLE people";
+				using (var reader = command.ExecuteReader())
+				{
+					// The trigger was off while the rows went in and works again after.
+					Assert.True(reader.Read());
+					Assert.Equal(new long[] { 1, 4 }, new[] { Convert.ToInt64(reader.GetValue(0)), Convert.ToInt64(reader.GetValue(1)) });
+					Assert.True(reader.NextResult() && reader.Read());
+					Assert.Contains("KEY `idx_score` (`score`)", reader.GetString(1));
+					Assert.Contains("CONSTRAINT `chk_score` CHECK (`score` >= 0)", reader.GetString(1));
+					Assert.Contains("CHECK (`age` > 1)", reader.GetString(1));
+				}
+			}
+			options.SynchronizeType = Devart.DbForge.DataGeneration.SynchronizeType.None;
+			Assert.Null(document.Populate(options, null));
+		}
+
+		[Fact]
+		public void DataGenerationOptionPageGivesRowsAndPreviewLength()
+		{
+			NewDocument();
+			using (var shell = new StartedShell())
+			using (var form = new System.Windows.Forms.Form())
+			{
+				DataGenDocument.GeneralOptions.DefaultRowsCount = 7;
+				DataGenDocument.GeneralOptions.PreviewRowsCount = 3;
+				var document = Module.CreateDocument(Connection, "dg_test");
+				Assert.Equal(7, document.Model.Tables[0].RowsCount);
+				form.Controls.Add(document.CreateView());
+				form.Show();
+				var tree = form.Controls[0].Controls.OfType<System.Windows.Forms.TreeView>().Single();
+				tree.SelectedNode = tree.Nodes[0].Nodes.Cast<System.Windows.Forms.TreeNode>().First(n => n.Tag == Column(document, "name"));
+				Assert.Equal(3, form.Controls[0].Controls[0].Controls.OfType<System.Windows.Forms.ListBox>().Single().Items.Count);
+			}
 		}
 
 		[Fact]

@@ -179,7 +179,7 @@ public class DocumentService : IDocumentService
 		var fileName = document.FileName;
 		if (document.IsNew || !Path.IsPathRooted(fileName))
 		{
-			using (var dialog = new SaveFileDialog { FileName = Path.GetFileName(fileName), Filter = GetFilter(FilterUsages.Save) })
+			using (var dialog = new SaveFileDialog { FileName = Path.GetFileName(fileName), Filter = GetFilter(FilterUsages.Save, FindFactory(fileName)) })
 			{
 				if (dialog.ShowDialog(ServiceManager.Shell?.MainWindow) != DialogResult.OK)
 					return false;
@@ -214,16 +214,25 @@ public class DocumentService : IDocumentService
 		return true;
 	}
 
-	public string GetFilter(FilterUsages usage)
+	public string GetFilter(FilterUsages usage) => GetFilter(usage, null);
+
+	/// <summary>
+	/// The filter of the usage with the first factory's own type in front, whatever usage its filter names.
+	/// </summary>
+	private string GetFilter(FilterUsages usage, DocumentFactory first)
 	{
 		var parts = new List<string>();
-		foreach (var factory in factories)
-			foreach (DocumentFactoryFilterAttribute filter in Attribute.GetCustomAttributes(factory.GetType(), typeof(DocumentFactoryFilterAttribute)))
-				if ((filter.Usage & usage) != 0)
-				{
-					var text = filter.Resource?.GetProperty(filter.Name, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)?.GetValue(null) as string;
-					parts.Add(text ?? string.Join(";", factory.Extensions.Select(e => "*." + e)) + "|" + string.Join(";", factory.Extensions.Select(e => "*." + e)));
-				}
+		foreach (var factory in factories.OrderBy(f => f != first))
+		{
+			var filters = Attribute.GetCustomAttributes(factory.GetType(), typeof(DocumentFactoryFilterAttribute)).Cast<DocumentFactoryFilterAttribute>().Where(f => (f.Usage & usage) != 0 || factory == first).ToList();
+			if (factory == first && filters.Count == 0)
+				filters.Add(new DocumentFactoryFilterAttribute());
+			foreach (var filter in filters)
+			{
+				var text = filter.Resource?.GetProperty(filter.Name, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)?.GetValue(null) as string;
+				parts.Add(text ?? string.Join(";", factory.Extensions.Select(e => "*." + e)) + "|" + string.Join(";", factory.Extensions.Select(e => "*." + e)));
+			}
+		}
 		parts.Add("All files (*.*)|*.*");
 		return string.Join("|", parts);
 	}

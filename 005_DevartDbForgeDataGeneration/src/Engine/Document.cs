@@ -43,7 +43,12 @@ namespace Devart.DbForge.DataGeneration.MySql
 		}
 
 		public DocSerializeModel Model { get; private set; } = new DocSerializeModel();
-		public DgSettings Settings { get; } = new DgSettings { RowsCount = 100 };
+		public DgSettings Settings { get; } = new DgSettings { RowsCount = GeneralOptions?.DefaultRowsCount ?? 100 };
+
+		/// <summary>
+		/// The DataGeneration option page: rows of a new table, rows of the preview.
+		/// </summary>
+		public static DgOptionGroup GeneralOptions => ServiceManager.Options?.GetGroup("DataGeneration") as DgOptionGroup;
 		public string Name => Path.GetFileName(FileName);
 		public string FileName { get; set; }
 		public bool IsNew { get; set; }
@@ -126,36 +131,38 @@ namespace Devart.DbForge.DataGeneration.MySql
 		}
 
 		/// <summary>
-		/// Runs or writes the population as the options say; returns what happened.
+		/// Runs or writes the population as the options say; returns what happened, null for None.
 		/// </summary>
 		public string Populate(DataSyncOptionGroup options, string fileName)
 		{
+			if (options.SynchronizeType == SynchronizeType.None)
+				return null;
 			Connect();
 			var populator = new DgPopulator(Model, options);
-			switch (options.SynchronizeType)
+			var connection = Connection;
+			var session = (IDbConnection)connection.LockConnection(new LockConnectionContext(Model.Database));
+			try
 			{
-				case SynchronizeType.SaveToFile:
-					File.WriteAllText(fileName, populator.CreateScript());
-					return fileName;
-				case SynchronizeType.OpenInEditor:
-					var sql = populator.CreateScript();
-					var document = (SqlDocument)ServiceManager.Documents.CreateDocument("Population.sql", null);
-					document.Text = sql;
-					document.Bind(Connection, Model.Database);
-					ServiceManager.Windows?.CreateDocumentWindow(document);
-					return document.Name;
-				default:
-					var connection = Connection;
-					var session = (IDbConnection)connection.LockConnection(new LockConnectionContext(Model.Database));
-					try
-					{
+				switch (options.SynchronizeType)
+				{
+					case SynchronizeType.SaveToFile:
+						File.WriteAllText(fileName, populator.CreateScript(session));
+						return fileName;
+					case SynchronizeType.OpenInEditor:
+						var sql = populator.CreateScript(session);
+						var document = (SqlDocument)ServiceManager.Documents.CreateDocument("Population.sql", null);
+						document.Text = sql;
+						document.Bind(Connection, Model.Database);
+						ServiceManager.Windows?.CreateDocumentWindow(document);
+						return document.Name;
+					default:
 						var rows = populator.Execute(session);
 						return string.Format(DataGeneratorSR.PopulateDone, rows, Model.Tables.Count(t => t.Checked));
-					}
-					finally
-					{
-						connection.UnlockConnection(session);
-					}
+				}
+			}
+			finally
+			{
+				connection.UnlockConnection(session);
 			}
 		}
 
@@ -284,7 +291,7 @@ namespace Devart.DbForge.DataGeneration.MySql
 			preview.Items.Clear();
 			try
 			{
-				preview.Items.AddRange(DataGenDocument.Preview(Column, 10).ToArray());
+				preview.Items.AddRange(DataGenDocument.Preview(Column, DataGenDocument.GeneralOptions?.PreviewRowsCount ?? 10).ToArray());
 			}
 			catch (Exception e)
 			{
@@ -309,7 +316,9 @@ namespace Devart.DbForge.DataGeneration.MySql
 					return;
 				try
 				{
-					MessageBox.Show(this, document.Populate(options, file.Text), DataGeneratorSR.PopulateCaption, MessageBoxButtons.OK, MessageBoxIcon.Information);
+					var result = document.Populate(options, file.Text);
+					if (result != null)
+						MessageBox.Show(this, result, DataGeneratorSR.PopulateCaption, MessageBoxButtons.OK, MessageBoxIcon.Information);
 				}
 				catch (Exception e)
 				{

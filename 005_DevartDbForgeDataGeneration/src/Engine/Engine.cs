@@ -324,6 +324,87 @@ namespace Devart.DbForge.DataGeneration
 		private static bool IsSpatial(DgColumnModel c) => MySql.MySqlGeometryHelper.IsSpatial(c.Column.ColumnType);
 
 		/// <summary>
+		/// The table's name, with its database when UseSchemaNamePrefix is on.
+		/// </summary>
+		private string Name(string name) => (options.UseSchemaNamePrefix ? Quote(model.Database) + "." : "") + Quote(name);
+
+		/// <summary>
+		/// The statements that run before the table's rows as the options say (an ARCHIVE table made
+		/// InnoDB, its triggers, CHECK constraints and secondary indexes dropped) and those that restore
+		/// it after them, in the reverse order; read from the server's definitions.
+		/// </summary>
+		private Tuple<List<string>, List<string>> Prepare(IDbConnection session, string table)
+		{
+			var before = new List<string>();
+			var after = new List<string>();
+			var name = Name(table);
+			var ifExists = options.IncludeIfExists ? "IF EXISTS " : "";
+			if (options.ConvertFromArchiveEngine && string.Equals(Query(session, "SELECT ENGINE FROM information_schema.TABLES WHERE TABLE_SCHEMA = :db AND TABLE_NAME = :t", table, 0).FirstOrDefault(), "ARCHIVE", StringComparison.OrdinalIgnoreCase))
+			{
+				before.Add("ALTER TABLE " + name + " ENGINE = InnoDB");
+				after.Add("ALTER TABLE " + name + " ENGINE = ARCHIVE");
+			}
+			if (options.DisableDmlTriggers)
+			{
+				var triggers = Query(session, "SELECT TRIGGER_NAME FROM information_schema.TRIGGERS WHERE EVENT_OBJECT_SCHEMA = :db AND EVENT_OBJECT_TABLE = :t ORDER BY ACTION_ORDER", table, 0);
+				before.AddRange(triggers.Select(t => "DROP TRIGGER " + ifExists + (options.UseSchemaNamePrefix ? Quote(model.Database) + "." : "") + Quote(t)));
+				after.InsertRange(0, triggers.SelectMany(t => Query(session, "SHOW CREATE TRIGGER " + Quote(model.Database) + "." + Quote(t), null, 2)));
+			}
+			var lines = Query(session, "SHOW CREATE TABLE " + Quote(model.Database) + "." + Quote(table), null, 1).First().Split('\n').Select(l => l.Trim().TrimEnd(',')).ToList();
+			var foreignKeys = lines.Select(l => System.Text.RegularExpressions.Regex.Match(l, @"^CONSTRAINT `(?:[^`]|``)+` FOREIGN KEY \((.*?)\) REFERENCES")).Where(m => m.Success).Select(m => m.Groups[1].Value).ToList();
+			var checks = new List<string>();
+			var keys = new List<string>();
+			foreach (var line in lines)
+			{
+				var key = System.Text.RegularExpressions.Regex.Match(line, @"^(?:(?:UNIQUE |FULLTEXT |SPATIAL )?KEY (`(?:[^`]|``)+`) \(|CONSTRAINT (`(?:[^`]|``)+`) CHECK \()");
+				// A column's own CHECK (MariaDB) ends its line, after any quoted default or comment.
+				var columnCheck = System.Text.RegularExpressions.Regex.Match(line, @"^(`(?:[^`]|``)+`(?:[^'`]|'(?:[^'\\]|''|\\.)*'|`(?:[^`]|``)*`)*?) CHECK \(.*\)$");
+				// An index that a foreign key needs cannot be dropped; it stays.
+				if (options.DropKeys && key.Groups[1].Success && !foreignKeys.Any(k => line.Substring(key.Length).StartsWith(k + ")") || line.Substring(key.Length).StartsWith(k + ",")))
+				{
+					before.Add("ALTER TABLE " + name + " DROP INDEX " + ifExists + key.Groups[1].Value);
+					keys.Add("ALTER TABLE " + name + " ADD " + line);
+				}
+				else if (options.DropCheckConstraints && key.Groups[2].Success)
+				{
+					before.Add("ALTER TABLE " + name + " DROP CONSTRAINT " + ifExists + key.Groups[2].Value);
+					checks.Add("ALTER TABLE " + name + " ADD " + line);
+				}
+				else if (options.DropCheckConstraints && columnCheck.Success)
+				{
+					before.Add("ALTER TABLE " + name + " MODIFY COLUMN " + columnCheck.Groups[1].Value);
+					checks.Add("ALTER TABLE " + name + " MODIFY COLUMN " + line);
+				}
+			}
+			after.InsertRange(0, checks);
+			after.InsertRange(0, keys);
+			return Tuple.Create(before, after);
+		}
+
+		/// <summary>
+		/// One column of the rows that the SQL gives; :db and :t are the database and the table.
+		/// </summary>
+		private List<string> Query(IDbConnection session, string sql, string table, int column)
+		{
+			var list = new List<string>();
+			using (var command = session.CreateCommand())
+			{
+				command.CommandText = sql;
+				foreach (var value in new[] { Tuple.Create("db", model.Database), Tuple.Create("t", table) }.Where(v => table != null))
+				{
+					var parameter = command.CreateParameter();
+					parameter.ParameterName = value.Item1;
+					parameter.Value = value.Item2;
+					command.Parameters.Add(parameter);
+				}
+				using (var reader = command.ExecuteReader())
+					while (reader.Read())
+						list.Add(Convert.ToString(reader.GetValue(column), CultureInfo.InvariantCulture));
+			}
+			return list;
+		}
+
+		/// <summary>
 		/// Inserts the rows through parameters on the session, in pages of CommitPageLength when
 		/// UseCommitMode is on; returns the number of rows inserted.
 		/// </summary>
@@ -339,34 +420,45 @@ namespace Devart.DbForge.DataGeneration
 				foreach (var table in Tables)
 				{
 					var generators = Generators(table);
-					var sql = "INSERT INTO " + Quote(model.Database) + "." + Quote(table.Name) + " (" + string.Join(", ", generators.Select(g => Quote(g.Item1.Name))) + ") VALUES ("
+					var sql = "INSERT INTO " + Name(table.Name) + " (" + string.Join(", ", generators.Select(g => Quote(g.Item1.Name))) + ") VALUES ("
 						+ string.Join(", ", generators.Select((g, i) => IsSpatial(g.Item1) ? "ST_GeomFromWKB(:p" + i + ")" : ":p" + i)) + ")";
+					var steps = Prepare(session, table.Name);
+					steps.Item1.ForEach(s => Run(session, s));
 					var transaction = session.BeginTransaction();
-					var context = new DgContext { Connection = session };
-					for (var row = 0; row < table.RowsCount; row++)
+					try
 					{
-						context.RowIndex = row;
-						using (var command = session.CreateCommand())
+						var context = new DgContext { Connection = session };
+						for (var row = 0; row < table.RowsCount; row++)
 						{
-							command.Transaction = transaction;
-							command.CommandText = sql;
-							for (var i = 0; i < generators.Count; i++)
+							context.RowIndex = row;
+							using (var command = session.CreateCommand())
 							{
-								var parameter = command.CreateParameter();
-								parameter.ParameterName = "p" + i;
-								parameter.Value = generators[i].Item2.Generate(context) ?? DBNull.Value;
-								command.Parameters.Add(parameter);
+								command.Transaction = transaction;
+								command.CommandText = sql;
+								for (var i = 0; i < generators.Count; i++)
+								{
+									var parameter = command.CreateParameter();
+									parameter.ParameterName = "p" + i;
+									parameter.Value = generators[i].Item2.Generate(context) ?? DBNull.Value;
+									command.Parameters.Add(parameter);
+								}
+								command.ExecuteNonQuery();
 							}
-							command.ExecuteNonQuery();
+							total++;
+							if (options.UseCommitMode && (row + 1) % Math.Max(1, options.CommitPageLength) == 0)
+							{
+								transaction.Commit();
+								transaction = session.BeginTransaction();
+							}
 						}
-						total++;
-						if (options.UseCommitMode && (row + 1) % Math.Max(1, options.CommitPageLength) == 0)
-						{
-							transaction.Commit();
-							transaction = session.BeginTransaction();
-						}
+						transaction.Commit();
 					}
-					transaction.Commit();
+					finally
+					{
+						// An uncommitted page is rolled back before the table is restored.
+						transaction.Dispose();
+						steps.Item2.ForEach(s => Run(session, s));
+					}
 				}
 			}
 			finally
@@ -389,26 +481,31 @@ namespace Devart.DbForge.DataGeneration
 
 		/// <summary>
 		/// The population script with literal values: one INSERT per row, or bulk INSERTs whose text
-		/// stays under BulkMaxSize when LimitBulk is on.
+		/// stays under BulkMaxSize when LimitBulk is on; the session reads the tables' definitions.
 		/// </summary>
-		public string CreateScript()
+		public string CreateScript(IDbConnection session)
 		{
 			var error = Validate();
 			if (error != null)
 				throw new InvalidOperationException(error);
 			var script = new StringBuilder();
+			var end = options.UseDelimiter ? "$$" : ";";
 			if (!options.ExcludeComments)
 				script.AppendLine("-- Data population script, " + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture));
+			if (options.UseDelimiter)
+				script.AppendLine("DELIMITER " + end);
 			if (options.IncludeUseDatabase)
-				script.AppendLine("USE " + Quote(model.Database) + ";");
+				script.AppendLine("USE " + Quote(model.Database) + end);
 			if (options.DisableForeignKeys)
-				script.AppendLine("SET FOREIGN_KEY_CHECKS = 0;");
+				script.AppendLine("SET FOREIGN_KEY_CHECKS = 0" + end);
 			foreach (var table in Tables)
 			{
 				var generators = Generators(table);
 				if (!options.ExcludeComments)
 					script.AppendLine("-- " + table.Name + ": " + table.RowsCount + " rows");
-				var head = "INSERT INTO " + Quote(table.Name) + " (" + string.Join(", ", generators.Select(g => Quote(g.Item1.Name))) + ") VALUES";
+				var steps = Prepare(session, table.Name);
+				steps.Item1.ForEach(s => script.AppendLine(s + end));
+				var head = "INSERT INTO " + Name(table.Name) + " (" + string.Join(", ", generators.Select(g => Quote(g.Item1.Name))) + ") VALUES";
 				var context = new DgContext();
 				var bulk = new StringBuilder();
 				for (var row = 0; row < table.RowsCount; row++)
@@ -416,12 +513,12 @@ namespace Devart.DbForge.DataGeneration
 					context.RowIndex = row;
 					var values = "(" + string.Join(", ", generators.Select(g => Literal(g.Item2.Generate(context), IsSpatial(g.Item1)))) + ")";
 					if (!options.BulkInsert)
-						script.AppendLine(head + " " + values + ";");
+						script.AppendLine(head + " " + values + end);
 					else
 					{
 						if (bulk.Length > 0 && options.LimitBulk && bulk.Length + values.Length > options.BulkMaxSize)
 						{
-							script.Append(bulk).AppendLine(";");
+							script.Append(bulk).AppendLine(end);
 							bulk.Clear();
 						}
 						bulk.Append(bulk.Length == 0 ? head + "\r\n  " : ",\r\n  ").Append(values);
@@ -429,16 +526,20 @@ namespace Devart.DbForge.DataGeneration
 					if (options.UseCommitMode && (row + 1) % Math.Max(1, options.CommitPageLength) == 0)
 					{
 						if (bulk.Length > 0)
-							script.Append(bulk).AppendLine(";");
+							script.Append(bulk).AppendLine(end);
 						bulk.Clear();
-						script.AppendLine("COMMIT;");
+						script.AppendLine("COMMIT" + end);
 					}
 				}
 				if (bulk.Length > 0)
-					script.Append(bulk).AppendLine(";");
+					script.Append(bulk).AppendLine(end);
+				// A trigger's body holds ';', so it is created under another delimiter.
+				steps.Item2.ForEach(s => script.AppendLine(options.UseDelimiter || !s.StartsWith("CREATE") ? s + end : "DELIMITER $$\r\n" + s + "$$\r\nDELIMITER ;"));
 			}
 			if (options.DisableForeignKeys)
-				script.AppendLine("SET FOREIGN_KEY_CHECKS = 1;");
+				script.AppendLine("SET FOREIGN_KEY_CHECKS = 1" + end);
+			if (options.UseDelimiter)
+				script.AppendLine("DELIMITER ;");
 			return script.ToString();
 		}
 

@@ -154,6 +154,7 @@ namespace Devart.DbForge.DataGeneration.MySql.Options
 	public class MySqlWeightedListGeneratorSingleValuesOptions : CommonGeneratorOptions
 	{
 		public MySqlWeightedListGeneratorSingleValuesOptions() { }
+		[Editor(typeof(DataGeneration.Views.WeightedListEditor), typeof(System.Drawing.Design.UITypeEditor))]
 		public List<WeightedListItem> Items { get; set; } = new List<WeightedListItem>();
 	}
 
@@ -161,6 +162,7 @@ namespace Devart.DbForge.DataGeneration.MySql.Options
 	public class MySqlWeightedListGeneratorRangeValuesOptions : CommonGeneratorOptions
 	{
 		public MySqlWeightedListGeneratorRangeValuesOptions() { }
+		[Editor(typeof(DataGeneration.Views.WeightedListEditor), typeof(System.Drawing.Design.UITypeEditor))]
 		public List<WeightedRangeItem> Items { get; set; } = new List<WeightedRangeItem>();
 	}
 
@@ -168,6 +170,7 @@ namespace Devart.DbForge.DataGeneration.MySql.Options
 	public class MySqlWeightedListGeneratorRegexValuesOptions : CommonGeneratorOptions
 	{
 		public MySqlWeightedListGeneratorRegexValuesOptions() { }
+		[Editor(typeof(DataGeneration.Views.WeightedListEditor), typeof(System.Drawing.Design.UITypeEditor))]
 		public List<WeightedRegexItem> Items { get; set; } = new List<WeightedRegexItem>();
 	}
 
@@ -175,6 +178,7 @@ namespace Devart.DbForge.DataGeneration.MySql.Options
 	public class MySqlWeightedListGeneratorNestedValuesOptions : CommonGeneratorOptions
 	{
 		public MySqlWeightedListGeneratorNestedValuesOptions() { }
+		[Editor(typeof(DataGeneration.Views.WeightedListEditor), typeof(System.Drawing.Design.UITypeEditor))]
 		public List<WeightedNestedItem> Items { get; set; } = new List<WeightedNestedItem>();
 	}
 

@@ -88,6 +88,18 @@ namespace Devart.DbForge.DataGeneration.Views
 		}
 	}
 
+	/// <summary>
+	/// Edits a weighted list's items and gives back a new list, so that the grid sees a changed value
+	/// and the preview is made again when the editor closes.
+	/// </summary>
+	public class WeightedListEditor : System.ComponentModel.Design.CollectionEditor
+	{
+		public WeightedListEditor(Type type) : base(type) { }
+
+		public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value) =>
+			Activator.CreateInstance(value.GetType(), base.EditValue(context, provider, value));
+	}
+
 	public class WeightedListViewModel : GeneratorOptionsViewModel { public WeightedListViewModel(IGeneratorOptions o) : base(o) { } }
 	public class StringOptionsViewModel : GeneratorOptionsViewModel { public StringOptionsViewModel(IGeneratorOptions o) : base(o) { } }
 	public class DateTimeOptionsViewModel : GeneratorOptionsViewModel { public DateTimeOptionsViewModel(IGeneratorOptions o) : base(o) { } }
