@@ -270,30 +270,40 @@ namespace Tests
 			using (var schemas = new ComparedSchemas())
 			using (var shell = new StartedShell())
 			{
-				var container = ServiceManager.GetContainer(Constants.MySqlProviderId);
-				var wizard = container.Resolve<DataComparisonWizard>();
-				wizard.Start();
-				var page = (DataComparisonConnectionsPage)wizard.CurrentPage;
-				page.SourceTargetControl.SourceDestination = schemas.Side(schemas.Source);
-				page.SourceTargetControl.TargetDestination = schemas.Side(schemas.Target);
-				Assert.True(wizard.Finish());
-				string text = null;
-				EventHandler idle = (s, e) =>
-				{
-					var form = Application.OpenForms.OfType<Devart.DbForge.UI.CommandLineSettingsEditor.CmdSettingsEditorForm>().FirstOrDefault();
-					text = form?.CommandText ?? text;
-					form?.Close();
-				};
-				Application.Idle += idle;
-				using (var synchronization = container.Resolve<MySqlDataSynchronizationWizard>())
-				{
-					synchronization.Synchronization = wizard.Document.GetSynchronization();
-					synchronization.SaveAsCommandLine();
-				}
-				Application.Idle -= idle;
+				var text = DataSynchronizationCommandLine(schemas, synchronization => synchronization.SaveAsCommandLine());
 				Assert.EndsWith(" /datacompare", text.Split('\n')[0].TrimEnd());
 				Assert.Contains("/target connection:\"Host=127.0.0.1;Port=3306;User Id=datagen;Database=" + schemas.Target + "\"", text);
 			}
+		}
+
+		/// <summary>
+		/// Compares the schemas' data, runs the action on a data synchronization wizard of the result
+		/// and gives the text of the command-line editor that the action opened.
+		/// </summary>
+		private static string DataSynchronizationCommandLine(ComparedSchemas schemas, Action<MySqlDataSynchronizationWizard> action)
+		{
+			var container = ServiceManager.GetContainer(Constants.MySqlProviderId);
+			var comparison = container.Resolve<DataComparisonWizard>();
+			comparison.Start();
+			var page = (DataComparisonConnectionsPage)comparison.CurrentPage;
+			page.SourceTargetControl.SourceDestination = schemas.Side(schemas.Source);
+			page.SourceTargetControl.TargetDestination = schemas.Side(schemas.Target);
+			Assert.True(comparison.Finish());
+			string text = null;
+			EventHandler idle = (s, e) =>
+			{
+				var form = Application.OpenForms.OfType<Devart.DbForge.UI.CommandLineSettingsEditor.CmdSettingsEditorForm>().FirstOrDefault();
+				text = form?.CommandText ?? text;
+				form?.Close();
+			};
+			Application.Idle += idle;
+			using (var synchronization = container.Resolve<MySqlDataSynchronizationWizard>())
+			{
+				synchronization.Synchronization = comparison.Document.GetSynchronization();
+				action(synchronization);
+			}
+			Application.Idle -= idle;
+			return text;
 		}
 
 		[Fact]
@@ -302,32 +312,15 @@ namespace Tests
 			using (var schemas = new ComparedSchemas())
 			using (var shell = new StartedShell())
 			{
-				var container = ServiceManager.GetContainer(Constants.MySqlProviderId);
-				var comparison = container.Resolve<DataComparisonWizard>();
-				comparison.Start();
-				var page = (DataComparisonConnectionsPage)comparison.CurrentPage;
-				page.SourceTargetControl.SourceDestination = schemas.Side(schemas.Source);
-				page.SourceTargetControl.TargetDestination = schemas.Side(schemas.Target);
-				Assert.True(comparison.Finish());
-				string text = null;
-				EventHandler idle = (s, e) =>
+				var text = DataSynchronizationCommandLine(schemas, wizard =>
 				{
-					var form = Application.OpenForms.OfType<Devart.DbForge.UI.CommandLineSettingsEditor.CmdSettingsEditorForm>().FirstOrDefault();
-					text = form?.CommandText ?? text;
-					form?.Close();
-				};
-				Application.Idle += idle;
-				using (var wizard = container.Resolve<MySqlDataSynchronizationWizard>())
-				{
-					wizard.Synchronization = comparison.Document.GetSynchronization();
 					wizard.Start();
 					wizard.Show();
 					var output = wizard.CurrentPage;
 					output.Controls.OfType<RadioButton>().Single(r => r.Text.EndsWith("to a file")).Checked = true;
 					output.Controls.OfType<TextBox>().Single().Text = "/tmp/typed sync.sql";
 					AllControls(wizard).OfType<Button>().Single(b => b.Text == "Save Command Line...").PerformClick();
-				}
-				Application.Idle -= idle;
+				});
 				Assert.Contains("/sync:\"/tmp/typed sync.sql\"", text.Split('\n').Select(l => l.TrimEnd()));
 			}
 		}

@@ -49,6 +49,7 @@ namespace Devart.DbForge.DataGeneration.MySql
 		/// The DataGeneration option page: rows of a new table, rows of the preview.
 		/// </summary>
 		public static DgOptionGroup GeneralOptions => ServiceManager.Options?.GetGroup("DataGeneration") as DgOptionGroup;
+
 		public string Name => Path.GetFileName(FileName);
 		public string FileName { get; set; }
 		public bool IsNew { get; set; }
@@ -152,7 +153,7 @@ namespace Devart.DbForge.DataGeneration.MySql
 						var sql = populator.CreateScript(session);
 						var document = (SqlDocument)ServiceManager.Documents.CreateDocument("Population.sql", null);
 						document.Text = sql;
-						document.Bind(Connection, Model.Database);
+						document.Bind(connection, Model.Database);
 						ServiceManager.Windows?.CreateDocumentWindow(document);
 						return document.Name;
 					default:

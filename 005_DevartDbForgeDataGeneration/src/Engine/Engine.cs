@@ -324,7 +324,7 @@ namespace Devart.DbForge.DataGeneration
 		private static bool IsSpatial(DgColumnModel c) => MySql.MySqlGeometryHelper.IsSpatial(c.Column.ColumnType);
 
 		/// <summary>
-		/// The table's name, with its database when UseSchemaNamePrefix is on.
+		/// The table's (or trigger's) name, with its database when UseSchemaNamePrefix is on.
 		/// </summary>
 		private string Name(string name) => (options.UseSchemaNamePrefix ? Quote(model.Database) + "." : "") + Quote(name);
 
@@ -347,7 +347,7 @@ namespace Devart.DbForge.DataGeneration
 			if (options.DisableDmlTriggers)
 			{
 				var triggers = Query(session, "SELECT TRIGGER_NAME FROM information_schema.TRIGGERS WHERE EVENT_OBJECT_SCHEMA = :db AND EVENT_OBJECT_TABLE = :t ORDER BY ACTION_ORDER", table, 0);
-				before.AddRange(triggers.Select(t => "DROP TRIGGER " + ifExists + (options.UseSchemaNamePrefix ? Quote(model.Database) + "." : "") + Quote(t)));
+				before.AddRange(triggers.Select(t => "DROP TRIGGER " + ifExists + Name(t)));
 				after.InsertRange(0, triggers.SelectMany(t => Query(session, "SHOW CREATE TRIGGER " + Quote(model.Database) + "." + Quote(t), null, 2)));
 			}
 			var lines = Query(session, "SHOW CREATE TABLE " + Quote(model.Database) + "." + Quote(table), null, 1).First().Split('\n').Select(l => l.Trim().TrimEnd(',')).ToList();
