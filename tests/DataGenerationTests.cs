@@ -98,8 +98,8 @@ namespace Tests
 			var lines = File.ReadAllLines(file).Where(l => !l.StartsWith("INSERT INTO `people` (")).Select(l => System.Text.RegularExpressions.Regex.Replace(l, "DEFINER=\\S+ ", ""));
 			Assert.Equal(new[] { "DELIMITER $$", "USE `dg_test`$$", "DROP TRIGGER IF EXISTS `trg`$$",
 				"ALTER TABLE `people` MODIFY COLUMN `age` tinyint(3) unsigned NOT NULL$$", "ALTER TABLE `people` DROP INDEX IF EXISTS `idx_score`$$", "ALTER TABLE `people` DROP CONSTRAINT IF EXISTS `chk_score`$$",
-				"ALTER TABLE `people` ADD KEY `idx_score` (`score`)$$", "ALTER TABLE `people` MODIFY COLUMN `age` tinyint(3) unsigned NOT NULL CHECK (`age` > 1)$$",
-				"ALTER TABLE `people` ADD CONSTRAINT `chk_score` CHECK (`score` >= 0)$$", "CREATE TRIGGER trg BEFORE INSERT ON people FOR EACH ROW BEGIN SET NEW.name = 'trg'; END$$", "DELIMITER ;" }, lines);
+				"CREATE TRIGGER `trg` BEFORE INSERT ON people FOR EACH ROW BEGIN SET NEW.name = 'trg'; END$$", "ALTER TABLE `people` ADD KEY `idx_score` (`score`)$$",
+				"ALTER TABLE `people` MODIFY COLUMN `age` tinyint(3) unsigned NOT NULL CHECK (`age` > 1)$$", "ALTER TABLE `people` ADD CONSTRAINT `chk_score` CHECK (`score` >= 0)$$", "DELIMITER ;" }, lines);
 
 			options.SynchronizeType = Devart.DbForge.DataGeneration.SynchronizeType.Execute;
 			options.UseSchemaNamePrefix = true;
@@ -122,6 +122,34 @@ namespace Tests
 			}
 			options.SynchronizeType = Devart.DbForge.DataGeneration.SynchronizeType.None;
 			Assert.Null(document.Populate(options, null));
+		}
+
+		[Fact]
+		public void FailingRestoreStepStillCreatesTheTriggerThatAPrefixedScriptNamesWithItsDatabase()
+		{
+			var document = NewDocument();
+			Sql("dg_test", "ALTER TABLE people ADD CONSTRAINT chk_score CHECK (score >= 0)");
+			Sql("dg_test", "CREATE TRIGGER trg BEFORE INSERT ON people FOR EACH ROW SET NEW.name = 'trg'");
+			var score = (Devart.DbForge.DataGeneration.Options.SmallIntegerGeneratorOptions)Column(document, "score").GeneratorOptions;
+			score.MinValue = -50;
+			score.MaxValue = -1;
+			var options = new DataSyncOptionGroup { SynchronizeType = Devart.DbForge.DataGeneration.SynchronizeType.Execute, DropCheckConstraints = true };
+			// The new rows break the check, so it cannot be added again; the trigger comes back all the same.
+			Assert.Contains("chk_score", Assert.ThrowsAny<Exception>(() => document.Populate(options, null)).Message);
+			Sql("dg_test", "INSERT INTO people (age, score) VALUES (5, -5)");
+			using (var session = Connection.OpenSession("dg_test"))
+			using (var command = session.CreateCommand())
+			{
+				command.CommandText = "SELECT name FROM people ORDER BY id DESC LIMIT 1";
+				Assert.Equal("trg", command.ExecuteScalar());
+			}
+
+			options.SynchronizeType = Devart.DbForge.DataGeneration.SynchronizeType.SaveToFile;
+			options.IncludeUseDatabase = false;
+			var file = Path.Combine(Path.GetTempPath(), "dg_test_prefix.sql");
+			document.Populate(options, file);
+			var create = File.ReadAllLines(file).Single(l => l.Contains("TRIGGER `dg_test`.`trg` BEFORE INSERT ON people"));
+			Sql(null, "DROP TRIGGER dg_test.trg; " + create.TrimEnd('$'));
 		}
 
 		[Fact]

@@ -331,7 +331,8 @@ namespace Devart.DbForge.DataGeneration
 		/// <summary>
 		/// The statements that run before the table's rows as the options say (an ARCHIVE table made
 		/// InnoDB, its triggers, CHECK constraints and secondary indexes dropped) and those that restore
-		/// it after them, in the reverse order; read from the server's definitions.
+		/// it after them: the triggers first, as only keys and checks can fail on the new rows, then the
+		/// keys, the checks and the engine; read from the server's definitions.
 		/// </summary>
 		private Tuple<List<string>, List<string>> Prepare(IDbConnection session, string table)
 		{
@@ -339,16 +340,19 @@ namespace Devart.DbForge.DataGeneration
 			var after = new List<string>();
 			var name = Name(table);
 			var ifExists = options.IncludeIfExists ? "IF EXISTS " : "";
+			string archive = null;
 			if (options.ConvertFromArchiveEngine && string.Equals(Query(session, "SELECT ENGINE FROM information_schema.TABLES WHERE TABLE_SCHEMA = :db AND TABLE_NAME = :t", table, 0).FirstOrDefault(), "ARCHIVE", StringComparison.OrdinalIgnoreCase))
 			{
 				before.Add("ALTER TABLE " + name + " ENGINE = InnoDB");
-				after.Add("ALTER TABLE " + name + " ENGINE = ARCHIVE");
+				archive = "ALTER TABLE " + name + " ENGINE = ARCHIVE";
 			}
 			if (options.DisableDmlTriggers)
 			{
 				var triggers = Query(session, "SELECT TRIGGER_NAME FROM information_schema.TRIGGERS WHERE EVENT_OBJECT_SCHEMA = :db AND EVENT_OBJECT_TABLE = :t ORDER BY ACTION_ORDER", table, 0);
 				before.AddRange(triggers.Select(t => "DROP TRIGGER " + ifExists + Name(t)));
-				after.InsertRange(0, triggers.SelectMany(t => Query(session, "SHOW CREATE TRIGGER " + Quote(model.Database) + "." + Quote(t), null, 2)));
+				// The trigger is created under the name that its DROP has, so a prefixed one needs no USE.
+				after.AddRange(triggers.SelectMany(t => Query(session, "SHOW CREATE TRIGGER " + Quote(model.Database) + "." + Quote(t), null, 2)
+					.Select(s => System.Text.RegularExpressions.Regex.Replace(s, @"^(CREATE\s+(?:DEFINER\s*=\s*(?:`(?:[^`]|``)*`|[^\s`])+\s+)?TRIGGER\s+)(?:(?:`(?:[^`]|``)+`|[\w$]+)\s*\.\s*)?(?:`(?:[^`]|``)+`|[\w$]+)", m => m.Groups[1].Value + Name(t)))));
 			}
 			var lines = Query(session, "SHOW CREATE TABLE " + Quote(model.Database) + "." + Quote(table), null, 1).First().Split('\n').Select(l => l.Trim().TrimEnd(',')).ToList();
 			var foreignKeys = lines.Select(l => System.Text.RegularExpressions.Regex.Match(l, @"^CONSTRAINT `(?:[^`]|``)+` FOREIGN KEY \((.*?)\) REFERENCES")).Where(m => m.Success).Select(m => m.Groups[1].Value).ToList();
@@ -376,8 +380,10 @@ namespace Devart.DbForge.DataGeneration
 					checks.Add("ALTER TABLE " + name + " MODIFY COLUMN " + line);
 				}
 			}
-			after.InsertRange(0, checks);
-			after.InsertRange(0, keys);
+			after.AddRange(keys);
+			after.AddRange(checks);
+			if (archive != null)
+				after.Add(archive);
 			return Tuple.Create(before, after);
 		}
 
@@ -425,6 +431,7 @@ namespace Devart.DbForge.DataGeneration
 					var steps = Prepare(session, table.Name);
 					steps.Item1.ForEach(s => Run(session, s));
 					var transaction = session.BeginTransaction();
+					Exception failure = null;
 					try
 					{
 						var context = new DgContext { Connection = session };
@@ -453,12 +460,24 @@ namespace Devart.DbForge.DataGeneration
 						}
 						transaction.Commit();
 					}
-					finally
+					catch (Exception e)
 					{
-						// An uncommitted page is rolled back before the table is restored.
-						transaction.Dispose();
-						steps.Item2.ForEach(s => Run(session, s));
+						failure = e;
 					}
+					// An uncommitted page is rolled back before the table is restored. Every restore step
+					// runs; the first error, of the rows or of a step, reaches the caller.
+					transaction.Dispose();
+					foreach (var step in steps.Item2)
+						try
+						{
+							Run(session, step);
+						}
+						catch (Exception e)
+						{
+							failure = failure ?? e;
+						}
+					if (failure != null)
+						System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failure).Throw();
 				}
 			}
 			finally
