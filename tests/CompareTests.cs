@@ -52,6 +52,20 @@ namespace Tests
 			return destination;
 		}
 
+		/// <summary>
+		/// The data comparison wizard, finished on the source and the target.
+		/// </summary>
+		public DataComparisonWizard CompareData()
+		{
+			var wizard = ServiceManager.GetContainer(Constants.MySqlProviderId).Resolve<DataComparisonWizard>();
+			wizard.Start();
+			var page = (DataComparisonConnectionsPage)wizard.CurrentPage;
+			page.SourceTargetControl.SourceDestination = Side(Source);
+			page.SourceTargetControl.TargetDestination = Side(Target);
+			Assert.True(wizard.Finish());
+			return wizard;
+		}
+
 		public void Dispose() => MySqlProviderModule.ExecuteScript(Connection, null, "DROP DATABASE IF EXISTS " + Source + ";\nDROP DATABASE IF EXISTS " + Target);
 	}
 
@@ -188,13 +202,7 @@ namespace Tests
 			using (var shell = new StartedShell())
 			{
 				schemas.Run(schemas.Target, "DROP VIEW v1;\nALTER TABLE t1 DROP COLUMN extra, ADD COLUMN age INT");
-				var wizard = Container.Resolve<DataComparisonWizard>();
-				wizard.Start();
-				var page = (DataComparisonConnectionsPage)wizard.CurrentPage;
-				page.SourceTargetControl.SourceDestination = schemas.Side(schemas.Source);
-				page.SourceTargetControl.TargetDestination = schemas.Side(schemas.Target);
-				Assert.True(wizard.Finish());
-				var document = wizard.Document;
+				var document = schemas.CompareData().Document;
 				Assert.Null(document.LastError);
 				var t2 = document.DataComparison.DataResult.Tables.Single(t => t.TableName == "t2");
 				Assert.Equal(new[] { 1, 1, 1, 1 }, new[] { ComparisonStatus.Equal, ComparisonStatus.Different, ComparisonStatus.OnlyInSource, ComparisonStatus.OnlyInTarget }.Select(t2.Count));
@@ -282,13 +290,7 @@ namespace Tests
 		/// </summary>
 		private static string DataSynchronizationCommandLine(ComparedSchemas schemas, Action<MySqlDataSynchronizationWizard> action)
 		{
-			var container = ServiceManager.GetContainer(Constants.MySqlProviderId);
-			var comparison = container.Resolve<DataComparisonWizard>();
-			comparison.Start();
-			var page = (DataComparisonConnectionsPage)comparison.CurrentPage;
-			page.SourceTargetControl.SourceDestination = schemas.Side(schemas.Source);
-			page.SourceTargetControl.TargetDestination = schemas.Side(schemas.Target);
-			Assert.True(comparison.Finish());
+			var comparison = schemas.CompareData();
 			string text = null;
 			EventHandler idle = (s, e) =>
 			{
@@ -297,7 +299,7 @@ namespace Tests
 				form?.Close();
 			};
 			Application.Idle += idle;
-			using (var synchronization = container.Resolve<MySqlDataSynchronizationWizard>())
+			using (var synchronization = ServiceManager.GetContainer(Constants.MySqlProviderId).Resolve<MySqlDataSynchronizationWizard>())
 			{
 				synchronization.Synchronization = comparison.Document.GetSynchronization();
 				action(synchronization);
