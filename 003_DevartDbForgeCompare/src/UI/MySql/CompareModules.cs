@@ -162,7 +162,7 @@ namespace Devart.DbForge.Compare.UI.MySql
 						ServiceManager.Messages?.ShowError(form, global::Devart.DbForge.MySql.MySqlCompareSR.CreateScriptsFolder_SelectConnection);
 				};
 				form.Controls.AddRange(new Control[] { folder, new Label { Text = "Folder", Dock = DockStyle.Top }, database, new Label { Text = "Database", Dock = DockStyle.Top }, connection, new Label { Text = "Connection", Dock = DockStyle.Top }, ok });
-				if (form.ShowDialog(ServiceManager.Shell?.MainWindow) != DialogResult.OK || connection.SelectedItem == null)
+				if (form.ShowDialog(ServiceManager.Shell?.MainWindow) != DialogResult.OK)
 					return;
 				try
 				{
