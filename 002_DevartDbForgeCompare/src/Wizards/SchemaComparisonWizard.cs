@@ -156,14 +156,15 @@ namespace Devart.DbForge.Compare.Wizards {
 						doc.Name = doc.FileName = comparisonFileName;
 					else if (Document != null)
 						doc.Name = doc.FileName = Document.FileName;
-					if (ServiceManager.Documents.SaveDocument(doc))
+					// After a save the current state becomes the new baseline, so an unchanged
+					// setup no longer counts as modified.
+					if (ServiceManager.Documents.SaveDocument(doc)) {
 						comparisonFileName = doc.Name;
+						initialState = CreateMemento();
+					}
 					// The temporary document is only a carrier for saving and is closed right
 					// away.
 					ServiceManager.Documents.CloseDocument(doc, SaveOptions.SaveChangesNoUI);
-					// After a save the current state becomes the new baseline, so an unchanged
-					// setup no longer counts as modified.
-					initialState = CreateMemento();
 				}
 			}
 		}
@@ -352,9 +353,9 @@ namespace Devart.DbForge.Compare.Wizards {
 			SchemaComparison.TargetProvider = memento.TargetProvider;
 			SchemaComparison.Options = memento.Options;
 			SchemaComparison.ObjectTypeFilter = memento.ObjectTypeFilter;
-			// The mapper is restored only when mapping is done on the comparison; the memento's
-			// mapper is set only when mapping was done at snapshot time.
-			if (SchemaComparison.Mapper.MappingDone)
+			// The mapper is restored only when mapping is done on the comparison and was done at
+			// snapshot time; the memento's mapper is set only then.
+			if (SchemaComparison.Mapper.MappingDone && memento.Mapper != null)
 				memento.Mapper.CopyTo(SchemaComparison.Mapper);
 		}
 
