@@ -32,7 +32,8 @@ namespace Devart.DbForge.Core
 			//логотип
 			aboutBmp.SetResolution(96, 96);
 			using (var g = Graphics.FromImage(aboutBmp))
-				g.DrawImage(XamlImage.Load(logoXaml, 64, 74, 1, 1), 5, 24);
+			using (var logo = XamlImage.Load(logoXaml, 64, 74, 1, 1))
+				g.DrawImage(logo, 5, 24);
 			return aboutBmp;
 		}
 		
@@ -65,23 +66,24 @@ namespace Devart.DbForge.Core
 		private static System.Drawing.Color ProfessionalTrialVSColor(SkinColors colorKey)
 		{
 			// With a visual style active the skin supplies every colour; the fixed values below
-			// apply only without one and cover just four keys.
+			// apply only without one.
 			if (ServiceManager.VisualStyle != null)
 				return ServiceManager.VisualStyle.GetColor(colorKey);
 
 			switch (colorKey)
 			{
 				case SkinColors.TextHyperlink:
+				case SkinColors.HyperLink:
 					return System.Drawing.Color.FromArgb(0x0, 0x95, 0xd7);
 				case SkinColors.TextBoxPopupContent:
+				case SkinColors.Color_BrandOrange:
 					return System.Drawing.Color.FromArgb(224, 76, 6);
 				case SkinColors.TestPopupContent:
+				case SkinColors.Color_BrandRed:
 					return System.Drawing.Color.FromArgb(189, 30, 45);
 				case SkinColors.Color_BrandGreen:
 					return System.Drawing.Color.FromArgb(56, 138, 52);
 				default:
-					// Standard, Enterprise and Express keys are not in this list, so without a
-					// visual style those editions throw here.
 					throw new System.NotSupportedException("Unknown color: " + colorKey);
 			}
 		}
