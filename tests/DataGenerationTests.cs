@@ -387,16 +387,21 @@ namespace Tests
 		}
 
 		[Theory]
-		[InlineData("point")]
-		[InlineData("linestring")]
-		[InlineData("polygon")]
-		[InlineData("multipoint")]
-		[InlineData("multilinestring")]
-		[InlineData("multipolygon")]
-		[InlineData("geometry")]
-		[InlineData("geometrycollection")]
-		public void GeometryGivesWkbThatRoundTripsThroughWkt(string type)
+		[InlineData("point", "POINT(1.5 2.5E-05)")]
+		[InlineData("linestring", "LINESTRING(12.5 1.5, 34.25 2.5, 56.1 3.5, 78.2 4.5, 90.3 5.5)")]
+		[InlineData("polygon", "POLYGON((10 10, 25.5 15.5, 45.5 12.5, 55.5 35.5, 55.5 55.5, 35.5 55.5, 15.5 55.5, 10 10))")]
+		[InlineData("multipoint", "MULTIPOINT(1.5 2.5, 3 4.25)")]
+		[InlineData("multilinestring", "MULTILINESTRING((12.5 1.5, 34.25 2.5, 56.1 3.5, 78.2 4.5, 90.3 5.5),(101.5 1.5, 302.5 2.5, 503.5 3.5, 704.5 4.5, 905.5 5.5))")]
+		[InlineData("multipolygon", "MULTIPOLYGON(((10 10, 25.5 15.5, 45.5 12.5, 55.5 35.5, 55.5 55.5, 35.5 55.5, 15.5 55.5, 10 10)),((100 100, 125.5 115.5, 145.5 112.5, 155.5 135.5, 155.5 155.5, 135.5 155.5, 115.5 155.5, 100 100)))")]
+		[InlineData("geometry", "LINESTRING(12.5 1.5, 34.25 2.5, 56.1 3.5, 78.2 4.5, 90.3 5.5)")]
+		[InlineData("geometrycollection", "GEOMETRYCOLLECTION(POINT(1.5 2.5))")]
+		public void GeometryGivesWkbThatRoundTripsThroughWkt(string type, string sample)
 		{
+			// The default pattern reads in .NET as it generates: a coordinate has digits around a decimal point.
+			string expression = null;
+			Values("MySqlGeometryRegularExpressionGenerator", Col("g", type, type), 0, o => expression = ((Devart.DbForge.DataGeneration.Options.RegularExpressionGeneratorOptions)o).Expression);
+			Assert.Matches("^(" + expression + ")$", sample);
+			Assert.DoesNotMatch("^(" + expression + ")$", sample.Replace('.', 'x'));
 			var preselected = GeneratorRegistry.GetGenerators("t", Col("g", type, type))[0].Type.Name;
 			foreach (var generator in new[] { "MySqlGeometryRegularExpressionGenerator", preselected })
 				foreach (byte[] wkb in Values(generator, Col("g", type, type), 10))

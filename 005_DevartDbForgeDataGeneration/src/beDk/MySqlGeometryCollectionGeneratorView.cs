@@ -470,7 +470,7 @@ namespace Devart.DbForge.DataGeneration.MySql.Views
 			tlpLayoutPanel.Controls.Add(lbMax, 0, 2);
 			tlpLayoutPanel.Controls.Add(seMaxGeometryObjects, 1, 2);
 			tlpLayoutPanel.Controls.Add(lbGeometryObjects, 1, 0);
-			tlpLayoutPanel.Controls.Add(xtraTabControl, 3, 0);
+			tlpLayoutPanel.Controls.Add(xtraTabControl, 2, 0);
 			tlpLayoutPanel.Dock = System.Windows.Forms.DockStyle.Fill;
 			tlpLayoutPanel.Location = new System.Drawing.Point(0, 0);
 			tlpLayoutPanel.Margin = new System.Windows.Forms.Padding(0);

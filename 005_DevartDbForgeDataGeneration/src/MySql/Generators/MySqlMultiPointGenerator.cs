@@ -87,7 +87,7 @@ public class MySqlMultiPointGenerator : DataGenerator<byte[]>
                     uniqueData.AddRange((byte[])_pointGenerator.Generate(context));
                 }
 
-                if (uniqueSet.Add(System.Text.Encoding.Default.GetString(uniqueData.ToArray())))
+                if (uniqueSet.Add(Convert.ToBase64String(uniqueData.ToArray())))
                 {
                     break;
                 }

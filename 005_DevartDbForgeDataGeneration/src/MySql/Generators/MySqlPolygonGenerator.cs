@@ -70,7 +70,7 @@ public class MySqlPolygonGenerator : DataGenerator<byte[]>
                 // Only the ring is compared for uniqueness; the header before it is the same for
                 // every value.
                 uniqueData = GetPointsCount();
-                if (uniqueSet.Add(System.Text.Encoding.Default.GetString(uniqueData)))
+                if (uniqueSet.Add(Convert.ToBase64String(uniqueData)))
                 {
                     break;
                 }

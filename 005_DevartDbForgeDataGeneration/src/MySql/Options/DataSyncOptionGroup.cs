@@ -392,6 +392,7 @@ namespace Devart.DbForge.DataGeneration.MySql.Options
 			return base.Equals(obj) &&
 				   SynchronizeType == another.SynchronizeType &&
 				   UseSchemaNamePrefix == another.UseSchemaNamePrefix &&
+				   UseDelimiter == another.UseDelimiter &&
 				   ExcludeComments == another.ExcludeComments &&
 				   DisableForeignKeys == another.DisableForeignKeys &&
 				   DisableDmlTriggers == another.DisableDmlTriggers &&

@@ -18,15 +18,15 @@ namespace Devart.DbForge.DataGeneration.MySql.Options
 		/// In the format strings, doubled braces such as {{1,3}} stay literal regex quantifiers
 		/// once string.Format has run.
 		/// </summary>
-		static string unsignedDoubleDefaultRegexp = "\\d{,5}.?\\d{1,2}(E[-+]?[0-3]\\d)?";
+		static string unsignedDoubleDefaultRegexp = "\\d{0,5}\\.?\\d{1,2}(E[-+]?[0-3]\\d)?";
 		// 5 points
-		static string lineContentFormat = "1\\d.\\d{{1,3}} {0}, 3\\d.\\d{{1,3}} {0}, 5\\d.\\d{{1,3}} {0}, 7\\d.\\d{{1,3}} {0}, 9\\d.\\d{{1,3}} {0}";
+		static string lineContentFormat = "1\\d\\.\\d{{1,3}} {0}, 3\\d\\.\\d{{1,3}} {0}, 5\\d\\.\\d{{1,3}} {0}, 7\\d\\.\\d{{1,3}} {0}, 9\\d\\.\\d{{1,3}} {0}";
 		// 5 points
-		static string lineContentFormat2 = "10\\d.\\d{{1,3}} {0}, 30\\d.\\d{{1,3}} {0}, 50\\d.\\d{{1,3}} {0}, 70\\d.\\d{{1,3}} {0}, 90\\d.\\d{{1,3}} {0}";
+		static string lineContentFormat2 = "10\\d\\.\\d{{1,3}} {0}, 30\\d\\.\\d{{1,3}} {0}, 50\\d\\.\\d{{1,3}} {0}, 70\\d\\.\\d{{1,3}} {0}, 90\\d\\.\\d{{1,3}} {0}";
 		// 5 points
-		static string polygonContent = "10 10, (2\\d.\\d{1,2} 1\\d.\\d{1,2},)? 4\\d.\\d{1,2} 1\\d.\\d{1,2}, (5\\d.\\d{1,2} 3\\d.\\d{1,2},)? 5\\d.\\d{1,2} 5\\d.\\d{1,2}, (3\\d.\\d{1,2} 5\\d.\\d{1,2},)? 1\\d.\\d{1,2} 5\\d.\\d{1,2}, 10 10";
+		static string polygonContent = "10 10, (2\\d\\.\\d{1,2} 1\\d\\.\\d{1,2},)? 4\\d\\.\\d{1,2} 1\\d\\.\\d{1,2}, (5\\d\\.\\d{1,2} 3\\d\\.\\d{1,2},)? 5\\d\\.\\d{1,2} 5\\d\\.\\d{1,2}, (3\\d\\.\\d{1,2} 5\\d\\.\\d{1,2},)? 1\\d\\.\\d{1,2} 5\\d\\.\\d{1,2}, 10 10";
 		// 5 points
-		static string polygonContent2 = "100 100, (12\\d.\\d{1,2} 11\\d.\\d{1,2},)? 14\\d.\\d{1,2} 11\\d.\\d{1,2}, (15\\d.\\d{1,2} 13\\d.\\d{1,2},)? 15\\d.\\d{1,2} 15\\d.\\d{1,2}, (13\\d.\\d{1,2} 15\\d.\\d{1,2},)? 11\\d.\\d{1,3} 15\\d.\\d{1,2}, 100 100";
+		static string polygonContent2 = "100 100, (12\\d\\.\\d{1,2} 11\\d\\.\\d{1,2},)? 14\\d\\.\\d{1,2} 11\\d\\.\\d{1,2}, (15\\d\\.\\d{1,2} 13\\d\\.\\d{1,2},)? 15\\d\\.\\d{1,2} 15\\d\\.\\d{1,2}, (13\\d\\.\\d{1,2} 15\\d\\.\\d{1,2},)? 11\\d\\.\\d{1,3} 15\\d\\.\\d{1,2}, 100 100";
 
 		#region Methods
 		/// <inheritdoc cref="RegularExpressionGeneratorOptions.GetDefaultExpression(DgColumnType)"/>
