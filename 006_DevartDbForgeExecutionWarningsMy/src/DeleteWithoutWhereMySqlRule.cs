@@ -67,7 +67,7 @@ namespace Devart.DbForge.ExecutionWarnings.MySql
         /// </summary>
         void SkipBlock(object sender, IToken token)
         {
-            DeactivateParsers(new StateParserBase[] { _deleteMarkingRuleMarker, _startRecognizer, _markingRuleMarker });
+            DeactivateParsers(new StateParserBase[] { _deleteMarkingRuleMarker, _startRecognizer, _markingRuleMarker, _insignificantRecognizer });
             ActivateParsers(new StateParserBase[] { _skippedBlockEndRecognizer });
         }
 
@@ -106,7 +106,8 @@ namespace Devart.DbForge.ExecutionWarnings.MySql
 
         /// <summary>
         /// If the statement ends right after the table name there can be no WHERE, so the warning
-        /// is issued here; the recognizers activated afterwards still follow the statement.
+        /// is issued here and nothing more is followed; otherwise the WHERE and end recognizers
+        /// follow the statement.
         /// </summary>
         void ProcessTableName(object sender, IToken token)
         {
@@ -115,6 +116,7 @@ namespace Devart.DbForge.ExecutionWarnings.MySql
             if (_tableNameRecognizer.IsEndOfStatement())
             {
                 ReportMessage(ExecutionWarningsSR.DeleteWithoutWhere, _tableNameRecognizer.GetValue(), "MySqlDelete");
+                return;
             }
 
             ActivateParsers(new StateParserBase[] { _whereClauseRecognizer, _endRecognizer });

@@ -63,7 +63,7 @@ namespace Devart.DbForge.ExecutionWarnings.MySql
         /// </summary>
         void SkipBlock(object sender, IToken token)
         {
-            DeactivateParsers(new StateParserBase[] { _updateMarkRuleMarker, _startRecognizer, _markingRuleMarker });
+            DeactivateParsers(new StateParserBase[] { _updateMarkRuleMarker, _startRecognizer, _markingRuleMarker, _insignificantRecognizer });
             ActivateParsers(new StateParserBase[] { _skippedBlockEndRecognizer });
         }
 
