@@ -9,13 +9,13 @@ namespace Devart.DbForge.DataGeneration.Generators.MySql
 {
     /// <summary>
     /// Only the Guid is added here. Its behaviour, matching and column types are all inherited from
-    /// ISMNGenerator.
+    /// VINGenerator.
     /// </summary>
     [Guid("e0bf0cfd-af3e-4b72-aea5-09e5bdef7884")]
     public class MySqlVINGenerator : VINGenerator
     {
         /// <summary>
-        /// The options are passed straight to the ISMNGenerator base.
+        /// The options are passed straight to the VINGenerator base.
         /// </summary>
         public MySqlVINGenerator(Interfaces.IGeneratorOptions options)
             : base(options)
