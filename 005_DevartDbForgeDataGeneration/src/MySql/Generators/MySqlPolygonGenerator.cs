@@ -30,8 +30,8 @@ public class MySqlPolygonGenerator : DataGenerator<byte[]>
 {
     private readonly MySqlPolygonGeneratorOptions _options;
     /// <summary>
-    /// Only created in unique mode; it holds every ring emitted so far, keyed by its bytes read as
-    /// a string, so it grows with the row count.
+    /// Only created in unique mode; it holds every ring emitted so far, keyed by its bytes in
+    /// base64, so it grows with the row count.
     /// </summary>
     private readonly HashSet<string> uniqueSet;
 
