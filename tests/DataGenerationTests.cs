@@ -398,8 +398,8 @@ namespace Tests
 		public void GeometryGivesWkbThatRoundTripsThroughWkt(string type, string sample)
 		{
 			// The default pattern reads in .NET as it generates: a coordinate has digits around a decimal point.
-			string expression = null;
-			Values("MySqlGeometryRegularExpressionGenerator", Col("g", type, type), 0, o => expression = ((Devart.DbForge.DataGeneration.Options.RegularExpressionGeneratorOptions)o).Expression);
+			var expression = ((Devart.DbForge.DataGeneration.Options.RegularExpressionGeneratorOptions)GeneratorRegistry.CreateOptions(
+				GeneratorRegistry.All.First(d => d.Type.Name == "MySqlGeometryRegularExpressionGenerator"), Col("g", type, type), new DgSettings())).Expression;
 			Assert.Matches("^(" + expression + ")$", sample);
 			Assert.DoesNotMatch("^(" + expression + ")$", sample.Replace('.', 'x'));
 			var preselected = GeneratorRegistry.GetGenerators("t", Col("g", type, type))[0].Type.Name;
