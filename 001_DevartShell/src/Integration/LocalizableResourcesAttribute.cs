@@ -17,13 +17,13 @@ public class LocalizableResourcesAttribute : Attribute, ILocalizable
 	{
 		// The property lookup is deferred to the first Localize call, so a type without a public
 		// "Culture" property is only noticed then.
-		this.cultureInfoProperty = new Lazy<PropertyInfo>((Func<PropertyInfo>)(() => localizableType.GetProperty("Culture")));
+		this.cultureInfoProperty = new Lazy<PropertyInfo>(() => localizableType.GetProperty("Culture"));
 	}
 
 	public void Localize(CultureInfo lang)
 	{
 		// A null target means "Culture" must be static, as on generated resource classes; every
 		// later lookup on that type uses this culture.
-		this.cultureInfoProperty.Value.SetValue(null, (object)lang);
+		this.cultureInfoProperty.Value.SetValue(null, lang);
 	}
 }
