@@ -25,7 +25,7 @@ namespace Devart.DbForge.ExecutionWarnings.MySql.Services
             var lockedConnection = source.LockConnection(new LockConnectionContext(@"INFORMATION_SCHEMA"));
             try
             {
-                var cmd = (DbCommand)(MySqlCommand)((IDbConnection)lockedConnection).CreateCommand();
+                var cmd = (MySqlCommand)((IDbConnection)lockedConnection).CreateCommand();
                 // Only transactions that modified or locked rows are counted, so a session with an
                 // idle open transaction reports zero.
                 cmd.CommandText = "SELECT Count(*) FROM INFORMATION_SCHEMA.INNODB_TRX WHERE trx_mysql_thread_id = :threadId AND (TRX_ROWS_MODIFIED > 0 OR TRX_ROWS_LOCKED > 0)";
