@@ -32,10 +32,7 @@ namespace Devart.DbForge.ExecutionWarnings.MySql.Rules
             }
         }
     }
-}
 
-namespace Devart.DbForge.ExecutionWarnings.MySql.Rules
-{
     /// <summary>
     /// The rules' view of the marker: a nowarn comment starts marking the next statement, which the
     /// rule then skips. An endnowarn is left to the parser, which drops whole regions.
