@@ -117,7 +117,7 @@ namespace Tests
 			{
 				file = shell.OptionsFile;
 				var group = (RestoreDocumentsOptionGroup)ServiceManager.Options.GetGroup("RestoreDocuments");
-				Assert.Equal("RestoreDocumentsOptionGroup2", group.GetType().Name);
+				Assert.Equal("DataGeneratorRestoreDocumentsOptionGroup", group.GetType().Name);
 				Assert.True(group.RestoreOpenDocuments);
 				Assert.False(group.ActivateLastActiveWindow);
 				Assert.Equal("sql|xml|txt|dgen", group.RestorableFileTypes);

@@ -4,13 +4,13 @@ using Devart.Shell;
 namespace RestoreDocumentsOptions
 {
 	[OptionGroup(Name="RestoreDocuments")]
-	class RestoreDocumentsOptionGroup2 : Devart.Shell.RestoreDocumentsOptionGroup
+	class DataGeneratorRestoreDocumentsOptionGroup : Devart.Shell.RestoreDocumentsOptionGroup
 	{
 		/// <summary>
 		/// Open documents are restored on startup without reactivating the last window; dgen joins
 		/// the sql, xml and txt restorable file types.
 		/// </summary>
-		public RestoreDocumentsOptionGroup2()
+		public DataGeneratorRestoreDocumentsOptionGroup()
 		{
 			base.ChangeDefaultValue("RestoreOpenDocuments", true);
 			base.ChangeDefaultValue("ActivateLastActiveWindow", false);
