@@ -35,10 +35,10 @@ namespace StartPage
 
 		protected override void Dispose(bool disposing)
 		{
-			// The model is disposed only on explicit disposal, through its StartPageModel type,
-			// before the base class releases the child controls.
+			// The model is disposed only on explicit disposal, before the base class releases the
+			// child controls.
 			if (disposing)
-				((StartPageModel)_model).Dispose();
+				_model.Dispose();
 
 			base.Dispose(disposing);
 		}
