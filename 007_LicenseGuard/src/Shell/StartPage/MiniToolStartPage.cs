@@ -29,8 +29,7 @@ namespace Devart.DbForge.Shell.StartPage.View
 				row.Controls.Add(new PictureBox { Image = link.Image, Size = new Size(32, 32) }, 0, 0);
 				row.SetRowSpan(row.GetControlFromPosition(0, 0), 2);
 				var name = new LinkLabel { Text = link.Name, AutoSize = true, Name = link.Id, Font = new Font(SystemFonts.DefaultFont.FontFamily, 10, FontStyle.Bold) };
-				var commandLink = link;
-				name.LinkClicked += (s, e) => commandLink.Execute();
+				name.LinkClicked += (s, e) => link.Execute();
 				row.Controls.Add(name, 1, 0);
 				var description = link.MinEdition == null ? link.Description : link.Description + " (" + link.MinEdition + ")";
 				row.Controls.Add(new Label { Text = description, AutoSize = true, ForeColor = Color.DimGray }, 1, 1);
