@@ -39,31 +39,31 @@ namespace Devart.DbForge.Core
 		
 		public static Image GetLogoFull(IProductInfo productInfo, string logoXaml, double dpiX, double dpiY)
 		{
-			bool need_replaceEditionDraw = logoXaml.IndexOf("{EDT}", System.StringComparison.InvariantCulture) >= 0;
-			bool need_replaceVersionDraw = logoXaml.IndexOf("{VERSION}", System.StringComparison.InvariantCulture) >= 0;
+			bool hasEditionPlaceholder = logoXaml.IndexOf("{EDT}", System.StringComparison.InvariantCulture) >= 0;
+			bool hasVersionPlaceholder = logoXaml.IndexOf("{VERSION}", System.StringComparison.InvariantCulture) >= 0;
 			// Markup without either placeholder is loaded unchanged.
-			if (need_replaceEditionDraw || need_replaceVersionDraw)
+			if (hasEditionPlaceholder || hasVersionPlaceholder)
 			{
 				// The edition code is upper-cased before substitution, e.g. "pro" becomes "PRO",
 				// and also chooses the colour.
 				var edition = productInfo.GetString("ProductEditionSite").ToUpper();
 				var sb = new StringBuilder(logoXaml);
-				if (need_replaceEditionDraw)
+				if (hasEditionPlaceholder)
 				{
 					sb.Replace("{EDT}", edition);
-					var color = GetNeedColor(edition);
+					var color = GetLogoColor(edition);
 					// Every literal "Red" in the logo markup becomes the edition colour as
 					// #AARRGGBB, e.g. opaque green 56,138,52 gives #ff388a34.
 					sb.Replace("Red", $"#{color.A:x2}{color.R:x2}{color.G:x2}{color.B:x2}");
 				}
-				if (need_replaceVersionDraw)
+				if (hasVersionPlaceholder)
 					sb.Replace("{VERSION}", $"{GlossaryRes.Version}: {productInfo.Version.Major}.{productInfo.Version.Minor}.{productInfo.Version.Build}");
 				logoXaml = sb.ToString();
 			}
 			return XamlImage.Load(logoXaml, dpiX, dpiY);
 		}
 
-		private static System.Drawing.Color ProfessionalTrialVSColor(SkinColors colorKey)
+		private static System.Drawing.Color GetSkinColor(SkinColors colorKey)
 		{
 			// With a visual style active the skin supplies every colour; the fixed values below
 			// apply only without one.
@@ -88,16 +88,16 @@ namespace Devart.DbForge.Core
 			}
 		}
 
-		private static System.Drawing.Color GetNeedColor(string edition)
+		private static System.Drawing.Color GetLogoColor(string edition)
 		{
 			switch (GetEditionColor(edition))
 			{
-					case PaletteColor.Professional: return ProfessionalTrialVSColor(SkinColors.Color_BrandGreen);
-					case PaletteColor.Standard: return ProfessionalTrialVSColor(SkinColors.Color_BrandRed);
-					case PaletteColor.Enterprise: return ProfessionalTrialVSColor(SkinColors.HyperLink);
-					case PaletteColor.Express: return ProfessionalTrialVSColor(SkinColors.Color_BrandOrange);
+					case PaletteColor.Professional: return GetSkinColor(SkinColors.Color_BrandGreen);
+					case PaletteColor.Standard: return GetSkinColor(SkinColors.Color_BrandRed);
+					case PaletteColor.Enterprise: return GetSkinColor(SkinColors.HyperLink);
+					case PaletteColor.Express: return GetSkinColor(SkinColors.Color_BrandOrange);
 				default:
-					return ProfessionalTrialVSColor(SkinColors.Color_BrandGreen);
+					return GetSkinColor(SkinColors.Color_BrandGreen);
 			}
 		}
 	} //class ProductPresentation
