@@ -45,7 +45,7 @@ public class MySqlDataComparisonConnectionPage : DataComparisonConnectionsPage
 		// A changed mapping forces the metadata stage to run again on the next comparison.
 		if (base.SourceTargetControl.MappingChanged)
 		{
-			((DataComparisonWizard)(object)base.Wizard).Controller.CompareOperations |= CompareOperationType.MetadataStage;
+			((DataComparisonWizard)base.Wizard).Controller.CompareOperations |= CompareOperationType.MetadataStage;
 		}
 	}
 
@@ -87,7 +87,7 @@ public class MySqlDataComparisonConnectionPage : DataComparisonConnectionsPage
 
 		if (flag)
 		{
-			MetadataProviderHelper.UpdateDestination(destination, (MySqlScriptsFolderMetadataProvider)(object)provider);
+			MetadataProviderHelper.UpdateDestination(destination, (MySqlScriptsFolderMetadataProvider)provider);
 		}
 		else
 		{
@@ -97,7 +97,7 @@ public class MySqlDataComparisonConnectionPage : DataComparisonConnectionsPage
 
 	protected override void UpdateScriptFolderProvider(ScriptFolderMetadataProvider provider, IDestination destination)
 	{
-		MetadataProviderHelper.UpdateScriptsFolderProvider((IMySqlScriptsFolderMetadataProvider)(object)provider, destination);
+		MetadataProviderHelper.UpdateScriptsFolderProvider((IMySqlScriptsFolderMetadataProvider)provider, destination);
 	}
 }
 }

@@ -54,7 +54,7 @@ namespace Devart.DbForge.Compare.Wizards
 		public override void SaveAsCommandLine()
 		{
 			global::Devart.DbForge.Compare.IDataSynchronization synchronization = base.Container.Resolve<global::Devart.DbForge.Compare.IDataSynchronization>();
-			((DataSynchronization)(object)synchronization).Initialize(((DataSynchronization)(object)databaseSynchronization).ComparisonResult, databaseSynchronization.Options, databaseSynchronization.SourceProvider, databaseSynchronization.TargetProvider);
+			((DataSynchronization)synchronization).Initialize(((DataSynchronization)databaseSynchronization).ComparisonResult, databaseSynchronization.Options, databaseSynchronization.SourceProvider, databaseSynchronization.TargetProvider);
 			((IStorageSynchronization)synchronization).DocumentBaseName = databaseSynchronization.DocumentBaseName;
 			ComparisonReportFormatHelper comparisonReportFormatHelper = base.Container.Resolve<ComparisonReportFormatHelper>();
 			comparisonReportFormatHelper.Initialize(ComparisonType.DataComparison);
@@ -65,10 +65,10 @@ namespace Devart.DbForge.Compare.Wizards
 			CompareCommandLineParameters compareCommandLineParameters = new CompareCommandLineParameters
 			{
 				ComparisonType = ComparisonType.DataComparison,
-				DefaultComparisonOptions = (base.FromSavedDocument ? ((ComparisonOptionsContainer)(object)synchronization.Options).ComparisonOptions : null),
-				DefaultSynchronizationOptions = (base.FromSavedDocument ? ((ComparisonOptionsContainer)(object)synchronization.Options).SynchronizationOptions : null),
-				ComparisonOptions = ((ComparisonOptionsContainer)(object)base.Options).ComparisonOptions,
-				SynchronizationOptions = ((ComparisonOptionsContainer)(object)base.Options).SynchronizationOptions,
+				DefaultComparisonOptions = (base.FromSavedDocument ? ((ComparisonOptionsContainer)synchronization.Options).ComparisonOptions : null),
+				DefaultSynchronizationOptions = (base.FromSavedDocument ? ((ComparisonOptionsContainer)synchronization.Options).SynchronizationOptions : null),
+				ComparisonOptions = ((ComparisonOptionsContainer)base.Options).ComparisonOptions,
+				SynchronizationOptions = ((ComparisonOptionsContainer)base.Options).SynchronizationOptions,
 				SyncFile = ((synchronizeType != SynchronizeType.Execute) ? ((!string.IsNullOrEmpty(synchronizationFileName)) ? synchronizationFileName : base.DefaultSynchronizationFilePath) : null),
 				SynchronizeType = synchronizeType,
 				CompFile = (base.FromSavedDocument ? base.SavedDocumentFilePath : null),

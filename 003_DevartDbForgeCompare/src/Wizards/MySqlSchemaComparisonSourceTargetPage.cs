@@ -77,7 +77,7 @@ namespace Devart.DbForge.Compare.Wizards
 
 			if (flag)
 			{
-				MetadataProviderHelper.UpdateDestination(destination, (IMySqlScriptsFolderMetadataProvider)(object)provider);
+				MetadataProviderHelper.UpdateDestination(destination, (IMySqlScriptsFolderMetadataProvider)provider);
 				if (type == StorageTypes.ScriptsFolder)
 				{
 					return;
@@ -89,7 +89,7 @@ namespace Devart.DbForge.Compare.Wizards
 
 		protected override void UpdateScriptFolderProvider(ScriptFolderMetadataProvider provider, IDestination destination)
 		{
-			MetadataProviderHelper.UpdateScriptsFolderProvider((IMySqlScriptsFolderMetadataProvider)(object)provider, destination);
+			MetadataProviderHelper.UpdateScriptsFolderProvider((IMySqlScriptsFolderMetadataProvider)provider, destination);
 		}
 	}
 }

@@ -79,7 +79,7 @@ namespace Devart.DbForge.Compare.Wizards
 		{
 			SchemaComparisonWizardMemento schemaComparisonWizardMemento = base.CreateMemento();
 			// The mapping is cloned so later edits do not change the saved memento.
-			schemaComparisonWizardMemento.SchemaMapping = (ISchemaMappingData)((ICloneable)((MySqlSchemaComparison)(object)base.SchemaComparison).SchemaMapping.MappingData).Clone();
+			schemaComparisonWizardMemento.SchemaMapping = (ISchemaMappingData)((ICloneable)((MySqlSchemaComparison)base.SchemaComparison).SchemaMapping.MappingData).Clone();
 			return schemaComparisonWizardMemento;
 		}
 
@@ -88,7 +88,7 @@ namespace Devart.DbForge.Compare.Wizards
 			// Base state is restored first, then the mapping is replaced on the restored
 			// comparison.
 			base.SetMemento(memento);
-			((MySqlSchemaComparison)(object)base.SchemaComparison).SchemaMapping.MappingData = memento.SchemaMapping;
+			((MySqlSchemaComparison)base.SchemaComparison).SchemaMapping.MappingData = memento.SchemaMapping;
 		}
 	}
 }

@@ -27,7 +27,7 @@ namespace Devart.DbForge.Compare.UI.MySql
                 this.MappedTargetSchemas.Clear();
             }
                             
-            foreach (KeyValuePair<string, IList<global::Devart.DbForge.SchemaMappingObject>> pair in ((MySqlSchemaComparison)(object)comparison).SchemaMapping.MappingData.SchemasMap)
+            foreach (KeyValuePair<string, IList<global::Devart.DbForge.SchemaMappingObject>> pair in ((MySqlSchemaComparison)comparison).SchemaMapping.MappingData.SchemasMap)
             {
                 // Throws on a duplicate key, but the map being copied already has unique keys.
                 this.MappedTargetSchemas.Add(pair.Key, new List<string>());

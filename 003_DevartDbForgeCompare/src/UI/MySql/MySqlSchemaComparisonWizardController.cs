@@ -18,7 +18,7 @@ namespace Devart.DbForge.Compare.UI.MySql
             MySqlSchemaComparisonSettingsStorage storage = (MySqlSchemaComparisonSettingsStorage)this.ComparisonSettingsStorage;
             // Only checked after a snapshot exists; a different mapping forces the mapping and
             // settings stages to run again.
-            if (storage.MappedTargetSchemas != null && !storage.HasSameMapping(((MySqlSchemaComparison)(object)comparison).SchemaMapping.MappingData.SchemasMap)) {
+            if (storage.MappedTargetSchemas != null && !storage.HasSameMapping(((MySqlSchemaComparison)comparison).SchemaMapping.MappingData.SchemasMap)) {
                 this.CompareOperations |= global::Devart.DbForge.Compare.CompareOperationType.MappingStage | global::Devart.DbForge.Compare.CompareOperationType.SettingsStage;
             }
         }
