@@ -75,17 +75,7 @@ public class MySqlDataComparisonConnectionPage : DataComparisonConnectionsPage
 	protected override void UpdateMetadataProvider(IDestination destination, global::Devart.DbForge.IMetadataProvider provider)
 	{
 		StorageTypes type = provider.Type;
-		bool flag;
 		if (type == StorageTypes.ScriptsFolder || type == StorageTypes.SourceControl)
-		{
-			flag = true;
-		}
-		else
-		{
-			flag = false;
-		}
-
-		if (flag)
 		{
 			MetadataProviderHelper.UpdateDestination(destination, (MySqlScriptsFolderMetadataProvider)provider);
 		}

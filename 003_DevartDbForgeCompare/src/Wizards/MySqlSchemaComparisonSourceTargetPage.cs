@@ -65,17 +65,7 @@ namespace Devart.DbForge.Compare.Wizards
 		/// </summary>
 		protected override void UpdateMetadataProvider(StorageTypes type, IDestination destination, global::Devart.DbForge.IMetadataProvider provider)
 		{
-			bool flag;
 			if (type == StorageTypes.ScriptsFolder || type == StorageTypes.SourceControl)
-			{
-				flag = true;
-			}
-			else
-			{
-				flag = false;
-			}
-
-			if (flag)
 			{
 				MetadataProviderHelper.UpdateDestination(destination, (IMySqlScriptsFolderMetadataProvider)provider);
 				if (type == StorageTypes.ScriptsFolder)

@@ -64,17 +64,7 @@ namespace Devart.DbForge.Compare.UI.MySql
         {
             provider.Collation = destination.GetProperty(DestinationProperty.Collation).ToString();
             StorageTypes type = destination.Type;
-            bool isScriptsStorage;
             if (type == StorageTypes.ScriptsFolder || type == StorageTypes.SourceControl)
-            {
-                isScriptsStorage = true;
-            }
-            else
-            {
-                isScriptsStorage = false;
-            }
-
-            if (isScriptsStorage)
             {
                 MySqlServerVersion serverVersion = (MySqlServerVersion)destination.GetProperty(DestinationProperty.ServerVersion);
                 provider.ServerType = serverVersion.ServerType;
