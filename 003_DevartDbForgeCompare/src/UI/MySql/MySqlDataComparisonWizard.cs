@@ -1,11 +1,6 @@
 using Devart.Shell;
 using Devart.DbForge.Compare.Wizards;
 using Devart.DbForge.Utils;
-using MySqlDataComparisonConnectionPage = Devart.DbForge.Compare.Wizards.MySqlDataComparisonConnectionPage;
-using MySqlDataComparisonOptionsPage = Devart.DbForge.Compare.Wizards.MySqlDataComparisonOptionsPage;
-using DataComparisonMappingPage = Devart.DbForge.Compare.Wizards.DataComparisonMappingPage;
-using DataComparisonConnectionsPage = Devart.DbForge.Compare.Wizards.DataComparisonConnectionsPage;
-using DataComparisonOptionsPage = Devart.DbForge.Compare.Wizards.DataComparisonOptionsPage;
 
 namespace Devart.DbForge.Compare.UI.MySql
 {
