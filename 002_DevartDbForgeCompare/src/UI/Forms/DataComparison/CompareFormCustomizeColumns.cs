@@ -16,22 +16,22 @@ namespace Devart.DbForge.Compare.UI.Forms.DataComparison
 	/// </summary>
 	internal class CompareFormCustomizeColumns : FormCustomizeColumns
 	{
-		public CompareFormCustomizeColumns(ColumnView view, bool flag, bool singleSide, ComparisonState side) : base(view, flag)
+		public CompareFormCustomizeColumns(ColumnView view, bool fill, bool singleSide, ComparisonState side) : base(view, fill)
 		{
 			this.singleSide = singleSide;
 			this.side = side;
 		}
 
 		/// <summary>
-		/// With flag false the list is restored from the items cached by the last full rebuild, so
+		/// With rebuild false the list is restored from the items cached by the last full rebuild, so
 		/// a full rebuild must run first or cachedItems is still null.
 		/// </summary>
-		protected override void FillItems(bool flag)
+		protected override void FillItems(bool rebuild)
 		{
 			base.CheckedColumns.Items.Clear();
-			if (flag)
+			if (rebuild)
 			{
-				List<CompareFormCustomizeColumns.ColumnItem> list = new List<CompareFormCustomizeColumns.ColumnItem>(base.View.Columns.Count);
+				List<CompareFormCustomizeColumns.ColumnItem> hiddenItems = new List<CompareFormCustomizeColumns.ColumnItem>(base.View.Columns.Count);
 				int i = 0;
 				// The last column is always skipped, so the loop stops one short of Count.
 				while (i < base.View.Columns.Count - 1)
@@ -42,8 +42,7 @@ namespace Devart.DbForge.Compare.UI.Forms.DataComparison
 					if (gridColumn.Caption == "90bdf650-6bb8-425d-9e61-b5f89825b137")
 					{
 						CompareFormCustomizeColumns.ColumnItem columnItem = (!this.singleSide) ? (CompareFormCustomizeColumns.ColumnItem)new CompareFormCustomizeColumns.BothSidesColumnItem(gridColumn) : new CompareFormCustomizeColumns.SingleSideColumnItem(gridColumn, this.side);
-						bool visible = columnItem.Visible;
-						if (visible)
+						if (columnItem.Visible)
 						{
 							base.CheckedColumns.Items.Add(columnItem, columnItem.Visible);
 						}
@@ -51,14 +50,14 @@ namespace Devart.DbForge.Compare.UI.Forms.DataComparison
 						{
 							// Hidden columns are held back and appended after all visible ones, so
 							// checked entries are listed first.
-							list.Add(columnItem);
+							hiddenItems.Add(columnItem);
 						}
 					}
 					i++;
 				}
-				foreach (CompareFormCustomizeColumns.ColumnItem columnItem2 in list)
+				foreach (CompareFormCustomizeColumns.ColumnItem hiddenItem in hiddenItems)
 				{
-					base.CheckedColumns.Items.Add(columnItem2, columnItem2.Visible);
+					base.CheckedColumns.Items.Add(hiddenItem, hiddenItem.Visible);
 				}
 				this.cachedItems = base.CheckedColumns.Items.ToArray<CheckedListBoxItem>();
 				return;
@@ -83,8 +82,7 @@ namespace Devart.DbForge.Compare.UI.Forms.DataComparison
 				while (i < base.View.Columns.Count - 1)
 				{
 					GridColumn gridColumn = base.View.Columns[i];
-					bool flag = gridColumn.Visible && (gridColumn.AbsoluteIndex != gridColumn.VisibleIndex);
-					if (flag)
+					if (gridColumn.Visible && (gridColumn.AbsoluteIndex != gridColumn.VisibleIndex))
 					{
 						gridColumn.VisibleIndex = gridColumn.AbsoluteIndex;
 					}
@@ -142,10 +140,7 @@ namespace Devart.DbForge.Compare.UI.Forms.DataComparison
 
 			public override void SetVisible(bool visible)
 			{
-				GridColumn gridColumn = base.GetColumn();
-				bool flag2;
-				this.sourceColumn.Visible = (flag2 = (this.targetColumn.Visible = visible));
-				gridColumn.Visible = flag2;
+				base.GetColumn().Visible = (this.sourceColumn.Visible = (this.targetColumn.Visible = visible));
 			}
 
 			public override string ToString()
@@ -166,10 +161,10 @@ namespace Devart.DbForge.Compare.UI.Forms.DataComparison
 			{
 				GridColumn[] array = (GridColumn[])column.Tag;
 				this.sideColumn = ((comparisonState == ComparisonState.Source) ? array[0] : array[1]);
-				GridColumn gridColumn = (comparisonState == ComparisonState.Source) ? array[1] : array[0];
+				GridColumn otherColumn = (comparisonState == ComparisonState.Source) ? array[1] : array[0];
 				// Captions are shown once when both sides share a field name, otherwise as "side /
 				// other", for example "Id / ID".
-				this.caption = (this.sideColumn.FieldName.Equals(gridColumn.FieldName) ? this.sideColumn.FieldName : (this.sideColumn.FieldName + " / " + gridColumn.FieldName));
+				this.caption = (this.sideColumn.FieldName.Equals(otherColumn.FieldName) ? this.sideColumn.FieldName : (this.sideColumn.FieldName + " / " + otherColumn.FieldName));
 			}
 
 			public override void SetVisible(bool visible)
