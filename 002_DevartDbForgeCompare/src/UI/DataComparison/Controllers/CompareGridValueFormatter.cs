@@ -46,7 +46,7 @@ namespace Devart.DbForge.Compare.UI.DataComparison.Controllers
 			}
 			if (value == DBNull.Value)
 			{
-				return "NULL";
+				return DbNULLPreviewValue;
 			}
 			if (value is DateTime)
 			{
@@ -63,7 +63,7 @@ namespace Devart.DbForge.Compare.UI.DataComparison.Controllers
 			this.dateTimeFormat = optionService.GetValue("DataEditor", "DateTimeEditFormat").ToString();
 		}
 
-		private void OnOptionsChanged(object obj, OptionsChangedEventArgs e)
+		private void OnOptionsChanged(object sender, OptionsChangedEventArgs e)
 		{
 			// Other option groups leave the cached formats unchanged.
 			if (e.OptionGroupId == "DataEditor")
