@@ -54,14 +54,14 @@ namespace Devart.DbForge.Compare.CommandLineSettingsEditor
 				list.Add(base.GetAttributeModel("filter", null, false, true));
 			}
 			list.Add(base.GetAttributeModel("log", null, false, true));
-			CmdCompositeAttributeModel cmdCompositeAttributeModel = (CmdCompositeAttributeModel)base.GetAttributeModel("sync", null, true, true);
-			list.Add(cmdCompositeAttributeModel);
-			cmdCompositeAttributeModel.Add(base.GetAttributeModel("syncoptions", cmdCompositeAttributeModel, false, true));
-			CmdCompositeAttributeModel cmdCompositeAttributeModel2 = (CmdCompositeAttributeModel)base.GetAttributeModel("syncfile", cmdCompositeAttributeModel, true, true);
-			cmdCompositeAttributeModel.Add(cmdCompositeAttributeModel2);
-			CmdCompositeAttributeModel cmdCompositeAttributeModel3 = (CmdCompositeAttributeModel)base.GetAttributeModel("execute", cmdCompositeAttributeModel2, true, true);
-			cmdCompositeAttributeModel2.Add(cmdCompositeAttributeModel3);
-			cmdCompositeAttributeModel3.Add(base.GetAttributeModel("errorcode", cmdCompositeAttributeModel3, false, true));
+			CmdCompositeAttributeModel syncAttribute = (CmdCompositeAttributeModel)base.GetAttributeModel("sync", null, true, true);
+			list.Add(syncAttribute);
+			syncAttribute.Add(base.GetAttributeModel("syncoptions", syncAttribute, false, true));
+			CmdCompositeAttributeModel syncFileAttribute = (CmdCompositeAttributeModel)base.GetAttributeModel("syncfile", syncAttribute, true, true);
+			syncAttribute.Add(syncFileAttribute);
+			CmdCompositeAttributeModel executeAttribute = (CmdCompositeAttributeModel)base.GetAttributeModel("execute", syncFileAttribute, true, true);
+			syncFileAttribute.Add(executeAttribute);
+			executeAttribute.Add(base.GetAttributeModel("errorcode", executeAttribute, false, true));
 			list.Add(base.GetAttributeModel("argfile", null, false, true));
 			return list;
 		}
@@ -74,18 +74,17 @@ namespace Devart.DbForge.Compare.CommandLineSettingsEditor
 		{
 			// Report format and included objects are children of report and are passed false where
 			// the other attributes pass true.
-			CmdCompositeAttributeModel cmdCompositeAttributeModel = (CmdCompositeAttributeModel)base.GetAttributeModel("report", null, true, true);
-			cmdCompositeAttributeModel.Add(base.GetAttributeModel("reportformat", cmdCompositeAttributeModel, false, false));
-			cmdCompositeAttributeModel.Add(base.GetAttributeModel("includeobjects", cmdCompositeAttributeModel, false, false));
-			return cmdCompositeAttributeModel;
+			CmdCompositeAttributeModel reportAttribute = (CmdCompositeAttributeModel)base.GetAttributeModel("report", null, true, true);
+			reportAttribute.Add(base.GetAttributeModel("reportformat", reportAttribute, false, false));
+			reportAttribute.Add(base.GetAttributeModel("includeobjects", reportAttribute, false, false));
+			return reportAttribute;
 		}
 
 		protected override AttributeDependencyChecker GetAttributeDependencyCheker(string attributeKey)
 		{
-			string a = attributeKey;
 			// Options can be edited only after both source and target providers have server
 			// information; a null anywhere along the chain disables them.
-			if (a == "compoptions" || a == "syncoptions")
+			if (attributeKey == "compoptions" || attributeKey == "syncoptions")
 			{
 				return new AttributeDependencyChecker(delegate(BaseCommandLineParameters parameters)
 				{
@@ -93,17 +92,17 @@ namespace Devart.DbForge.Compare.CommandLineSettingsEditor
 					return compareCommandLineParameters?.SourceProvider?.ServerInformation != null && compareCommandLineParameters?.TargetProvider?.ServerInformation != null;
 				});
 			}
-			if (a == "errorcode")
+			if (attributeKey == "errorcode")
 			{
-				return new AttributeDependencyChecker(new Func<BaseCommandLineParameters, bool>(this.IsErrorCodeEnabled));
+				return new AttributeDependencyChecker(this.IsErrorCodeEnabled);
 			}
 			// Attributes without a dependency return null, which leaves them free of a dependency
 			// check.
-			if (!(a == "execute"))
+			if (!(attributeKey == "execute"))
 			{
 				return null;
 			}
-			return new AttributeDependencyChecker(new Func<BaseCommandLineParameters, bool>(this.IsExecuteEnabled));
+			return new AttributeDependencyChecker(this.IsExecuteEnabled);
 		}
 
 		protected override bool GetAttributeInputState(string attributeKey)
@@ -115,36 +114,35 @@ namespace Devart.DbForge.Compare.CommandLineSettingsEditor
 
 		protected override string GetAttributeName(string attributeKey)
 		{
-			string a = attributeKey;
-			if (!(a == "compfile"))
+			if (!(attributeKey == "compfile"))
 			{
-				if (!(a == "compoptions"))
+				if (!(attributeKey == "compoptions"))
 				{
-					if (!(a == "report"))
+					if (!(attributeKey == "report"))
 					{
-						if (!(a == "reportformat"))
+						if (!(attributeKey == "reportformat"))
 						{
-							if (!(a == "includeobjects"))
+							if (!(attributeKey == "includeobjects"))
 							{
-								if (!(a == "source"))
+								if (!(attributeKey == "source"))
 								{
-									if (!(a == "target"))
+									if (!(attributeKey == "target"))
 									{
-										if (!(a == "sync"))
+										if (!(attributeKey == "sync"))
 										{
-											if (!(a == "syncfile"))
+											if (!(attributeKey == "syncfile"))
 											{
-												if (!(a == "syncoptions"))
+												if (!(attributeKey == "syncoptions"))
 												{
-													if (!(a == "log"))
+													if (!(attributeKey == "log"))
 													{
-														if (!(a == "filter"))
+														if (!(attributeKey == "filter"))
 														{
-															if (!(a == "argfile"))
+															if (!(attributeKey == "argfile"))
 															{
-																if (!(a == "errorcode"))
+																if (!(attributeKey == "errorcode"))
 																{
-																	if (!(a == "execute"))
+																	if (!(attributeKey == "execute"))
 																	{
 																		// Unknown keys fall back to the base names, so new
 																		// attributes need a case added here to get a
@@ -226,58 +224,57 @@ namespace Devart.DbForge.Compare.CommandLineSettingsEditor
 
 		protected override CmdAttributeValueModel GetAttributeValueModel(string attributeKey)
 		{
-			string a = attributeKey;
 			// Keys not matched here, including sync, execute and errorcode, get no value model and
 			// return null.
-			if (a != null)
+			if (attributeKey != null)
 			{
-				if (a == "compfile")
+				if (attributeKey == "compfile")
 				{
 					return new CmdAttributeButtonEditValueModel(base.BuilderModel, new CompareProjectFileAttributeDialogValueConverter());
 				}
-				if (a == "compoptions")
+				if (attributeKey == "compoptions")
 				{
 					return new CmdAttributeButtonEditValueModel(base.BuilderModel, new OptionsAttributeDialogValueConverter(true));
 				}
-				if (a == "report")
+				if (attributeKey == "report")
 				{
 					return new CmdAttributeButtonEditValueModel(base.BuilderModel, new ReportFileAttributeDialogValueConverter());
 				}
-				if (a == "reportformat")
+				if (attributeKey == "reportformat")
 				{
 					return new CmdAttributeEnumerableValueModel(base.BuilderModel, new ReportTypeAttributeEnumerableValueConverter());
 				}
-				if (a == "includeobjects")
+				if (attributeKey == "includeobjects")
 				{
 					return new CmdAttributeEnumerableValueModel(base.BuilderModel, new ReportIncludeObjectsAttributeEnumerableValueConverter());
 				}
-				if (a == "source")
+				if (attributeKey == "source")
 				{
 					return new CmdAttributeButtonEditValueModel(base.BuilderModel, new DestinationAttributeDialogValueConverter(true));
 				}
-				if (a == "target")
+				if (attributeKey == "target")
 				{
 					return new CmdAttributeButtonEditValueModel(base.BuilderModel, new DestinationAttributeDialogValueConverter(false));
 				}
-				if (a == "syncfile")
+				if (attributeKey == "syncfile")
 				{
 					// Each file converter gets the parameter property it writes to, plus the file
 					// filter used by its dialog.
 					return new CmdAttributeButtonEditValueModel(base.BuilderModel, new SaveFileDialogValueConverter<CompareCommandLineParameters>((CompareCommandLineParameters p) => p.SyncFile, DbStringsRes.SqlFileFilter));
 				}
-				if (a == "syncoptions")
+				if (attributeKey == "syncoptions")
 				{
 					return new CmdAttributeButtonEditValueModel(base.BuilderModel, new OptionsAttributeDialogValueConverter(false));
 				}
-				if (a == "log")
+				if (attributeKey == "log")
 				{
 					return new CmdAttributeButtonEditValueModel(base.BuilderModel, new SaveFileDialogValueConverter<CompareCommandLineParameters>((CompareCommandLineParameters p) => p.LogFile, GlossaryRes.LogFileFilter));
 				}
-				if (a == "filter")
+				if (attributeKey == "filter")
 				{
 					return new CmdAttributeButtonEditValueModel(base.BuilderModel, new OpenFileDialogValueConverter<CompareCommandLineParameters>((CompareCommandLineParameters p) => p.ObjectFilterFile, CompareSR.ScfltFileFilter));
 				}
-				if (a == "argfile")
+				if (attributeKey == "argfile")
 				{
 					return new CmdAttributeButtonEditValueModel(base.BuilderModel, new ArgumentsFileAttributeDialogValueConverter());
 				}
@@ -305,7 +302,7 @@ namespace Devart.DbForge.Compare.CommandLineSettingsEditor
 				// A copy holding only the option-related fields is used to generate the text for
 				// this one attribute; NeedAssemblyName is false so the executable name is left out
 				// of the text.
-				CompareCommandLineParameters compareCommandLineParameters2 = new CompareCommandLineParameters
+				CompareCommandLineParameters optionParameters = new CompareCommandLineParameters
 				{
 					ComparisonType = compareCommandLineParameters.ComparisonType,
 					DefaultComparisonOptions = compareCommandLineParameters.DefaultComparisonOptions,
@@ -322,7 +319,7 @@ namespace Devart.DbForge.Compare.CommandLineSettingsEditor
 				result = !string.IsNullOrEmpty(base.BuilderModel.Container.Resolve<CompareCommandLineGenerator>(new object[]
 				{
 					base.BuilderModel.Container,
-					compareCommandLineParameters2
+					optionParameters
 				}).GetCommandLineText(new List<string>
 				{
 					attributeKey
@@ -351,8 +348,7 @@ namespace Devart.DbForge.Compare.CommandLineSettingsEditor
 				result = !string.IsNullOrEmpty(compareCommandLineParameters.LogFile);
 				break;
 			case "sync":
-				// The synchronization type is read but has no effect; sync is always enabled.
-				_ = compareCommandLineParameters.SynchronizeType;
+				// Sync is always enabled, whatever the synchronization type.
 				result = true;
 				break;
 			case "filter":
