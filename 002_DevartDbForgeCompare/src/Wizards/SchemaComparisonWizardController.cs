@@ -57,7 +57,7 @@ namespace Devart.DbForge.Compare.Wizards {
 		}
 
 		public virtual void UpdateCompareChanges(SchemaComparison schemaComparison) {
-			IOptionGroup oldOptions = schemaComparison.Options;
+			IOptionGroup wizardOptions = schemaComparison.Options;
 			IOptionGroup etalonOptions = comparisonSettingsStorage.Options;
 			IMetadataProvider oldSource = comparisonSettingsStorage.SourceProvider;
 			IMetadataProvider oldTarget = comparisonSettingsStorage.TargetProvider;
@@ -75,7 +75,7 @@ namespace Devart.DbForge.Compare.Wizards {
 			{
 				CompareOperations |= CompareOperationType.Compare;
 			}
-			CompareOperations |= UpdateCompareOperations(schemaComparison, etalonOptions, oldOptions);
+			CompareOperations |= UpdateCompareOperations(schemaComparison, etalonOptions, wizardOptions);
 		}
 
 		public virtual CompareOperationType UpdateCompareOperations(SchemaComparison schemaComparison,
