@@ -220,7 +220,7 @@ namespace Devart.DbForge.Compare.Wizards
 	/// </summary>
 	public class DataSynchronizationWizard : SynchronizationWizardBase
 	{
-		protected Devart.DbForge.Compare.DatabaseSynchronization databaseSynchronization;
+		protected DatabaseSynchronization databaseSynchronization;
 
 		public DataSynchronizationWizard(IIocContainer container) : base(container)
 		{
