@@ -132,9 +132,9 @@ namespace Devart.DbForge.Compare.UI.Forms.DataComparison
 			{
 				// Tag must be a GridColumn array with the source at index 0 and the target at
 				// index 1, or the cast and indexing throw.
-				GridColumn[] array = (GridColumn[])column.Tag;
-				this.sourceColumn = array[0];
-				this.targetColumn = array[1];
+				GridColumn[] pair = (GridColumn[])column.Tag;
+				this.sourceColumn = pair[0];
+				this.targetColumn = pair[1];
 				this.caption = this.sourceColumn.FieldName + " | " + this.targetColumn.FieldName;
 			}
 
@@ -159,9 +159,9 @@ namespace Devart.DbForge.Compare.UI.Forms.DataComparison
 		{
 			public SingleSideColumnItem(GridColumn column, ComparisonState comparisonState) : base(column)
 			{
-				GridColumn[] array = (GridColumn[])column.Tag;
-				this.sideColumn = ((comparisonState == ComparisonState.Source) ? array[0] : array[1]);
-				GridColumn otherColumn = (comparisonState == ComparisonState.Source) ? array[1] : array[0];
+				GridColumn[] pair = (GridColumn[])column.Tag;
+				this.sideColumn = ((comparisonState == ComparisonState.Source) ? pair[0] : pair[1]);
+				GridColumn otherColumn = (comparisonState == ComparisonState.Source) ? pair[1] : pair[0];
 				// Captions are shown once when both sides share a field name, otherwise as "side /
 				// other", for example "Id / ID".
 				this.caption = (this.sideColumn.FieldName.Equals(otherColumn.FieldName) ? this.sideColumn.FieldName : (this.sideColumn.FieldName + " / " + otherColumn.FieldName));
