@@ -195,22 +195,22 @@ namespace beDk
 	/// <summary>
 	/// The geometry-collection view model: the object count range and one view model per shape.
 	/// </summary>
-	public class mej6 : GeneratorOptionsViewModel
+	public class MySqlGeometryCollectionGeneratorOptionsViewModel : GeneratorOptionsViewModel
 	{
-		public mej6(IGeneratorOptions options) : base(options) { }
+		public MySqlGeometryCollectionGeneratorOptionsViewModel(IGeneratorOptions options) : base(options) { }
 
 		private MySqlGeometryCollectionGeneratorOptions O => (MySqlGeometryCollectionGeneratorOptions)Options;
 
 		public decimal MinSpatialObjectsCount { get => O.MinSpatialObjectsCount; set { O.MinSpatialObjectsCount = (short)value; OnPropertyChanged(nameof(MinSpatialObjectsCount)); } }
 		public decimal MaxSpatialObjectsCount { get => O.MaxSpatialObjectsCount; set { O.MaxSpatialObjectsCount = (short)value; OnPropertyChanged(nameof(MaxSpatialObjectsCount)); } }
 
-		public decimal aejB() => O.MinAllowedSpatialObjectsCount;
-		public decimal tejV() => O.MaxAllowedSpatialObjectsCount;
-		public GeneratorOptionsViewModel PejQ() => new GeneratorOptionsViewModel(O.PointGeneratorOptions);
-		public GeneratorOptionsViewModel Xeja() => new GeneratorOptionsViewModel(O.LineStringGeneratorOptions);
-		public GeneratorOptionsViewModel jejp() => new GeneratorOptionsViewModel(O.PolygonGeneratorOptions);
-		public GeneratorOptionsViewModel Oejo() => new GeneratorOptionsViewModel(O.MultiPointGeneratorOptions);
-		public GeneratorOptionsViewModel eejD() => new GeneratorOptionsViewModel(O.MultiLineStringGeneratorOptions);
-		public GeneratorOptionsViewModel mejN() => new GeneratorOptionsViewModel(O.MultiPolygonGeneratorOptions);
+		public decimal GetMinAllowedSpatialObjectsCount() => O.MinAllowedSpatialObjectsCount;
+		public decimal GetMaxAllowedSpatialObjectsCount() => O.MaxAllowedSpatialObjectsCount;
+		public GeneratorOptionsViewModel CreatePointViewModel() => new GeneratorOptionsViewModel(O.PointGeneratorOptions);
+		public GeneratorOptionsViewModel CreateLineStringViewModel() => new GeneratorOptionsViewModel(O.LineStringGeneratorOptions);
+		public GeneratorOptionsViewModel CreatePolygonViewModel() => new GeneratorOptionsViewModel(O.PolygonGeneratorOptions);
+		public GeneratorOptionsViewModel CreateMultiPointViewModel() => new GeneratorOptionsViewModel(O.MultiPointGeneratorOptions);
+		public GeneratorOptionsViewModel CreateMultiLineStringViewModel() => new GeneratorOptionsViewModel(O.MultiLineStringGeneratorOptions);
+		public GeneratorOptionsViewModel CreateMultiPolygonViewModel() => new GeneratorOptionsViewModel(O.MultiPolygonGeneratorOptions);
 	}
 }

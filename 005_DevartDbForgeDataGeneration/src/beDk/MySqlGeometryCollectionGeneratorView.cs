@@ -339,13 +339,13 @@ namespace Devart.DbForge.DataGeneration.MySql.Views
 
 		public void OnReady()
 		{
-			beDk.mej6 generatorViewModel = (beDk.mej6)ViewModel;
+			beDk.MySqlGeometryCollectionGeneratorOptionsViewModel generatorViewModel = (beDk.MySqlGeometryCollectionGeneratorOptionsViewModel)ViewModel;
 			seMinGeometryObjects.DataBindings.Clear();
 			seMaxGeometryObjects.DataBindings.Clear();
 			// The range is set before the bindings are added, so a bound count is never clamped
 			// against the designer range of 2 to 10 instead of the view model's.
-			seMinGeometryObjects.Properties.MinValue = (seMaxGeometryObjects.Properties.MinValue = generatorViewModel.aejB());
-			seMinGeometryObjects.Properties.MaxValue = (seMaxGeometryObjects.Properties.MaxValue = generatorViewModel.tejV());
+			seMinGeometryObjects.Properties.MinValue = (seMaxGeometryObjects.Properties.MinValue = generatorViewModel.GetMinAllowedSpatialObjectsCount());
+			seMinGeometryObjects.Properties.MaxValue = (seMaxGeometryObjects.Properties.MaxValue = generatorViewModel.GetMaxAllowedSpatialObjectsCount());
 			// OnPropertyChanged pushes each spin step into the view model at once rather than when
 			// the editor loses focus.
 			seMinGeometryObjects.DataBindings.Add("Value", generatorViewModel, "MinSpatialObjectsCount", false, DataSourceUpdateMode.OnPropertyChanged);
@@ -420,17 +420,17 @@ namespace Devart.DbForge.DataGeneration.MySql.Views
 			}
 			// View models are reassigned on every call, even when the tabs already exist, and each
 			// child's OnReady runs after its view model is set.
-			pointView.ViewModel = generatorViewModel.PejQ();
+			pointView.ViewModel = generatorViewModel.CreatePointViewModel();
 			pointView.OnReady();
-			lineStringView.ViewModel = generatorViewModel.Xeja();
+			lineStringView.ViewModel = generatorViewModel.CreateLineStringViewModel();
 			lineStringView.OnReady();
-			polygonView.ViewModel = generatorViewModel.jejp();
+			polygonView.ViewModel = generatorViewModel.CreatePolygonViewModel();
 			polygonView.OnReady();
-			multiPointView.ViewModel = generatorViewModel.Oejo();
+			multiPointView.ViewModel = generatorViewModel.CreateMultiPointViewModel();
 			multiPointView.OnReady();
-			multiLineStringView.ViewModel = generatorViewModel.eejD();
+			multiLineStringView.ViewModel = generatorViewModel.CreateMultiLineStringViewModel();
 			multiLineStringView.OnReady();
-			multiPolygonView.ViewModel = generatorViewModel.mejN();
+			multiPolygonView.ViewModel = generatorViewModel.CreateMultiPolygonViewModel();
 			multiPolygonView.OnReady();
 			// The first tab, Point, is selected each time the panel is made ready.
 			xtraTabControl.SelectedTabPageIndex = 0;
