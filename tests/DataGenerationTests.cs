@@ -425,8 +425,8 @@ namespace Tests
 			view.ViewModel = (Devart.DbForge.DataGeneration.Views.GeneratorOptionsViewModel)Activator.CreateInstance(descriptor.View.ViewModelType, options);
 			view.OnReady();
 			Assert.Equal(6, ((System.Windows.Forms.Control)view).Controls[0].Controls.OfType<DevExpress.XtraTab.XtraTabControl>().Single().TabPages.Count);
-			((beDk.MySqlGeometryCollectionGeneratorOptionsViewModel)view.ViewModel).MinSpatialObjectsCount = min;
-			((beDk.MySqlGeometryCollectionGeneratorOptionsViewModel)view.ViewModel).MaxSpatialObjectsCount = max;
+			((Devart.DbForge.DataGeneration.MySql.Views.MySqlGeometryCollectionGeneratorOptionsViewModel)view.ViewModel).MinSpatialObjectsCount = min;
+			((Devart.DbForge.DataGeneration.MySql.Views.MySqlGeometryCollectionGeneratorOptionsViewModel)view.ViewModel).MaxSpatialObjectsCount = max;
 			Assert.Equal(error == null, options.Validate(out var result));
 			if (error != null)
 				Assert.Equal(string.Format(typeof(MySqlDataGeneratorSR).GetProperty(error).GetValue(null).ToString(), min == 1 ? 2 : 10), result.Message);

@@ -378,7 +378,7 @@ namespace Devart.DbForge.DataGeneration.MySql.Generators
 	[DgGeneratedType("geometrycollection")]
 	[DgGeneratedType("geomcollection")]
 	[DgOptionsType(typeof(MySqlGeometryCollectionGeneratorOptions))]
-	[DgOptionView(typeof(Views.MySqlGeometryCollectionGeneratorView), ViewModelType = typeof(beDk.MySqlGeometryCollectionGeneratorOptionsViewModel))]
+	[DgOptionView(typeof(Views.MySqlGeometryCollectionGeneratorView), ViewModelType = typeof(Views.MySqlGeometryCollectionGeneratorOptionsViewModel))]
 	[DgPreviewFormatter(typeof(MultiPointPreviewFormatter))]
 	[System.Runtime.InteropServices.Guid("539d6546-b813-4592-9b47-8d703039b1a7")]
 	public class MySqlGeometryCollectionGenerator : DataGenerator<byte[]>

@@ -130,7 +130,7 @@ namespace Devart.DbForge.DataGeneration.Views
 		}
 	}
 
-	internal class ConstantGeneratorOptionsViewModel : beDk.MySqlConstantGeneratorViewModel
+	internal class ConstantGeneratorOptionsViewModel : MySql.Views.MySqlConstantGeneratorViewModel
 	{
 		public ConstantGeneratorOptionsViewModel(IGeneratorOptions options) : base(options) { }
 	}
@@ -188,7 +188,7 @@ namespace Devart.DbForge.DataGeneration.MySql.Views
 	public class MySqlPolygonGeneratorOptionsViewModel : GeneratorOptionsViewModel { public MySqlPolygonGeneratorOptionsViewModel(IGeneratorOptions o) : base(o) { } }
 }
 
-namespace beDk
+namespace Devart.DbForge.DataGeneration.MySql.Views
 {
 	using Devart.DbForge.DataGeneration.Views;
 

@@ -1,4 +1,4 @@
-namespace beDk
+namespace Devart.DbForge.DataGeneration.MySql.Views
 {
 	using System;
 	using DevExpress.Utils;
@@ -339,7 +339,7 @@ namespace Devart.DbForge.DataGeneration.MySql.Views
 
 		public void OnReady()
 		{
-			beDk.MySqlGeometryCollectionGeneratorOptionsViewModel generatorViewModel = (beDk.MySqlGeometryCollectionGeneratorOptionsViewModel)ViewModel;
+			MySqlGeometryCollectionGeneratorOptionsViewModel generatorViewModel = (MySqlGeometryCollectionGeneratorOptionsViewModel)ViewModel;
 			seMinGeometryObjects.DataBindings.Clear();
 			seMaxGeometryObjects.DataBindings.Clear();
 			// The range is set before the bindings are added, so a bound count is never clamped
