@@ -18,7 +18,7 @@ namespace Devart.DbForge.DataGeneration.MySql.Views
 	/// </summary>
 	internal class MySqlConstantGeneratorViewModel : ConstantGeneratorViewModel
 	{
-		public MySqlConstantGeneratorViewModel(IGeneratorOptions c) : base(c)
+		public MySqlConstantGeneratorViewModel(IGeneratorOptions options) : base(options)
 		{
 		}
 
@@ -42,7 +42,7 @@ namespace Devart.DbForge.DataGeneration.MySql.Views
 				baseEdit = comboBoxEdit;
 				break;
 			case "TINYINT":
-				SpinEdit spinEdit = new SpinEdit
+				SpinEdit tinyIntEdit = new SpinEdit
 				{
 					Properties = 
 					{
@@ -53,10 +53,10 @@ namespace Devart.DbForge.DataGeneration.MySql.Views
 						ValidateOnEnterKey = true
 					}
 				};
-				baseEdit = spinEdit;
+				baseEdit = tinyIntEdit;
 				break;
 			case "SMALLINT":
-				SpinEdit spinEdit2 = new SpinEdit
+				SpinEdit smallIntEdit = new SpinEdit
 				{
 					Properties = 
 					{
@@ -67,10 +67,10 @@ namespace Devart.DbForge.DataGeneration.MySql.Views
 						ValidateOnEnterKey = true
 					}
 				};
-				baseEdit = spinEdit2;
+				baseEdit = smallIntEdit;
 				break;
 			case "MEDIUMINT":
-				SpinEdit spinEdit3 = new SpinEdit
+				SpinEdit mediumIntEdit = new SpinEdit
 				{
 					Properties = 
 					{
@@ -81,10 +81,10 @@ namespace Devart.DbForge.DataGeneration.MySql.Views
 						ValidateOnEnterKey = true
 					}
 				};
-				baseEdit = spinEdit3;
+				baseEdit = mediumIntEdit;
 				break;
 			case "INT":
-				SpinEdit spinEdit4 = new SpinEdit
+				SpinEdit intEdit = new SpinEdit
 				{
 					Properties = 
 					{
@@ -95,10 +95,10 @@ namespace Devart.DbForge.DataGeneration.MySql.Views
 						ValidateOnEnterKey = true
 					}
 				};
-				baseEdit = spinEdit4;
+				baseEdit = intEdit;
 				break;
 			case "BIGINT":
-				SpinEdit spinEdit5 = new SpinEdit
+				SpinEdit bigIntEdit = new SpinEdit
 				{
 					Properties = 
 					{
@@ -109,12 +109,12 @@ namespace Devart.DbForge.DataGeneration.MySql.Views
 						ValidateOnEnterKey = true
 					}
 				};
-				baseEdit = spinEdit5;
+				baseEdit = bigIntEdit;
 				break;
 			case "DOUBLE":
 			case "FLOAT":
 			{
-				SpinEdit spinEdit6 = new SpinEdit
+				SpinEdit floatEdit = new SpinEdit
 				{
 					Properties = 
 					{
@@ -128,17 +128,17 @@ namespace Devart.DbForge.DataGeneration.MySql.Views
 				// Step size and range for floating types come from the column type; only the lower
 				// bound is replaced by 0 when unsigned.
 				GetTypeProperties(options.ColumnType, out increment, out minValue, out maxValue);
-				spinEdit6.Properties.Increment = increment;
-				spinEdit6.Properties.MinValue = (isUnsigned ? 0m : minValue);
-				spinEdit6.Properties.MaxValue = maxValue;
-				spinEdit6.Properties.ValidateOnEnterKey = true;
-				baseEdit = spinEdit6;
+				floatEdit.Properties.Increment = increment;
+				floatEdit.Properties.MinValue = (isUnsigned ? 0m : minValue);
+				floatEdit.Properties.MaxValue = maxValue;
+				floatEdit.Properties.ValidateOnEnterKey = true;
+				baseEdit = floatEdit;
 				break;
 			}
 			case "DECIMAL":
 			case "NUMERIC":
 			{
-				SpinEdit spinEdit7 = new SpinEdit
+				SpinEdit decimalEdit = new SpinEdit
 				{
 					Properties = 
 					{
@@ -148,17 +148,17 @@ namespace Devart.DbForge.DataGeneration.MySql.Views
 				};
 				// The display format reuses the edit mask, so the value looks the same while
 				// editing and while shown.
-				spinEdit7.Properties.DisplayFormat.FormatString = spinEdit7.Properties.EditMask;
-				spinEdit7.Properties.IsFloatValue = true;
-				decimal increment2;
-				decimal minValue2;
-				decimal maxValue2;
-				GetTypeProperties(options.ColumnType, out increment2, out minValue2, out maxValue2);
-				spinEdit7.Properties.Increment = increment2;
-				spinEdit7.Properties.MinValue = (isUnsigned ? 0m : minValue2);
-				spinEdit7.Properties.MaxValue = maxValue2;
-				spinEdit7.Properties.ValidateOnEnterKey = true;
-				baseEdit = spinEdit7;
+				decimalEdit.Properties.DisplayFormat.FormatString = decimalEdit.Properties.EditMask;
+				decimalEdit.Properties.IsFloatValue = true;
+				decimal increment;
+				decimal minValue;
+				decimal maxValue;
+				GetTypeProperties(options.ColumnType, out increment, out minValue, out maxValue);
+				decimalEdit.Properties.Increment = increment;
+				decimalEdit.Properties.MinValue = (isUnsigned ? 0m : minValue);
+				decimalEdit.Properties.MaxValue = maxValue;
+				decimalEdit.Properties.ValidateOnEnterKey = true;
+				baseEdit = decimalEdit;
 				break;
 			}
 			case "DATE":
@@ -175,15 +175,15 @@ namespace Devart.DbForge.DataGeneration.MySql.Views
 			}
 			case "DATETIME":
 			{
-				DDateEdit dDateEdit2 = new DDateEdit();
-				dDateEdit2.Properties.AllowNullInput = DefaultBoolean.False;
-				dDateEdit2.Properties.CalendarTimeEditing = DefaultBoolean.True;
-				dDateEdit2.Properties.TextEditStyle = TextEditStyles.HideTextEditor;
-				dDateEdit2.Properties.ValidateOnEnterKey = true;
-				dDateEdit2.Properties.DisplayFormat.FormatString = this.GetFormatString(options.ColumnType);
-				dDateEdit2.Properties.EditMask = this.GetFormatString(options.ColumnType);
-				dDateEdit2.Properties.CalendarTimeProperties.EditMask = "HH:mm:ss";
-				baseEdit = dDateEdit2;
+				DDateEdit dateTimeEdit = new DDateEdit();
+				dateTimeEdit.Properties.AllowNullInput = DefaultBoolean.False;
+				dateTimeEdit.Properties.CalendarTimeEditing = DefaultBoolean.True;
+				dateTimeEdit.Properties.TextEditStyle = TextEditStyles.HideTextEditor;
+				dateTimeEdit.Properties.ValidateOnEnterKey = true;
+				dateTimeEdit.Properties.DisplayFormat.FormatString = this.GetFormatString(options.ColumnType);
+				dateTimeEdit.Properties.EditMask = this.GetFormatString(options.ColumnType);
+				dateTimeEdit.Properties.CalendarTimeProperties.EditMask = "HH:mm:ss";
+				baseEdit = dateTimeEdit;
 				break;
 			}
 			case "TIME":
@@ -359,61 +359,60 @@ namespace Devart.DbForge.DataGeneration.MySql.Views
 				xtraTabControl.SuspendLayout();
 				// Each page and its child view stay suspended until every tab is built, so layout
 				// runs once for the whole set rather than once per added control.
-				Control control = xtraTabControl.TabPages.Add("Point");
-				control.SuspendLayout();
-				control.Padding = new Padding(8);
+				Control pointPage = xtraTabControl.TabPages.Add("Point");
+				pointPage.SuspendLayout();
+				pointPage.Padding = new Padding(8);
 				pointView = new MySqlPointGeneratorView();
 				pointView.SuspendLayout();
 				pointView.Dock = DockStyle.Fill;
 				pointView.Margin = new Padding(0);
-				control.Controls.Add(pointView);
-				Control control2 = xtraTabControl.TabPages.Add("Linestring");
-				control2.SuspendLayout();
-				control2.Padding = new Padding(8);
+				pointPage.Controls.Add(pointView);
+				Control lineStringPage = xtraTabControl.TabPages.Add("Linestring");
+				lineStringPage.SuspendLayout();
+				lineStringPage.Padding = new Padding(8);
 				lineStringView = new MySqlLineStringGeneratorView();
 				lineStringView.SuspendLayout();
 				lineStringView.Dock = DockStyle.Fill;
 				lineStringView.Margin = new Padding(0);
-				control2.Controls.Add(lineStringView);
-				Control control3 = xtraTabControl.TabPages.Add("Polygon");
-				control3.SuspendLayout();
-				control3.Padding = new Padding(8);
+				lineStringPage.Controls.Add(lineStringView);
+				Control polygonPage = xtraTabControl.TabPages.Add("Polygon");
+				polygonPage.SuspendLayout();
+				polygonPage.Padding = new Padding(8);
 				polygonView = new MySqlPolygonGeneratorView();
 				polygonView.SuspendLayout();
 				polygonView.Dock = DockStyle.Fill;
 				polygonView.Margin = new Padding(0);
-				control3.Controls.Add(polygonView);
-				Control control4 = xtraTabControl.TabPages.Add("MultiPoint");
-				control4.SuspendLayout();
-				control4.Padding = new Padding(8);
+				polygonPage.Controls.Add(polygonView);
+				Control multiPointPage = xtraTabControl.TabPages.Add("MultiPoint");
+				multiPointPage.SuspendLayout();
+				multiPointPage.Padding = new Padding(8);
 				multiPointView = new MySqlMultiPointGeneratorView();
 				multiPointView.SuspendLayout();
 				multiPointView.Dock = DockStyle.Fill;
 				multiPointView.Margin = new Padding(0);
-				control4.Controls.Add(multiPointView);
-				Control control5 = xtraTabControl.TabPages.Add("MultiLinestring");
-				control5.SuspendLayout();
-				control5.Padding = new Padding(8);
+				multiPointPage.Controls.Add(multiPointView);
+				Control multiLineStringPage = xtraTabControl.TabPages.Add("MultiLinestring");
+				multiLineStringPage.SuspendLayout();
+				multiLineStringPage.Padding = new Padding(8);
 				multiLineStringView = new MySqlMultiLineStringGeneratorView();
 				multiLineStringView.SuspendLayout();
 				multiLineStringView.Dock = DockStyle.Fill;
 				multiLineStringView.Margin = new Padding(0);
-				control5.Controls.Add(multiLineStringView);
-				Control control6 = xtraTabControl.TabPages.Add("MultiPolygon");
-				control6.SuspendLayout();
-				control6.Padding = new Padding(8);
+				multiLineStringPage.Controls.Add(multiLineStringView);
+				Control multiPolygonPage = xtraTabControl.TabPages.Add("MultiPolygon");
+				multiPolygonPage.SuspendLayout();
+				multiPolygonPage.Padding = new Padding(8);
 				multiPolygonView = new MySqlMultiPolygonGeneratorView();
 				multiPolygonView.SuspendLayout();
 				multiPolygonView.Dock = DockStyle.Fill;
 				multiPolygonView.Margin = new Padding(0);
-				control6.Controls.Add(multiPolygonView);
+				multiPolygonPage.Controls.Add(multiPolygonView);
 				foreach (XtraTabPage item in xtraTabControl.TabPages)
 				{
-					Control obj = item;
 					// Controls[0] is the single child view added to each page above, so this
 					// resumes exactly the layouts suspended in the building steps.
-					obj.Controls[0].ResumeLayout();
-					obj.ResumeLayout();
+					item.Controls[0].ResumeLayout();
+					item.ResumeLayout();
 				}
 				xtraTabControl.ResumeLayout();
 				ResumeLayout(true);
