@@ -69,7 +69,7 @@ public class MySqlPolygonGenerator : DataGenerator<byte[]>
             {
                 // Only the ring is compared for uniqueness; the header before it is the same for
                 // every value.
-                uniqueData = GetPointsCount();
+                uniqueData = GenerateRing();
                 if (uniqueSet.Add(Convert.ToBase64String(uniqueData)))
                 {
                     break;
@@ -87,13 +87,13 @@ public class MySqlPolygonGenerator : DataGenerator<byte[]>
         }
         else
         {
-            result.AddRange(GetPointsCount());
+            result.AddRange(GenerateRing());
         }
 
         return result.ToArray();
     }
 
-    private byte[] GetPointsCount()
+    private byte[] GenerateRing()
     {
         var result = new List<byte>();
         // The vertex count is drawn from the configured minimum and maximum; because the first and
