@@ -48,8 +48,8 @@ namespace Devart.DbForge.DataGeneration.MySql.Views
 					{
 						AllowNullInput = DefaultBoolean.False,
 						IsFloatValue = false,
-						MinValue = (decimal)(isUnsigned ? 0 : -128),
-						MaxValue = (decimal)(isUnsigned ? 255 : 127),
+						MinValue = (isUnsigned ? 0 : -128),
+						MaxValue = (isUnsigned ? 255 : 127),
 						ValidateOnEnterKey = true
 					}
 				};
@@ -62,8 +62,8 @@ namespace Devart.DbForge.DataGeneration.MySql.Views
 					{
 						AllowNullInput = DefaultBoolean.False,
 						IsFloatValue = false,
-						MinValue = (decimal)(isUnsigned ? 0 : -32768),
-						MaxValue = (decimal)(isUnsigned ? 65535 : 32767),
+						MinValue = (isUnsigned ? 0 : -32768),
+						MaxValue = (isUnsigned ? 65535 : 32767),
 						ValidateOnEnterKey = true
 					}
 				};
@@ -76,8 +76,8 @@ namespace Devart.DbForge.DataGeneration.MySql.Views
 					{
 						AllowNullInput = DefaultBoolean.False,
 						IsFloatValue = false,
-						MinValue = (decimal)(isUnsigned ? 0 : -8388608),
-						MaxValue = (decimal)(isUnsigned ? 16777215 : 8388607),
+						MinValue = (isUnsigned ? 0 : -8388608),
+						MaxValue = (isUnsigned ? 16777215 : 8388607),
 						ValidateOnEnterKey = true
 					}
 				};
@@ -90,8 +90,8 @@ namespace Devart.DbForge.DataGeneration.MySql.Views
 					{
 						AllowNullInput = DefaultBoolean.False,
 						IsFloatValue = false,
-						MinValue = (decimal)(isUnsigned ? 0 : -2147483648),
-						MaxValue = (decimal)(uint)(isUnsigned ? -1 : 2147483647),
+						MinValue = (isUnsigned ? 0 : -2147483648),
+						MaxValue = (uint)(isUnsigned ? -1 : 2147483647),
 						ValidateOnEnterKey = true
 					}
 				};
@@ -104,8 +104,8 @@ namespace Devart.DbForge.DataGeneration.MySql.Views
 					{
 						AllowNullInput = DefaultBoolean.False,
 						IsFloatValue = false,
-						MinValue = (decimal)(isUnsigned ? 0L : long.MinValue),
-						MaxValue = (decimal)(ulong)(isUnsigned ? -1L : long.MaxValue),
+						MinValue = (isUnsigned ? 0L : long.MinValue),
+						MaxValue = (ulong)(isUnsigned ? -1L : long.MaxValue),
 						ValidateOnEnterKey = true
 					}
 				};
