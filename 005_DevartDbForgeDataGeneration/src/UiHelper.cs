@@ -29,9 +29,9 @@ namespace Devart.DbForge.DataGeneration
     /// </summary>
     public bool IsEmptyStringSupported { get { return true; } }
 
-    public string GetDestinationServerName(IDataConnection c)
+    public string GetDestinationServerName(IDataConnection connection)
     {
-      return c.Name;
+      return connection.Name;
     }
     public string SqlQueryWelcomeMessage
     {
@@ -41,13 +41,13 @@ namespace Devart.DbForge.DataGeneration
     /// <summary>
     /// Get database name to string.
     /// </summary>
-    /// <param name="c">Database name.</param>
+    /// <param name="databaseName">Database name.</param>
     /// <returns>DatabaseName as string.</returns>
-    public string DatabaseNameToString(DgDatabaseName c)
+    public string DatabaseNameToString(DgDatabaseName databaseName)
     {
       // A null name is shown as "N/A"; otherwise the explicit string conversion of the name is
       // used.
-      return c == null ? "N/A" : (string)c;
+      return databaseName == null ? "N/A" : (string)databaseName;
     }
 
     public string GetDgCategoryDescription(GeneratorCategory category)

@@ -233,8 +233,8 @@ namespace Devart.DbForge.DataGeneration.Interfaces
 		string ArrowButtonHint { get; }
 		string SqlQueryWelcomeMessage { get; }
 		bool IsEmptyStringSupported { get; }
-		string GetDestinationServerName(IDataConnection c);
-		string DatabaseNameToString(DgDatabaseName c);
+		string GetDestinationServerName(IDataConnection connection);
+		string DatabaseNameToString(DgDatabaseName databaseName);
 		string GetDgCategoryDescription(GeneratorCategory category);
 	}
 
