@@ -8,7 +8,7 @@ namespace Devart.DbForge.DataGeneration
   /// <summary>
   /// MySQL-specific texts and behaviour for the shared data-generation UI.
   /// </summary>
-  internal sealed class UiHelpher : IDgUiHelper
+  internal sealed class UiHelper : IDgUiHelper
   {
     public string TooltipProviderDatabase
     {

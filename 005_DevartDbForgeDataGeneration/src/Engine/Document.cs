@@ -334,7 +334,7 @@ namespace Devart.DbForge.DataGeneration.MySql
 	{
 		public void Register(IIocContainerBuilder builder)
 		{
-			builder.Register<UiHelpher, IDgUiHelper>();
+			builder.Register<UiHelper, IDgUiHelper>();
 			builder.Register<MySqlDgDocumentConverter, Serialization.DgDocumentConverter>();
 			builder.Register<MySqlCacheDataSource, GeneralGenerator.CacheDataSource>();
 			builder.RegisterSingletone<MySqlColumnTypeHelper, IDgColumnTypeHelper>();

@@ -19,7 +19,7 @@ namespace Devart.DbForge.DataGeneration.MySql
       yield return typeof(DataGenModuleDocumentFactory);
       yield return typeof(IocModuleRegistration);
       yield return typeof(Module);
-      yield return typeof(MySqlDgOptionGroupcs);
+      yield return typeof(MySqlDgOptionGroup);
       yield return typeof(DataSyncOptionGroup);
     }
   }

@@ -7,7 +7,7 @@ namespace Devart.DbForge.DataGeneration.MySql
   /// feature.
   /// </summary>
   [OptionGroup(Name = "DataGeneration", Feature = "DataGenerator")]
-  class MySqlDgOptionGroupcs : DgOptionGroup
+  class MySqlDgOptionGroup : DgOptionGroup
   {
   }
 }
