@@ -66,7 +66,7 @@ namespace Devart.DbForge.DataGeneration.MySql
 			return GeometryHelpers.ParseGeometry(wkt, ref index)?.ToBinary();
 		}
 
-		internal static string F(double d) => d.ToString("R", CultureInfo.InvariantCulture);
+		internal static string FormatCoordinate(double d) => d.ToString("R", CultureInfo.InvariantCulture);
 
 		internal static byte[] Header(GeometryType type, List<byte> content)
 		{
@@ -81,7 +81,7 @@ namespace Devart.DbForge.DataGeneration.MySql
 	{
 		public double X, Y;
 		public byte[] ToBinary() => MySqlGeometryHelper.Header(GeometryType.Point, BitConverter.GetBytes(X).Concat(BitConverter.GetBytes(Y)).ToList());
-		public string ContentToString() => MySqlGeometryHelper.F(X) + " " + MySqlGeometryHelper.F(Y);
+		public string ContentToString() => MySqlGeometryHelper.FormatCoordinate(X) + " " + MySqlGeometryHelper.FormatCoordinate(Y);
 
 		public static WkbPoint LoadFromBinary(byte[] value, ref int currentIndex)
 		{
@@ -383,16 +383,16 @@ namespace Devart.DbForge.DataGeneration.MySql.Generators
 	[System.Runtime.InteropServices.Guid("539d6546-b813-4592-9b47-8d703039b1a7")]
 	public class MySqlGeometryCollectionGenerator : DataGenerator<byte[]>
 	{
-		private readonly MySqlGeometryCollectionGeneratorOptions o;
+		private readonly MySqlGeometryCollectionGeneratorOptions collectionOptions;
 		private readonly DataGenerator point, polygon, multiPoint, multiPolygon;
 
 		public MySqlGeometryCollectionGenerator(IGeneratorOptions options) : base(options)
 		{
-			o = (MySqlGeometryCollectionGeneratorOptions)options;
-			point = new MySqlPointGenerator(o.PointGeneratorOptions);
-			polygon = new MySqlPolygonGenerator(o.PolygonGeneratorOptions);
-			multiPoint = new MySqlMultiPointGenerator(o.MultiPointGeneratorOptions);
-			multiPolygon = new MySqlPolygonGenerator(o.MultiPolygonGeneratorOptions);
+			collectionOptions = (MySqlGeometryCollectionGeneratorOptions)options;
+			point = new MySqlPointGenerator(collectionOptions.PointGeneratorOptions);
+			polygon = new MySqlPolygonGenerator(collectionOptions.PolygonGeneratorOptions);
+			multiPoint = new MySqlMultiPointGenerator(collectionOptions.MultiPointGeneratorOptions);
+			multiPolygon = new MySqlPolygonGenerator(collectionOptions.MultiPolygonGeneratorOptions);
 		}
 
 		private List<WkbPoint> Line(MySqlMultiPointGeneratorOptions line) => Enumerable.Range(0, Random.Next(line.MinPointCount, line.MaxPointCount))
@@ -404,15 +404,15 @@ namespace Devart.DbForge.DataGeneration.MySql.Generators
 			switch (Random.Next(0, 5))
 			{
 				case 0: return WkbPoint.LoadFromBinary((byte[])point.Generate(context), ref index);
-				case 1: return new WkbLineString { Points = Line(o.LineStringGeneratorOptions) };
+				case 1: return new WkbLineString { Points = Line(collectionOptions.LineStringGeneratorOptions) };
 				case 2: return WkbPolygon.LoadFromBinary((byte[])polygon.Generate(context), ref index);
 				case 3: return WkbMultiPoint.LoadFromBinary((byte[])multiPoint.Generate(context), ref index);
-				case 4: return new WkbMultiLineString { Rings = Enumerable.Range(0, Random.Next(1, 3)).Select(i => Line(o.MultiLineStringGeneratorOptions)).ToList() };
+				case 4: return new WkbMultiLineString { Rings = Enumerable.Range(0, Random.Next(1, 3)).Select(i => Line(collectionOptions.MultiLineStringGeneratorOptions)).ToList() };
 				default: return new WkbMultiPolygon { Polygons = Enumerable.Range(0, Random.Next(1, 3)).Select(i => { var j = 0; return WkbPolygon.LoadFromBinary((byte[])multiPolygon.Generate(context), ref j); }).ToList() };
 			}
 		}
 
 		protected override byte[] GenerateNextRandom(IDgContext context) =>
-			new WkbGeometryCollection { Geometries = Enumerable.Range(0, Random.Next(o.MinSpatialObjectsCount, o.MaxSpatialObjectsCount)).Select(i => Next(context)).ToList() }.ToBinary();
+			new WkbGeometryCollection { Geometries = Enumerable.Range(0, Random.Next(collectionOptions.MinSpatialObjectsCount, collectionOptions.MaxSpatialObjectsCount)).Select(i => Next(context)).ToList() }.ToBinary();
 	}
 }

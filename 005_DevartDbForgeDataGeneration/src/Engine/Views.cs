@@ -199,18 +199,18 @@ namespace Devart.DbForge.DataGeneration.MySql.Views
 	{
 		public MySqlGeometryCollectionGeneratorOptionsViewModel(IGeneratorOptions options) : base(options) { }
 
-		private MySqlGeometryCollectionGeneratorOptions O => (MySqlGeometryCollectionGeneratorOptions)Options;
+		private MySqlGeometryCollectionGeneratorOptions GeometryOptions => (MySqlGeometryCollectionGeneratorOptions)Options;
 
-		public decimal MinSpatialObjectsCount { get => O.MinSpatialObjectsCount; set { O.MinSpatialObjectsCount = (short)value; OnPropertyChanged(nameof(MinSpatialObjectsCount)); } }
-		public decimal MaxSpatialObjectsCount { get => O.MaxSpatialObjectsCount; set { O.MaxSpatialObjectsCount = (short)value; OnPropertyChanged(nameof(MaxSpatialObjectsCount)); } }
+		public decimal MinSpatialObjectsCount { get => GeometryOptions.MinSpatialObjectsCount; set { GeometryOptions.MinSpatialObjectsCount = (short)value; OnPropertyChanged(nameof(MinSpatialObjectsCount)); } }
+		public decimal MaxSpatialObjectsCount { get => GeometryOptions.MaxSpatialObjectsCount; set { GeometryOptions.MaxSpatialObjectsCount = (short)value; OnPropertyChanged(nameof(MaxSpatialObjectsCount)); } }
 
-		public decimal GetMinAllowedSpatialObjectsCount() => O.MinAllowedSpatialObjectsCount;
-		public decimal GetMaxAllowedSpatialObjectsCount() => O.MaxAllowedSpatialObjectsCount;
-		public GeneratorOptionsViewModel CreatePointViewModel() => new GeneratorOptionsViewModel(O.PointGeneratorOptions);
-		public GeneratorOptionsViewModel CreateLineStringViewModel() => new GeneratorOptionsViewModel(O.LineStringGeneratorOptions);
-		public GeneratorOptionsViewModel CreatePolygonViewModel() => new GeneratorOptionsViewModel(O.PolygonGeneratorOptions);
-		public GeneratorOptionsViewModel CreateMultiPointViewModel() => new GeneratorOptionsViewModel(O.MultiPointGeneratorOptions);
-		public GeneratorOptionsViewModel CreateMultiLineStringViewModel() => new GeneratorOptionsViewModel(O.MultiLineStringGeneratorOptions);
-		public GeneratorOptionsViewModel CreateMultiPolygonViewModel() => new GeneratorOptionsViewModel(O.MultiPolygonGeneratorOptions);
+		public decimal GetMinAllowedSpatialObjectsCount() => GeometryOptions.MinAllowedSpatialObjectsCount;
+		public decimal GetMaxAllowedSpatialObjectsCount() => GeometryOptions.MaxAllowedSpatialObjectsCount;
+		public GeneratorOptionsViewModel CreatePointViewModel() => new GeneratorOptionsViewModel(GeometryOptions.PointGeneratorOptions);
+		public GeneratorOptionsViewModel CreateLineStringViewModel() => new GeneratorOptionsViewModel(GeometryOptions.LineStringGeneratorOptions);
+		public GeneratorOptionsViewModel CreatePolygonViewModel() => new GeneratorOptionsViewModel(GeometryOptions.PolygonGeneratorOptions);
+		public GeneratorOptionsViewModel CreateMultiPointViewModel() => new GeneratorOptionsViewModel(GeometryOptions.MultiPointGeneratorOptions);
+		public GeneratorOptionsViewModel CreateMultiLineStringViewModel() => new GeneratorOptionsViewModel(GeometryOptions.MultiLineStringGeneratorOptions);
+		public GeneratorOptionsViewModel CreateMultiPolygonViewModel() => new GeneratorOptionsViewModel(GeometryOptions.MultiPolygonGeneratorOptions);
 	}
 }
